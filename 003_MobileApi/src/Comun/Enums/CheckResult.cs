@@ -1,0 +1,10 @@
+namespace MobileApi.Comun.Enums
+{
+    public enum CheckResult
+    {
+        Yes,
+        No,
+        NoOne
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace MobileApi.Comun.Enums
+{
+    public enum FenveToType
+    {
+        ChangeVehicleAndDriver,
+        ChangeDriver,
+        SendLog,
+        CountryChangeNotification,
+    }
+}

@@ -1,0 +1,9 @@
+namespace MobileApi.Comun.Enums
+{
+    public enum IncidencePageType
+    {
+        CargoIncidence = 1,
+        TripIncidence = 2,
+        TransportDocs = 3,
+    }
+}

@@ -1,0 +1,10 @@
+namespace MobileApi.Comun.Enums
+{
+    public enum KeyBoardStatesEnum
+    {
+        Opened,
+        Closed,
+        ForceClose,
+        ForceFocus,
+    }
+}

@@ -1,0 +1,10 @@
+namespace MobileApi.Comun.Enums
+{
+    public enum LocationPermissions
+    {
+        Granted,
+        OnlyInUse,
+        NotAsked,
+        Denied
+    }
+}

@@ -1,0 +1,9 @@
+namespace MobileApi.Comun.Enums
+{
+    public enum MainMenuPageType
+    {
+        NormalLoading,
+        ReadCard,
+        SetCardHandler,
+    }
+}

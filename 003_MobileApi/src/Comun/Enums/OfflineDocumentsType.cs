@@ -1,0 +1,8 @@
+namespace MobileApi.Comun.Enums
+{
+    public enum OfflineDocumentsType
+    {
+        Documents,
+        PostedDriver
+    }
+}

@@ -1,0 +1,11 @@
+namespace MobileApi.Comun.Enums
+{
+    public enum PopUpButtonsType
+    {
+        YesNo,
+        Ok,
+        Cancel,
+        Nothing,
+        NoOrAcept
+    }
+}

@@ -1,0 +1,29 @@
+namespace MobileApi.WS.Enums
+{
+    public enum DevicePictureType
+    {
+        /// <summary>
+        /// Others.
+        /// </summary>
+        Others,
+
+        /// <summary>
+        /// CMR.
+        /// </summary>
+        CMR
+    }
+
+
+    public enum DevicePictureTypeEnum
+    {
+        /// <summary>
+        /// Others.
+        /// </summary>
+        Others,
+
+        /// <summary>
+        /// CMR.
+        /// </summary>
+        CMR
+    }
+}

@@ -1,0 +1,8 @@
+namespace MobileApi.WS.Enums
+{
+    public enum DeviceTachoFileType
+    {
+        Driver,
+        Vehicle
+    }
+}

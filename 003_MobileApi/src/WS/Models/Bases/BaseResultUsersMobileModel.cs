@@ -1,0 +1,7 @@
+namespace MobileApi.WS.Models.Bases
+{
+    public class BaseResultUsersMobileModel : BaseResultModel
+    {
+        public int UsersMobile { get; set; }
+    }
+}

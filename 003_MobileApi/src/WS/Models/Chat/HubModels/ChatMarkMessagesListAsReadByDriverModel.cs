@@ -1,0 +1,6 @@
+namespace MobileApi.WS.Models.Chat.HubModels
+{
+    public class ChatMarkMessagesListAsReadByDriverModel : ChatMarkMessagesListAsReadBaseModel
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+
+namespace MobileApi.WS.Models.DeviceConfiguration
+{
+	public class LoginConfigModel
+	{
+        public DateTime DeviceUtcTime
+        {
+            get
+            {
+                return DateTime.UtcNow;
+            }
+        }
+
+        public String AppVersion {
+            get
+            {
+                return MobileApi.Comun.CommonRepository.GetAppVersion();
+            }
+        }
+        public Int32 SelectedDriverID { get; set; }
+        public Int32 SelectedVehicleID { get; set; }
+        public Int32 SelectedTrailerID { get; set; }
+        public Int32 Numcli { get; set; }
+        public String DeviceID { get; set; }
+
+
+		public LoginConfigModel()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace MobileApi.WS.Models.DriverScheduleData
+{
+    public class GetDriverSchedulerDataModel : BaseRequestModel
+    {
+        public Int32 Numcli { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace MobileApi.WS.Models.DriverScheduleData
+{
+    public enum SchedulerWarningType
+    {
+        A,
+        B,
+        C,
+        D,
+        O
+    }
+}

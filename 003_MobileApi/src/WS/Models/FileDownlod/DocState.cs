@@ -1,0 +1,10 @@
+namespace MobileApi.WS.Models.FileDownlod
+{
+    public enum DocState
+    {
+        Unknown,
+        New,
+        Obsolete,
+        UpToDate,
+    }
+}

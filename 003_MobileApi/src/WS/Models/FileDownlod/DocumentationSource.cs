@@ -1,0 +1,10 @@
+namespace MobileApi.WS.Models.FileDownlod
+{
+    public enum DocumentationSource
+    {
+        Unknown,
+        Driver,
+        Vehicle,
+        Trailer
+    }
+}

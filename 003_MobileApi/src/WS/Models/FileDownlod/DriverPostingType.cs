@@ -1,0 +1,11 @@
+namespace MobileApi.WS.Models.FileDownlod
+{
+    public enum DriverPostingType
+    {
+        Unknown,
+        Contract,
+        Salary,
+        ManualForm,
+        A1
+    }
+}

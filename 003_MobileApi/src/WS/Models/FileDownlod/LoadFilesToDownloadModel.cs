@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+using Newtonsoft.Json;
+using MobileApi.WS;
+using MobileApi.WS.Models.ExternalServiceRequestors.Lorrylink;
+
+namespace MobileApi.WS.Models.FileDownlod
+{
+	public class LoadFilesToDownloadModel
+	{
+        public string DeviceID { get; set; }
+        public List<FileToDownloadPreviewModel> Files { get; set; }
+		public LoadFilesToDownloadModel()
+		{
+		}
+	}
+}

@@ -1,0 +1,35 @@
+namespace MobileApi.WS.Models.FleetManagement
+{
+    public enum FleetProductsType
+    {
+        A_General,
+        ADR,
+        B_ATP,
+        C_SolidBulkCargo,
+        D_LiquidBulkCargo,
+        E_AbnormalOversizedTransport,
+        F_Container,
+        G_CarTransport,
+        H_SiloTransport,
+        I_LiveStock,
+        J_WoodsTransport,
+        K_GlassTransport,
+        Animais,
+        Big_Bag,
+        Bobina,
+        Caixas,
+        Container,
+        Diversos,
+        Fardos,
+        Fracionada,
+        Granel,
+        Metro_Cubico,
+        Milheiro,
+        Mudança,
+        Paletes,
+        Passageiro,
+        Sacos,
+        Tambor,
+        Unidades
+    }
+}

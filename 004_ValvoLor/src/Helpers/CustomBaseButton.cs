@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+#pragma warning disable CS8618
+
+namespace ValvoLor.Helpers
+{
+    public class CustomBaseButton : StackLayout
+    {
+    }
+}

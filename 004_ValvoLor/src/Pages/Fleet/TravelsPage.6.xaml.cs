@@ -1,0 +1,9 @@
+using ValvoLor.Helpers;
+using Xamarin.Forms.Xaml;
+
+namespace ValvoLor.Pages.Fleet;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public class TravelsPage : NorleliaView
+{
+}

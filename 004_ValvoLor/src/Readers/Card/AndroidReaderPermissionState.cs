@@ -1,0 +1,9 @@
+namespace ValvoLor.Readers.Card
+{
+    public enum AndroidReaderPermissionState
+    {
+        Granted,
+        Denied,
+        NotAsked,
+    }
+}

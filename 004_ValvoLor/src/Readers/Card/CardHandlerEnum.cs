@@ -1,0 +1,9 @@
+namespace ValvoLor.Readers.Card
+{
+    public enum CardHandlerEnum
+    {
+        ProgressChanged,
+        CardDiconnected,
+    }
+
+}

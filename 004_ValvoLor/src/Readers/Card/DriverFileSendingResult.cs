@@ -1,0 +1,11 @@
+using MobileApi.WS.Models;
+using Newtonsoft.Json;
+using SQLite;
+
+namespace ValvoLor.Readers.Card
+{
+    public enum DriverFileSendingResult
+    {
+        SendToWS, SaveOnPending, Error
+    }
+}

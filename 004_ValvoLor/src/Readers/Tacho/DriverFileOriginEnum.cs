@@ -1,0 +1,8 @@
+namespace ValvoLor.Readers.Tacho
+{
+    public enum DriverFileOriginEnum
+    {
+        Card,
+        TRTP06,
+    }
+}

@@ -1,0 +1,14 @@
+namespace ValvoLor.Readers.Tacho
+{
+    public enum TachoHandlerType 
+    {
+        DeviceDiscovered,
+        SearchFinished,
+        DeviceBond,
+        DeviceUnbond,
+        SendProgress,
+        Cancel,
+        DataRecived,
+        ConnectionLost,
+    }
+}

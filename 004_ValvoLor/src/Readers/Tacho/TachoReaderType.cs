@@ -1,0 +1,8 @@
+namespace ValvoLor.Readers.Tacho
+{
+    public enum TachoReaderType
+    {
+        Digiblue,
+        BluetoothKey,
+    }
+}

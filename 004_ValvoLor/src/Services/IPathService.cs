@@ -1,0 +1,7 @@
+namespace ValvoLor.Services
+{
+    public interface IPathService
+    {
+        string GetDataBasePath();
+    }
+}

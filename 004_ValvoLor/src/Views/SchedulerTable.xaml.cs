@@ -1,0 +1,143 @@
+using MobileApi.Comun;
+using MobileApi.SqLite.Repository;
+using System;
+using System.Linq;
+using ValvoLor.Services;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ValvoLor.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SchedulerTable : Grid
+    {
+        private readonly string DbPath;
+        private readonly LogContext _context = LogContext.Scheduler;
+        public SchedulerTable()
+        {
+            InitializeComponent();
+            DbPath = new DBPathService().GetDBPath();
+        }
+
+        protected override void OnBindingContextChanged()
+        {
+            for (int x = 0; x < table1Column2.Children.Count; x++)
+            {
+                var x1 = x;
+                table1Column2.Children[x].SizeChanged += (sender, e) =>
+                {
+                    ChangeRow(x1);
+                };
+
+            }
+            for (int x = 0; x < table2Column2.Children.Count; x++)
+            {
+                var x1 = x;
+                table2Column2.Children[x].SizeChanged += (sender, e) =>
+                {
+                    ChangeRow(x1);
+                };
+
+            }
+            BindingContext = new Viewmodels.SchedulerViewModel();
+            base.OnBindingContextChanged();
+        }
+
+        /// <summary>
+        /// Cambia el tamaño de las columnas
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ChangeSizeManually(object sender, EventArgs e)
+        {
+            try
+            {
+                SizeChanged -= ChangeSizeManually;
+                for (int x = 0; x < table1Column2.Children.Count; x++)
+                {
+                    ChangeRow(x);
+                }
+                for (int x = 0; x < table2Column2.Children.Count; x++)
+                {
+                    ChangeRow(x);
+                }
+                SizeChanged += ChangeSizeManually;
+
+            }
+            catch (Exception ex)
+            {
+
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, $"Error in ChangeSizeManually", ex);
+            }
+        }
+
+        private void ChangeRow(int rowIndex)
+        {
+            try
+            {
+                CangeSizeMainThread(rowIndex, -1);
+                //se pone este rowIndex porque la tabla 1 siempre va a tener el mismo tamaño de rows que la tabla 2 por eso se busca en toda la tabla
+                if (table1Column1.Children.Count >= rowIndex && table1Column2.Children.Count >= rowIndex && table1Column3.Children.Count >= rowIndex &&
+                    table2Column1.Children.Count >= rowIndex && table2Column2.Children.Count >= rowIndex && table2Column3.Children.Count >= rowIndex)
+                {
+                    double height = new[] { table1Column1.Children[rowIndex].Height, table1Column2.Children[rowIndex].Height, table1Column3.Children[rowIndex].Height,
+                    table2Column1.Children[rowIndex].Height, table2Column2.Children[rowIndex].Height, table2Column3.Children[rowIndex].Height}.Max();
+                    CangeSizeMainThread(rowIndex, height);
+                }
+                else
+                {
+                    new LogRepository(DbPath).SaveLog(_context, LogType.Debug, $"Error in ChangeRow more rows than cells Row: {rowIndex}, Column 1 cells: {table1Column1.Children.Count}, " +
+                        $" Column 2 cells: {table1Column2.Children.Count},  Column 3 cells: {table1Column3.Children.Count}," +
+                        $" Column 4 cells: {table2Column1.Children.Count},  Column 5 cells: {table2Column2.Children.Count},  Column 6 cells: {table2Column3.Children.Count}");
+                }
+            }
+            catch (Exception ex)
+            {
+
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, $"Error in ChangeRow", ex);
+            }
+        }
+
+        /// <summary>
+        /// Cambia de tamaño los items en el main thread porque si no tumba la app
+        /// </summary>
+        private void CangeSizeMainThread(int rowIndex, double height)
+        {
+            try
+            {
+                MainThread.BeginInvokeOnMainThread(() =>
+                {
+                    table1Column2.Children[rowIndex].HeightRequest = height;
+                    table1Column1.Children[rowIndex].HeightRequest = height;
+                    table1Column3.Children[rowIndex].HeightRequest = height;
+                    table2Column1.Children[rowIndex].HeightRequest = height;
+                    table2Column2.Children[rowIndex].HeightRequest = height;
+                    table2Column3.Children[rowIndex].HeightRequest = height;
+                });
+            }
+            catch (Exception ex)
+            {
+
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, $"Error in CangeSizeMainThread", ex);
+            }
+        }
+        private void BorderContainer_Invalidated(object sender, EventArgs e)
+        {
+            try
+            {
+                (sender as Grid).Invalidated -= BorderContainer_Invalidated;
+                ChangeRow(0);
+                (sender as Grid).Invalidated += BorderContainer_Invalidated;
+            }
+            catch (Exception x)
+            {
+
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, $"Error in BorderContainer_SizeChanged", x);
+            }
+
+        }
+
+       
+    }
+}

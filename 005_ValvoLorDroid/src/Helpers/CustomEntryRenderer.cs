@@ -1,0 +1,26 @@
+using Android.Content;
+using Android.Graphics.Drawables;
+using Android.Runtime;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace ValvoLor.Droid.Helpers
+{ 
+    public class CustomEntryRenderer : EntryRenderer
+    {
+        public CustomEntryRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        {
+            base.OnElementChanged(e);
+
+            if (e.OldElement == null)
+            {
+                Control.Background = null;
+                Control.Gravity = Android.Views.GravityFlags.Center;
+            }
+        }
+    }
+}
