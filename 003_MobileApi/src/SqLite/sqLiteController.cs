@@ -28,12 +28,14 @@ namespace MobileApi.SqLite
                 {
                     using (SQLiteConnection conn = new SQLiteConnection(dbPath, storeDateTimeAsTicks: true))
                     {
+                        // Tablas de este fichero (sqlite_sequence incluida); TableMappings son las de todo el proceso
+                        Func<int> tablesCount = () => conn.ExecuteScalar<int>("SELECT COUNT(*) FROM sqlite_master WHERE type = 'table'");
                         //Verify if DataBase is new
-                        if (conn.TableMappings.Count() == 0)
+                        if (tablesCount() == 0)
                         {
                             AddLog = true;
                         }
-                        if (conn.TableMappings.Count() - 1 < 4)
+                        if (tablesCount() - 1 < 4)
                         {
                             var resultDeviceInformation = conn.CreateTable<DeviceInformation>() == CreateTableResult.Created;
                             var resultLogedAccount = conn.CreateTable<LogedAccount>() == CreateTableResult.Created;
@@ -46,7 +48,7 @@ namespace MobileApi.SqLite
                             System.Diagnostics.Debug.WriteLine($"  LogModel {(resultLogModel ? "Ok" : "Fail")}");
                             System.Diagnostics.Debug.WriteLine($"  SavedLocations {(resultSavedLocations ? "Ok" : "Fail")}");
                         }
-                        if (conn.TableMappings.Count() - 1 < 6)
+                        if (tablesCount() - 1 < 6)
                         {
                             var resultSettingsEstates = conn.CreateTable<SettingsEstates>() == CreateTableResult.Created;
                             var resultDeviceSettings = conn.CreateTable<DeviceSettings>() == CreateTableResult.Created;
@@ -55,14 +57,14 @@ namespace MobileApi.SqLite
                             System.Diagnostics.Debug.WriteLine($"  SettingsEstates {(resultSettingsEstates ? "Ok" : "Fail")}");
                             System.Diagnostics.Debug.WriteLine($"  DeviceSettings {(resultDeviceSettings ? "Ok" : "Fail")}");
                         }
-                        if (conn.TableMappings.Count() - 1 < 7)
+                        if (tablesCount() - 1 < 7)
                         {
                             var resultSavedFilesModel = conn.CreateTable<SavedFilesModel>() == CreateTableResult.Created;
                             AddLog = resultSavedFilesModel || AddLog;
                             System.Diagnostics.Debug.WriteLine($"Tables created: SavedFilesModel ");
                             System.Diagnostics.Debug.WriteLine($"  SavedFilesModel {(resultSavedFilesModel ? "Ok" : "Fail")}");
                         }
-                        if (conn.TableMappings.Count() - 1 < 8)
+                        if (tablesCount() - 1 < 8)
                         {
                             var resultFenveTos = conn.CreateTable<FenveTos>() == CreateTableResult.Created;
                             AddLog = resultFenveTos || AddLog;

@@ -2201,9 +2201,9 @@ namespace MobileApi.WS
         {
             try
             {
-                new LogRepository(DbPath).SaveLog(LogContext.MobileApi, LogType.Info, $"Calling WS. Method: {folder}\\{call}", null);
+                new LogRepository(DbPath).SaveLog(LogContext.MobileApi, LogType.Info, $"Calling WS. Method: {folder}\\{call}");
 
-                var webCallUrlServiceString = "https://service.fleet-portal.example/Service2/api";
+                var webCallUrlServiceString = ServiceConstants.BASE_URL;
 
                 new Uri(System.IO.Path.Combine(webCallUrlServiceString, folder, call)); //Esto es por si falla exige una cadena con http://
 
@@ -2245,8 +2245,8 @@ namespace MobileApi.WS
         {
             try
             {
-                new Uri(System.IO.Path.Combine("https://service.fleet-portal.example/Service2/api", folder, call)); //Esto es por si falla exige una cadena con http://
-                var address = System.IO.Path.Combine("https://service.fleet-portal.example/Service2/api", folder, call);
+                new Uri(System.IO.Path.Combine(ServiceConstants.BASE_URL, folder, call)); //Esto es por si falla exige una cadena con http://
+                var address = System.IO.Path.Combine(ServiceConstants.BASE_URL, folder, call);
 
                 var formData = new MultipartFormDataContent();
 
@@ -2307,8 +2307,8 @@ namespace MobileApi.WS
         {
             try
             {
-                new Uri(System.IO.Path.Combine("https://service.fleet-portal.example/Service2/api", folder, call)); //Esto es por si falla exige una cadena con http://
-                var address = System.IO.Path.Combine("https://service.fleet-portal.example/Service2/api", folder, call);
+                new Uri(System.IO.Path.Combine(ServiceConstants.BASE_URL, folder, call)); //Esto es por si falla exige una cadena con http://
+                var address = System.IO.Path.Combine(ServiceConstants.BASE_URL, folder, call);
 
                 var mediaType = new MediaTypeHeaderValue("application/octet-stream");
 
@@ -2368,8 +2368,8 @@ namespace MobileApi.WS
         {
             try
             {
-                new Uri(System.IO.Path.Combine("https://service.fleet-portal.example/Service2/api", folder, call)); //Esto es por si falla exige una cadena con http://
-                var address = System.IO.Path.Combine("https://service.fleet-portal.example/Service2/api", folder, call);
+                new Uri(System.IO.Path.Combine(ServiceConstants.BASE_URL, folder, call)); //Esto es por si falla exige una cadena con http://
+                var address = System.IO.Path.Combine(ServiceConstants.BASE_URL, folder, call);
 
                 var mediaType = new MediaTypeHeaderValue("application/octet-stream");
 
@@ -2431,9 +2431,9 @@ namespace MobileApi.WS
 
             try
             {
-                new Uri(System.IO.Path.Combine("https://service.fleet-portal.example/Service2/api", folder, call)); //Esto es por si falla exige una cadena con http://
+                new Uri(System.IO.Path.Combine(ServiceConstants.BASE_URL, folder, call)); //Esto es por si falla exige una cadena con http://
 
-                var address = System.IO.Path.Combine("https://service.fleet-portal.example/Service2/api", folder, call);
+                var address = System.IO.Path.Combine(ServiceConstants.BASE_URL, folder, call);
 
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
 

@@ -6,14 +6,20 @@ namespace MobileApi.WS
     public static class ServiceConstants
     {
         /// <summary>
+        /// Servidor al que apunta la app cuando la variable de entorno FLEET_SERVICE_URL tiene valor
+        /// (p. ej. "http://127.0.0.1:5080"); sin ella valen las Url de siempre.
+        /// </summary>
+        static readonly string FleetServiceUrl = System.Environment.GetEnvironmentVariable("FLEET_SERVICE_URL");
+
+        /// <summary>
         /// Url primaria de los recuros.
         /// </summary>
-        public const string BASE_URL = "https://www.fleet-service.example/Service2/api";
+        public static readonly string BASE_URL = string.IsNullOrEmpty(FleetServiceUrl) ? "https://www.fleet-service.example/Service2/api" : FleetServiceUrl.TrimEnd('/') + "/Service2/api";
 
         /// <summary>
         /// Url of the chat signalR hubs
         /// </summary>
-        public const string SIGNALR_SERVER_URL = "https://www.fleet-service.example/Service/signalR/hubs";
+        public static readonly string SIGNALR_SERVER_URL = string.IsNullOrEmpty(FleetServiceUrl) ? "https://www.fleet-service.example/Service/signalR/hubs" : FleetServiceUrl.TrimEnd('/') + "/Service/signalR/hubs";
 
         // Nombres documentos
         /// <summary>

@@ -10,7 +10,7 @@ namespace MobileApi.Comun.BindingModels
 
         public CustomPostedDriverHeaderBinding PostedDriverHeader { get; set; }
 
-        public int FontSize => CommonRepository.GetDeviceType() != MobileDeviceType.Phone ? 10 : 8;
+        public int FontSize => CommonRepository.IsTablet() ? 10 : 8;
 
         public string HeaderText { get; set; }
 

@@ -59,9 +59,9 @@ namespace MobileApi.Comun.BindingModels
             // orientation.
             Orientation = MobileApi.Comun.Enums.ScreenOrientation.NotAllocated;
 
-            // The button shows only on phones for driver documents, and stays enabled only while
+            // The button shows only on Android for driver documents, and stays enabled only while
             // the document is not yet read and accepted.
-            var confirmAndReadVisible = deviceType == DeviceType.Phone && type == DocumentsPageType.Driver;
+            var confirmAndReadVisible = deviceType == DeviceType.Android && type == DocumentsPageType.Driver;
             var confirmAndReadEnabled = !document.LeidoYAceptado;
             ConfirmAndRead = new CustomButtonWithPictureBinding(Translations.leer_y_aceptar, LocalResources.tick_black, confirmAndReadVisible, confirmAndReadEnabled);
         }

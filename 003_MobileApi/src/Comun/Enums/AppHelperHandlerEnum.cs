@@ -37,6 +37,10 @@ namespace MobileApi.Comun.Enums
 
         MainMenuButtonsChanged,
 
-        ShowNotificationOnMaster
+        ShowNotificationOnMaster,
+
+        NoDetachedMode,
+
+        CardNotValid
     }
 }

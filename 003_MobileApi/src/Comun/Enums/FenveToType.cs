@@ -6,5 +6,6 @@ namespace MobileApi.Comun.Enums
         ChangeDriver,
         SendLog,
         CountryChangeNotification,
+        LogTask,
     }
 }

@@ -63,6 +63,7 @@ namespace MobileApi.Comun.Enums
         /// <summary>
         ///     Bus (analogue tachograph) - 3821/2006.
         /// </summary>
-        AUTOBUS_Sin_tacografo_3821
+        AUTOBUS_Sin_tacografo_3821,
+        VehiculoFBA
     }
 }

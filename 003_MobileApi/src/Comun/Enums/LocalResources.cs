@@ -139,6 +139,10 @@ namespace MobileApi.Comun.Enums
         estado_trabajo,
         estado_disponible,
         estado_descanso,
-        others_flag
+        others_flag,
+        next_resize,
+        go_to_scheduler,
+        maps_new,
+        emptyMap
     }
 }

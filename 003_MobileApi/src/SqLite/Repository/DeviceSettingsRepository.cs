@@ -618,31 +618,31 @@ namespace MobileApi.SqLite.Repository
                 switch (change)
                 {
                     case DeviceSettingsChanged.LogOut:
-                        new LogRepository(DbPath).SaveLog(_context, LogType.Warn, "Token invalidated", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Warning, "Token invalidated");
                         CommonRepository.NotifyMobileApi(new AppHelperHandlerModel(AppHelperHandlerEnum.TokenInvalidated));
                         break;
                     case DeviceSettingsChanged.DriverChanged:
-                        new LogRepository(DbPath).SaveLog(_context, LogType.Warn, "Driver, Vehicle or Trailer changed", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Warning, "Driver, Vehicle or Trailer changed");
                         CommonRepository.NotifyMobileApi(new AppHelperHandlerModel(AppHelperHandlerEnum.DriverInfoChanged));
                         break;
                     case DeviceSettingsChanged.DriverSlot:
-                        new LogRepository(DbPath).SaveLog(_context, LogType.Warn, "Driver slot changed", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Warning, "Driver slot changed");
                         CommonRepository.NotifyMobileApi(new AppHelperHandlerModel(AppHelperHandlerEnum.DriverSlotChanged));
                         break;
                     case DeviceSettingsChanged.DriverSlotOnlyUpdate:
-                        new LogRepository(DbPath).SaveLog(_context, LogType.Warn, "Driver slot changed driver now is first driver", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Warning, "Driver slot changed driver now is first driver");
                         CommonRepository.NotifyMobileApi(new AppHelperHandlerModel(AppHelperHandlerEnum.DriverSlotChangedOnlyNotify));
                         break;
                     case DeviceSettingsChanged.GpsSettings:
-                        new LogRepository(DbPath).SaveLog(_context, LogType.Warn, "Gps settings changed", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Warning, "Gps settings changed");
                         CommonRepository.NotifyMobileApi(new AppHelperHandlerModel(AppHelperHandlerEnum.GpsSettingsChanged));
                         break;
                     case DeviceSettingsChanged.GpsEnabledState:
-                        new LogRepository(DbPath).SaveLog(_context, LogType.Warn, "Gps enabled state changed", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Warning, "Gps enabled state changed");
                         CommonRepository.NotifyMobileApi(new AppHelperHandlerModel(AppHelperHandlerEnum.GpsEnabledChanged, new DeviceSettingsRepository(DbPath).IsGpsEnabled()));
                         break;
                     case DeviceSettingsChanged.MainMenuButtonsChanged:
-                        new LogRepository(DbPath).SaveLog(_context, LogType.Warn, "Main Menu Buttons Changed", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Warning, "Main Menu Buttons Changed");
                         CommonRepository.NotifyMobileApi(new AppHelperHandlerModel(AppHelperHandlerEnum.MainMenuButtonsChanged));
                         break;
                 }

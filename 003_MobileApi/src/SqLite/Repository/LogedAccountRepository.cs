@@ -567,7 +567,7 @@ namespace MobileApi.SqLite.Repository
 								SelectedTrailerID = selectedAccount.AsignedTrailerID,
 								SelectedVehicleID = selectedAccount.AsignedVehicleID,
 								HasToSendPortugalEvent = false, // ESTE PARAMETRO NO SE VA A UTILIZAR CON ESTE WS,
-								DriverSlot = selectedAccount.AsignedTeamDriverSlot
+								DriverSlot = selectedAccount.AssignedDriverSlot
 							};
 						}
 						conn.Close();
@@ -608,7 +608,7 @@ namespace MobileApi.SqLite.Repository
 								SelectedTrailerID = -1, // LIBERAMOS EL DISPOSITIVO => ID DRIVER = -1, VEHICLE = -1 TRAILER=-1
 								SelectedVehicleID = -1, // LIBERAMOS EL DISPOSITIVO => ID DRIVER = -1, VEHICLE = -1 TRAILER=-1
 								HasToSendPortugalEvent = hasToSendPortugalEvent,
-								DriverSlot = selectedAccount.AsignedTeamDriverSlot
+								DriverSlot = selectedAccount.AssignedDriverSlot
 							};
 						}
 						conn.Close();

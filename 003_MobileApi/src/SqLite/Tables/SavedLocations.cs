@@ -53,6 +53,7 @@ namespace MobileApi.SqLite.Tables
                 IdDriver = model.IdDriver;
                 IdVehicle = model.IdVehicle;
                 IdTrailer = model.IdTrailer;
+                DriverSlot = (byte?)model.DriverSlot;
                 Comment = null;
                 IsPoi = false;
                 Odometer = null;
@@ -80,7 +81,7 @@ namespace MobileApi.SqLite.Tables
                 IdTrailer = model.IdTrailer;
                 DriverSlot = (byte?)model.DriverSlot;
                 Comment = model.Description;
-                Odometer = Odometer;
+                Odometer = model.Odometer;
                 IsPoi = true;
             }
         }

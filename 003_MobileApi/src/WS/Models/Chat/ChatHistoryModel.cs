@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MobileApi.WS.Models.FleetDocumentsUploader;
 
 namespace MobileApi.WS.Models.Chat
 {

@@ -15,7 +15,7 @@ namespace MobileApi.WS.Models.DeviceConfiguration
         public String AppVersion {
             get
             {
-                return MobileApi.Comun.CommonRepository.GetAppVersion();
+                return global::MobileApi.Comun.CommonRepository.GetAppVersion();
             }
         }
         public Int32 SelectedDriverID { get; set; }

@@ -1,4 +1,3 @@
-using MobileApi.WS.Models.Services;
 using System;
 
 namespace MobileApi.WS.Models.DriverScheduleData

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Newtonsoft.Json;
 using MobileApi.WS;
-using MobileApi.WS.Models.ExternalServiceRequestors.Lorrylink;
 
 namespace MobileApi.WS.Models.FileDownlod
 {

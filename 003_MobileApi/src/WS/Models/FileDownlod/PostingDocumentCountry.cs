@@ -18,6 +18,7 @@ namespace MobileApi.WS.Models.FileDownlod
         UK_Covid = 13,
         London_LEZ = 14,
         London_DVS = 15,
-        IMI = 16
+        IMI = 16,
+        NA = 17
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MobileApi.WS.Security;
 
 namespace MobileApi.WS.Models.DeviceConfiguration.ServerConfiguration
 {

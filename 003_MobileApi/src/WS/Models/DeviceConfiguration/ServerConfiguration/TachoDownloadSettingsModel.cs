@@ -1,5 +1,4 @@
 using System;
-using MobileApi.WS.Security;
 
 namespace MobileApi.WS.Models.DeviceConfiguration.ServerConfiguration
 {

@@ -20,7 +20,7 @@ namespace MobileApi.WS.Models.DeviceConfiguration.UserConfiguration
         {
             get
             {
-                return MobileApi.Comun.CommonRepository.GetAppVersion();
+                return global::MobileApi.Comun.CommonRepository.GetAppVersion();
             }
         }
         public Byte? DriverSlot { get; set; }

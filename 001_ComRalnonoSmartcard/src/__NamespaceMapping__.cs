@@ -1,0 +1,21 @@
+// The callback shapes (JNI env, this/class, arguments -> result) that 001's bindings hand to JNINativeWrapper.CreateDelegate;
+// letters: P pointer, I int, J long, Z boolean, B byte, L object reference, V void.
+delegate void _JniMarshal_PPB_V (nint jnienv, nint klass, sbyte p0);
+delegate void _JniMarshal_PPIII_V (nint jnienv, nint klass, int p0, int p1, int p2);
+delegate int _JniMarshal_PPIILILI_I (nint jnienv, nint klass, int p0, int p1, nint p2, int p3, nint p4, int p5);
+delegate int _JniMarshal_PPII_I (nint jnienv, nint klass, int p0, int p1);
+delegate nint _JniMarshal_PPII_L (nint jnienv, nint klass, int p0, int p1);
+delegate void _JniMarshal_PPII_V (nint jnienv, nint klass, int p0, int p1);
+delegate int _JniMarshal_PPILILI_I (nint jnienv, nint klass, int p0, nint p1, int p2, nint p3, int p4);
+delegate int _JniMarshal_PPI_I (nint jnienv, nint klass, int p0);
+delegate nint _JniMarshal_PPI_L (nint jnienv, nint klass, int p0);
+delegate void _JniMarshal_PPI_V (nint jnienv, nint klass, int p0);
+delegate void _JniMarshal_PPLI_V (nint jnienv, nint klass, nint p0, int p1);
+delegate void _JniMarshal_PPL_V (nint jnienv, nint klass, nint p0);
+delegate bool _JniMarshal_PPL_Z (nint jnienv, nint klass, nint p0);
+delegate void _JniMarshal_PPZ_V (nint jnienv, nint klass, bool p0);
+delegate sbyte _JniMarshal_PP_B (nint jnienv, nint klass);
+delegate int _JniMarshal_PP_I (nint jnienv, nint klass);
+delegate nint _JniMarshal_PP_L (nint jnienv, nint klass);
+delegate void _JniMarshal_PP_V (nint jnienv, nint klass);
+delegate bool _JniMarshal_PP_Z (nint jnienv, nint klass);

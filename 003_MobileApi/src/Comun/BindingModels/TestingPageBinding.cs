@@ -1,0 +1,6 @@
+namespace MobileApi.Comun.BindingModels
+{
+    public class TestingPageBinding
+    {
+    }
+}
