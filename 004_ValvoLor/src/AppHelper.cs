@@ -86,17 +86,17 @@ namespace ValvoLor
             {
                 switch (model.HandlerType)
                 {
-                    case AppHelperHandlerEnum.StateChange:
+                    case AppHelperHandlerEnum.StateChanged:
                         CustomNavigation.StateChanged();
                         break;
-                    case AppHelperHandlerEnum.DriverDataHandler:
-                    case AppHelperHandlerEnum.DriverUpdated:
+                    case AppHelperHandlerEnum.DriverInfoChanged:
+                    case AppHelperHandlerEnum.DriverSlotChangedOnlyNotify:
                         CustomNavigation.DriverChanged();
                         break;
-                    case AppHelperHandlerEnum.TokenLost:
+                    case AppHelperHandlerEnum.TokenInvalidated:
                         TokenLosed();
                         break;
-                    case AppHelperHandlerEnum.DeviceSettingsChange:
+                    case AppHelperHandlerEnum.GpsSettingsChanged:
                         new TrackingService().SettingsChanged();
                         if(TrackingService.LiveSpeedHandler != null)
                         {
@@ -104,19 +104,19 @@ namespace ValvoLor
                             TrackingService.LiveSpeedHandler(new object(), backmodel);
                         }
                         break;
-                    case AppHelperHandlerEnum.LocationEnabledChanged:
+                    case AppHelperHandlerEnum.GpsEnabledChanged:
                         bool isLocationEnabled = (bool)model.HandlerObject;
                         new TrackingService().LocationEnabledChanged(isLocationEnabled);
 
                         break;
-                    case AppHelperHandlerEnum.SlotChanged:
-                        new LogRepository(DbPath).SaveLog(LogContext.AppHelper, LogType.Info, "Slot changed", null);
+                    case AppHelperHandlerEnum.DriverSlotChanged:
+                        new LogRepository(DbPath).SaveLog(LogContext.AppHelper, LogType.Info, "Slot changed");
                         new TrackingService().LocationEnabledChanged(false);
-                        new FenveToRepository(DbPath).SaveTask(FenveToType.Downloads);
+                        new FenveToRepository(DbPath).SaveTask(FenveToType.ChangeVehicleAndDriver);
                         CustomNavigation.SetMainNoLogedPage(new SelectVehiclePage());
                         break;
-                    case AppHelperHandlerEnum.CardDetached:
-                        new LogRepository(DbPath).SaveLog(LogContext.AppHelper, LogType.Info, "Driver card disconnected", null);
+                    case AppHelperHandlerEnum.DriverCardDisconnected:
+                        new LogRepository(DbPath).SaveLog(LogContext.AppHelper, LogType.Info, "Driver card disconnected");
                         IsCardDetachedEnabled = false;
                         var acc = new LogedAccountRepository(DbPath).GetLoggedAccount();
                         bool asignedTeamDriver = new LogedAccountRepository(DbPath).IsDriverInTeam();
@@ -130,11 +130,11 @@ namespace ValvoLor
 
                         CustomNavigation.SetMainNoLogedPage(acc != null ? new LoginPage(acc.Client, acc.User, acc.Password, acc.AsignedTeamDriver, asignedTeamDriver) : new LoginPage((TeamDriverModel)null, false));
                         break;
-                    case AppHelperHandlerEnum.SettingsUpdated:
+                    case AppHelperHandlerEnum.MainMenuButtonsChanged:
                         if (MainMenuPage.pageBinding != null)
                             MainMenuPage.pageBinding.SetSettings(new TrackingService().IsLocationEnabled(), new DeviceSettingsRepository(DbPath).GetDeviceSettings(), (DriverModel)new LogedAccountRepository(DbPath).GetDriver());
                         break;
-                    case AppHelperHandlerEnum.ToastReceived:
+                    case AppHelperHandlerEnum.ShowNotificationOnMaster:
                         string msg = (string)model.HandlerObject;
                         var mp = Application.Current.MainPage;
                         ((INorleliaPage)mp).ShowToastOnMaster(msg, ToastDuration.Long);
@@ -175,7 +175,7 @@ namespace ValvoLor
 
                         if (new LogedAccountRepository(DbPath).DeviceIsLoged())
                         {
-                            CustomNavigation.HomeAndNavigate(new DriverOrVehicleDocumentsPage(DocumentsPageType.DriverPrint));
+                            CustomNavigation.HomeAndNavigate(new DriverOrVehicleDocumentsPage(DocumentsPageType.Driver));
                         }
                         else
                         {

@@ -2,7 +2,6 @@ using ValvoLor.Helpers;
 using ValvoLor.Pages.Home;
 using MobileApi.Comun.Enums;
 using Rg.Plugins.Popup.Services;
-using SignaturePad.Forms;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -69,7 +68,7 @@ namespace ValvoLor
                 }
                 catch(Exception ex)
                 {
-                    return ScreenOrientation.Portrait;
+                    return ScreenOrientation.Vertical;
                 }
             }
         }

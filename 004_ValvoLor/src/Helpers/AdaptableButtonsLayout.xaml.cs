@@ -55,7 +55,7 @@ namespace ValvoLor.Helpers
         public AdaptableButtonsLayout()
         {
             this._Buttons = new List<View>();
-            this._Orientation = ScreenOrientation.Undefined;
+            this._Orientation = ScreenOrientation.NotAllocated;
             InitializeComponent();
         }
 

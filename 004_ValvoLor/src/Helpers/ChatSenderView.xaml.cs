@@ -29,7 +29,7 @@ namespace ValvoLor.Helpers
 		public ChatSenderView()
 		{
 			DbPath = new DBPathService().GetDBPath();
-			_orientation = ScreenOrientation.null_orientation;
+			_orientation = ScreenOrientation.NotAllocated;
 			_deviceType = new SharedActionsService().GetFullDeviceType();
 
 			_binding = new ChatSenderViewBinding();
@@ -47,7 +47,7 @@ namespace ValvoLor.Helpers
         {
             try
             {
-				if (_deviceType.DeviceType == DeviceType.Phone && _deviceType.HasNotch)
+				if (_deviceType.DeviceType == DeviceType.Ios && _deviceType.HasNotch)
 				{
 					if (focused)
 						entryGrid.Padding = new Thickness(0, 0, 0, 0);
@@ -63,14 +63,14 @@ namespace ValvoLor.Helpers
 
         protected override void OnSizeAllocated(double width, double height)
         {
-			ScreenOrientation newOrientation = CustomNavigation.MainWidth > CustomNavigation.MainHeight ? ScreenOrientation.landscape : ScreenOrientation.portrait;
+			ScreenOrientation newOrientation = CustomNavigation.MainWidth > CustomNavigation.MainHeight ? ScreenOrientation.Horizontal : ScreenOrientation.Vertical;
 
-			if (newOrientation != _orientation && _deviceType.DeviceType == DeviceType.Phone)
+			if (newOrientation != _orientation && _deviceType.DeviceType == DeviceType.Ios)
 			{
 				_orientation = newOrientation;
-				if (_orientation == ScreenOrientation.portrait && _deviceType.HasNotch)
+				if (_orientation == ScreenOrientation.Vertical && _deviceType.HasNotch)
 					entryGrid.Padding = new Thickness(0, 0, 0, 20);
-				else if (_orientation == ScreenOrientation.landscape && _deviceType.HasNotch)
+				else if (_orientation == ScreenOrientation.Horizontal && _deviceType.HasNotch)
 					entryGrid.Padding = new Thickness(0, 0, 0, 0);
 			}
 			base.OnSizeAllocated(width, height);
@@ -106,7 +106,7 @@ namespace ValvoLor.Helpers
 						Token = Account.Token
 					};
 					if (Pages.Chat.ChatOptimicedPage.ChatHandler != null)
-						Pages.Chat.ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.SendTextMessage, newMsg));
+						Pages.Chat.ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.MessageSended, newMsg));
 
 					txtMsg.Text = string.Empty;
 					
@@ -171,13 +171,13 @@ namespace ValvoLor.Helpers
 			PopUpPageBinding popUp = new PopUpPageBinding()
 			{
 				AutoClose = true,
-				ButtonsType = PopUpButtonsType.Double,
+				ButtonsType = PopUpButtonsType.YesNo,
 				ImgArray = st,
-				PopUpType = PopUpType.SendPicture,
+				PopUpType = PopUpType.ImagePreview,
 				YesTask = new System.Threading.Tasks.Task(() =>
 				{
 					if (Pages.Chat.ChatOptimicedPage.ChatHandler != null)
-						Pages.Chat.ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.SendPictureMessage, newMsg));
+						Pages.Chat.ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.PictureSended, newMsg));
 				})
 			};
 

@@ -1,8 +1,6 @@
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Models;
-using MobileApi.Comun.Navigation;
-using MobileApi.Comun.ViewModels;
 using MobileApi.SqLite.Repository;
 using System;
 using System.ComponentModel;

@@ -1,7 +1,6 @@
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Models;
-using MobileApi.SqLite.Entities;
 using MobileApi.SqLite.Repository;
 using System;
 using System.ComponentModel;

@@ -56,10 +56,10 @@ namespace ValvoLor.Helpers
                 {
                     LocalResources[] resources =
                     {
-                    LocalResources.Truck_1,LocalResources.Truck_2,LocalResources.Truck_3,LocalResources.Truck_4,
-                    LocalResources.Truck_5,LocalResources.Truck_6,LocalResources.Truck_7,LocalResources.Truck_8,
-                    LocalResources.Truck_9,LocalResources.Truck_10,LocalResources.Truck_11,LocalResources.Truck_12,
-                    LocalResources.Truck_13,LocalResources.Truck_14,LocalResources.Truck_15,LocalResources.Truck_16
+                    LocalResources.loading_one,LocalResources.loading_two,LocalResources.loading_three,LocalResources.loading_four,
+                    LocalResources.loading_five,LocalResources.loading_six,LocalResources.loading_seven,LocalResources.loading_eight,
+                    LocalResources.loading_nine,LocalResources.loading_ten,LocalResources.loading_eleven,LocalResources.loading_twelve,
+                    LocalResources.loading_thirteen,LocalResources.loading_fourteen,LocalResources.loading_fifteen,LocalResources.loading_sixteen
                     };
 
                     Array.Reverse(resources);

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 using MobileApi.Traducciones;
 using MobileApi.WS.Enums;
 using ValvoLor.Services;
-using ValvoLor.Styles;
 using MobileApi;
 using MobileApi.Comun.Enums;
 using MobileApi.WS.Models.DeviceConfiguration;
@@ -41,9 +40,9 @@ namespace ValvoLor.Helpers
         {
             get =>
                 MainHeight == MainWidth ?
-                ScreenOrientation.Square :
+                ScreenOrientation.NotAllocated :
                 MainWidth > MainHeight ?
-                ScreenOrientation.Horitontal : ScreenOrientation.Vertical;
+                ScreenOrientation.Horizontal : ScreenOrientation.Vertical;
         }
 
         public CustomLogedPage(NorleliaView root)
@@ -52,7 +51,7 @@ namespace ValvoLor.Helpers
             DbPath = new DBPathService().GetDBPath();
             PageLocker = new object();
 
-            _orientation = ScreenOrientation.Square;
+            _orientation = ScreenOrientation.NotAllocated;
             _deviceType = new SharedActionsService().GetFullDeviceType();
 
             InitializeComponent();
@@ -69,9 +68,9 @@ namespace ValvoLor.Helpers
 
         protected override void OnSizeAllocated(double width, double height)
         {
-            var newOrientation = (width > height) ? ScreenOrientation.Horitontal : ScreenOrientation.Vertical;
+            var newOrientation = (width > height) ? ScreenOrientation.Horizontal : ScreenOrientation.Vertical;
 
-            if (newOrientation != _orientation && _deviceType.DeviceType == DeviceType.Phone)
+            if (newOrientation != _orientation && _deviceType.DeviceType == DeviceType.Ios)
             {
                 _orientation = newOrientation;
 
@@ -87,7 +86,7 @@ namespace ValvoLor.Helpers
                     this.menuToSetMargin.Margin = new Thickness(10, 0, 10, 0);
                     this.menuToSetPadding.Padding = new Thickness(0, 0, 0, bottomMenuPadding);
                 }
-                else if (_orientation == (ScreenOrientation.Horitontal))
+                else if (_orientation == (ScreenOrientation.Horizontal))
                 {
                     int blackPadding = _deviceType.IsTablet ? 20 : 5;
                     int sidePadding = _deviceType.HasNotch ? 40 : 0;
@@ -111,7 +110,7 @@ namespace ValvoLor.Helpers
             {
                 this._detailsOpened = false;
 
-                if (_deviceType.DeviceType == DeviceType.Phone)
+                if (_deviceType.DeviceType == DeviceType.Ios)
                 {
                     grdOnlyIphone.IsVisible = true;
                 }
@@ -120,8 +119,8 @@ namespace ValvoLor.Helpers
                     grdOnlyIphone.IsVisible = false;
                 }
 
-                var back = FFImageLoading.Svg.Forms.SvgImageSource.FromResource(string.Format("ValvoLor.Resources.{0}.svg", LocalResources.ic_backvert_grey.ToString()));
-                var home = FFImageLoading.Svg.Forms.SvgImageSource.FromResource(string.Format("ValvoLor.Resources.{0}.svg", LocalResources.ic_homevert_grey.ToString()));
+                var back = FFImageLoading.Svg.Forms.SvgImageSource.FromResource(string.Format("ValvoLor.Resources.{0}.svg", LocalResources.dir_left.ToString()));
+                var home = FFImageLoading.Svg.Forms.SvgImageSource.FromResource(string.Format("ValvoLor.Resources.{0}.svg", LocalResources.home.ToString()));
 
                 this.imgDirLeft.Source = back;
                 this.imgHome.Source = home;
@@ -163,8 +162,8 @@ namespace ValvoLor.Helpers
 
                 var config = new LogedAccountRepository(DbPath).GetLoggedAccount();
 
-                var typeDrivingImage = config.AsignedDriver.Slot == DrivingType.Driver ? LocalResources.ic_driver :
-                    config.AsignedDriver.Slot == DrivingType.CoDriver ? LocalResources.ic_codriver : LocalResources.unknown_driver;
+                var typeDrivingImage = config.AsignedDriver.Slot == DrivingType.Driver ? LocalResources.first_driver :
+                    config.AsignedDriver.Slot == DrivingType.CoDriver ? LocalResources.second_driver : LocalResources.no_one;
 
                 this.imgDrivingType.ImageResource = typeDrivingImage;
 
@@ -330,7 +329,7 @@ namespace ValvoLor.Helpers
                     this.lyCustomOnclick.IsVisible = !this._detailsOpened;
                     this._detailsOpened = !this._detailsOpened;
 
-                    this.imgDown.ImageResource = this._detailsOpened ? LocalResources.ic_upvert : LocalResources.chevron_down;
+                    this.imgDown.ImageResource = this._detailsOpened ? LocalResources.up : LocalResources.down;
                 }
             }
             catch (Exception ex)

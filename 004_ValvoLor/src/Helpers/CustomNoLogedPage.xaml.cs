@@ -28,10 +28,10 @@ namespace ValvoLor.Helpers
         {
             DbPath = new DBPathService().GetDBPath();
             PageLocker = new object();
-            _orientation = ScreenOrientation.Undefined;
+            _orientation = ScreenOrientation.NotAllocated;
             _deviceType = new SharedActionsService().GetFullDeviceType();
             InitializeComponent();
-            grdOnlyIphone.IsVisible = _deviceType.DeviceType == DeviceType.Phone;
+            grdOnlyIphone.IsVisible = _deviceType.DeviceType == DeviceType.Ios;
             NavigationStack = new List<NorleliaView>();
             NavigationStack.Add(root);
             CustomOnAppearing();
@@ -58,7 +58,7 @@ namespace ValvoLor.Helpers
                 }
                 else
                 {
-                    return ScreenOrientation.Undefined;
+                    return ScreenOrientation.NotAllocated;
                 }
             }
         }
@@ -67,7 +67,7 @@ namespace ValvoLor.Helpers
         protected override void OnSizeAllocated(double width, double height)
         {
             ScreenOrientation NewOrientation = width > height ? ScreenOrientation.Horizontal : ScreenOrientation.Vertical;
-            if (NewOrientation != _orientation && _deviceType.DeviceType == DeviceType.Phone)
+            if (NewOrientation != _orientation && _deviceType.DeviceType == DeviceType.Ios)
             {
                 _orientation = NewOrientation;
                 if (_orientation == ScreenOrientation.Vertical)
@@ -184,14 +184,14 @@ namespace ValvoLor.Helpers
                     Type pageType = lastPage.GetType();
                     if (pageType == typeof(SelectDriverPage))
                     {
-                        if (new FenveToRepository(DbPath).HasPendingTask(FenveToType.DownloadListDrivers))
+                        if (new FenveToRepository(DbPath).HasPendingTask(FenveToType.ChangeDriver))
                         {
                             result = false;
                         }
                     }
                     else if (pageType == typeof(SelectVehiclePage))
                     {
-                        if (new FenveToRepository(DbPath).HasPendingTask(FenveToType.DownloadListVehicles))
+                        if (new FenveToRepository(DbPath).HasPendingTask(FenveToType.ChangeVehicleAndDriver))
                         {
                             result = false;
                         }
@@ -257,7 +257,7 @@ namespace ValvoLor.Helpers
                     }
                     else if (new LogedAccountRepository(DbPath).DeviceIsLoged())
                     {
-                        CustomNavigation.SetMainLogedPage(null);
+                        CustomNavigation.SetMainLogedPage();
 
                     }
                     //if user is not loged(is loading initial data) and dont have anything on the stack gets the lastone page and ask it if is the select vehicle 

@@ -18,7 +18,7 @@ namespace ValvoLor.Helpers
         public CustomPostedDriverHeader()
         {
             DbPath = new DBPathService().GetDBPath();
-            _Orientation = ScreenOrientation.Undefined;
+            _Orientation = ScreenOrientation.NotAllocated;
             InitializeComponent();
         }
         protected override void OnSizeAllocated(double width, double height)

@@ -78,11 +78,11 @@ namespace ValvoLor.Helpers
         }
 
         public static readonly BindableProperty PickerTypeProperty =
-            BindableProperty.Create("PickerType", typeof(Enums.CustomSharedPickerType), typeof(CustomSharedPicker), Enums.CustomSharedPickerType.TYPE_POPUP, BindingMode.TwoWay);
+            BindableProperty.Create("PickerType", typeof(MobileApi.Comun.Enums.CustomSharedPickerType), typeof(CustomSharedPicker), MobileApi.Comun.Enums.CustomSharedPickerType.BasicPicker, BindingMode.TwoWay);
 
-        public Enums.CustomSharedPickerType PickerType
+        public MobileApi.Comun.Enums.CustomSharedPickerType PickerType
         {
-            get => (Enums.CustomSharedPickerType)GetValue(PickerTypeProperty);
+            get => (MobileApi.Comun.Enums.CustomSharedPickerType)GetValue(PickerTypeProperty);
             set => SetValue(PickerTypeProperty, value);
         }
 
@@ -154,7 +154,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, MobileApi.Comun.LogType.ERROR, "Error in ItemsChanged", ex);
+                new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, MobileApi.Comun.LogType.Error, "Error in ItemsChanged", ex);
             }
         }
 
@@ -180,7 +180,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, MobileApi.Comun.LogType.ERROR, "Error in ItemsChanged", ex);
+                new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, MobileApi.Comun.LogType.Error, "Error in ItemsChanged", ex);
             }
         }
 
@@ -200,7 +200,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, MobileApi.Comun.LogType.ERROR, "Error in ItemsChanged", ex);
+                new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, MobileApi.Comun.LogType.Error, "Error in ItemsChanged", ex);
             }
         }
 
@@ -216,7 +216,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, MobileApi.Comun.LogType.ERROR, "Error in NotifyIndexChanged", ex);
+                new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, MobileApi.Comun.LogType.Error, "Error in NotifyIndexChanged", ex);
             }
         }
 
@@ -226,9 +226,9 @@ namespace ValvoLor.Helpers
         {
             try
             {
-                // TYPE_POPUP opens the plain list; every other PickerType value opens the
+                // BasicPicker opens the plain list; every other PickerType value opens the
                 // searchable one.
-                if (this.PickerType == Enums.CustomSharedPickerType.TYPE_POPUP)
+                if (this.PickerType == MobileApi.Comun.Enums.CustomSharedPickerType.BasicPicker)
                 {
                     CustomNavigation.ShowPopUp(new CustomSharedPickerPopUp(this));
                 }
@@ -239,7 +239,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, MobileApi.Comun.LogType.ERROR, "Error in frmCustomSharedPicker_Tapped", ex);
+                new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, MobileApi.Comun.LogType.Error, "Error in frmCustomSharedPicker_Tapped", ex);
             }
         }
     }

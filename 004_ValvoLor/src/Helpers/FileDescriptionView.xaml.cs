@@ -38,7 +38,7 @@ namespace ValvoLor.Helpers
 				{
 					if (!CommonRepository.IsTablet()) ChangeSize(true);
 				}
-				else if (_Orientation == ScreenOrientation.Up)
+				else if (_Orientation == ScreenOrientation.Horizontal)
 				{
 					if (!CommonRepository.IsTablet()) ChangeSize(false);
 				}

@@ -24,7 +24,7 @@ namespace ValvoLor.Helpers
 			BindableProperty.Create(propertyName: "ImageResource",
 				returnType: typeof(LocalResources),
 				declaringType: typeof(FlagSvgView),
-				defaultValue: LocalResources.btn_logout,
+				defaultValue: LocalResources.cerrar_sesion,
 				defaultBindingMode: BindingMode.OneWay, propertyChanged: ImageSourceChanged);
 
 

@@ -20,7 +20,7 @@ namespace ValvoLor.Helpers
     {
         const LogContext _context = LogContext.App;
         public static readonly BindableProperty ImageResourceProperty =
-                    BindableProperty.Create(nameof(ImageResource), typeof(LocalResources), typeof(ImageSvgView), defaultValue: LocalResources.INDEF, defaultBindingMode: BindingMode.OneWay, propertyChanged: ImageSourceChanged);
+                    BindableProperty.Create(nameof(ImageResource), typeof(LocalResources), typeof(ImageSvgView), defaultValue: LocalResources.nothing, defaultBindingMode: BindingMode.OneWay, propertyChanged: ImageSourceChanged);
         public LocalResources ImageResource
         {
             get => (LocalResources)GetValue(ImageResourceProperty);
@@ -44,7 +44,7 @@ namespace ValvoLor.Helpers
             {
                 // A new repository is created for each failure, using the path that DbPath
                 // resolves at that moment.
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in ImageSourceChanged", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in ImageSourceChanged", ex);
             }
         }
         private static string DbPath => new DBPathService().GetDBPath();

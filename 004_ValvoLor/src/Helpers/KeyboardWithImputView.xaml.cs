@@ -95,7 +95,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.INFO, $"Error in {nameof(FrontPropertyChanged)}", ex.Message);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"Error in {nameof(FrontPropertyChanged)}", ex.Message);
             }
         }
 
@@ -107,7 +107,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.INFO, $"Error in {nameof(BackgroundPropertyChanged)}", ex.Message);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"Error in {nameof(BackgroundPropertyChanged)}", ex.Message);
             }
         }
 
@@ -122,7 +122,7 @@ namespace ValvoLor.Helpers
                     if (!CommonRepository.IsTablet())
                     {
 
-                        if (_ScreenOrientation == ScreenOrientation.Landscape && _KeyboardOpened)
+                        if (_ScreenOrientation == ScreenOrientation.Horizontal && _KeyboardOpened)
                         {
                             if (!HasToHideInVertical)
                             {
@@ -137,7 +137,7 @@ namespace ValvoLor.Helpers
                         }
                         else
                         {
-                            if (_ScreenOrientation == ScreenOrientation.Portrait && !HasToHideInVertical)
+                            if (_ScreenOrientation == ScreenOrientation.Vertical && !HasToHideInVertical)
                             {
                                 backView.IsVisible = true;
                                 frontView.Padding = new Thickness(0);
@@ -154,7 +154,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.INFO, $"Error in {nameof(OnSizeAllocated)}", ex.Message);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"Error in {nameof(OnSizeAllocated)}", ex.Message);
 
             }
 
@@ -164,7 +164,7 @@ namespace ValvoLor.Helpers
         private int DierectionPadding
         {
             get { 
-                return _ScreenOrientation == ScreenOrientation.Portrait ? 30 : 20;
+                return _ScreenOrientation == ScreenOrientation.Vertical ? 30 : 20;
             }
         }
 
@@ -174,7 +174,7 @@ namespace ValvoLor.Helpers
             {
                 _KeyboardOpened = !visivility;
 
-                if (_ScreenOrientation != ScreenOrientation.Portrait || HasToHideInVertical)
+                if (_ScreenOrientation != ScreenOrientation.Vertical || HasToHideInVertical)
                 {
                     ValvoLor.CustomNavigation.SetBottomMenuVisibility(visivility);
                     backView.IsVisible = visivility;
@@ -184,7 +184,7 @@ namespace ValvoLor.Helpers
                 
                 if (!CommonRepository.IsTablet())
                 {
-                    if (_ScreenOrientation == ScreenOrientation.Landscape && _KeyboardOpened)
+                    if (_ScreenOrientation == ScreenOrientation.Horizontal && _KeyboardOpened)
                     {
                         if (AutomaticTopVisivility)
                         {
@@ -199,7 +199,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.INFO, $"Error in {nameof(BackVisivilityChange)}", ex.Message);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"Error in {nameof(BackVisivilityChange)}", ex.Message);
             }
         }
 
@@ -215,7 +215,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.INFO, $"Error in {nameof(ManualHideKeyboard)}", ex.Message);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"Error in {nameof(ManualHideKeyboard)}", ex.Message);
             }
         }
 

@@ -38,7 +38,7 @@ namespace ValvoLor.Helpers
                     frameToEnable.Background= MobileApi.Comun.Models.ColorUtils.DisabledBackground();
                     gridConfirm.GestureRecognizers.Clear();
                 }
-                else if (binding.ReadAndAcceptedVisible == MobileApi.Comun.Enums.FileReadedStatus.NoRead)
+                else if (binding.ReadAndAcceptedVisible == MobileApi.Comun.Enums.FileReadedStatus.ImposibleRead)
                 {
                     frameToEnable.IsVisible = false;
                     gridConfirm.IsVisible = false;
@@ -46,12 +46,12 @@ namespace ValvoLor.Helpers
                 }
                 else
                 {
-                    new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.ERROR, "No es readed and confirmed");
+                    new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.Error, "No es readed and confirmed");
                 }
             }
             else
             {
-                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.ERROR, "Binding es null");
+                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.Error, "Binding es null");
             }
         }
 
@@ -67,7 +67,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.EXCEPTION, "Error in GetBinding", ex);
+                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.Exception, "Error in GetBinding", ex);
                 binding = null;
             }
 
@@ -85,7 +85,7 @@ namespace ValvoLor.Helpers
             }
             catch (System.Exception ex)
             {
-                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.EXCEPTION, "Error in ChangeCarrouselViewIndex", ex);
+                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.Exception, "Error in ChangeCarrouselViewIndex", ex);
             }
         }
        
@@ -103,7 +103,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.EXCEPTION, "Error in VisibilityChanged", ex);
+                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.Exception, "Error in VisibilityChanged", ex);
             }
         }
 
@@ -147,7 +147,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.EXCEPTION, "Error in pdfListView_CurrentItemChanged", ex);
+                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.Exception, "Error in pdfListView_CurrentItemChanged", ex);
             }
 
         }
@@ -176,7 +176,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.EXCEPTION, "Error in btnSave_Tapped", ex);
+                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.Exception, "Error in btnSave_Tapped", ex);
             }
         }
 
@@ -188,14 +188,14 @@ namespace ValvoLor.Helpers
                 PdfEmbedViewBinding binding = GetBinding();
                 if (binding != null)
                 {
-                    new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.INFO, "Binding is not null"+binding.DriverDocummentId.ToString());
+                    new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.Info, "Binding is not null"+binding.DriverDocummentId.ToString());
                     CommonUtils.ComonUtilsHandler += CommonUtilesBoolResult;
                     new CommonUtils().ConfirmAndReadDocument(binding.DriverDocummentId,true,binding.IsClandestine);
                 }
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.EXCEPTION, "Error in btnSave_Tapped", ex);
+                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.Exception, "Error in btnSave_Tapped", ex);
             }
         }
 
@@ -204,7 +204,7 @@ namespace ValvoLor.Helpers
             try
             {
                 CommonUtils.ComonUtilsHandler -= CommonUtilesBoolResult;
-                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.INFO, "Result llega ahora que funcione");
+                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.Info, "Result llega ahora que funcione");
                 if ((bool)e)
                 {
                     CustomNavigation.PopPage();
@@ -214,7 +214,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.EXCEPTION, "Error in CommonUtilesBoolResult", ex);
+                new LogRepository(DbPath).SaveLog( LogContext.View,  MobileApi.Comun.LogType.Exception, "Error in CommonUtilesBoolResult", ex);
             }
         }
     }

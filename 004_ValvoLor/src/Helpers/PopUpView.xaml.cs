@@ -61,9 +61,9 @@ namespace ValvoLor.Helpers
         {
             inScreen = false;
 
-            if (_binding != null && _binding.PopUpType == PopUpType.CountryChangedInfoInCoutryUser)
+            if (_binding != null && _binding.PopUpType == PopUpType.CountryChanged)
             {
-                new FenveToRepository(DbPath).DeleteTask(FenveToType.CountryChanged);
+                new FenveToRepository(DbPath).DeleteTask(FenveToType.CountryChangeNotification);
                 new NotificationService().DeleteNotification(NotificationIds.CountryChangedNotification);
             }
             base.OnDisappearing();

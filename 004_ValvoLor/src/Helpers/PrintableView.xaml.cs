@@ -46,7 +46,7 @@ namespace ValvoLor.Helpers
             catch (Exception exc)
             {
                 bytesList = new List<byte[]>();
-                new LogRepository(new Services.DBPathService().GetDBPath()).SaveLog(_context, LogType.ERROR, "Error in GetImageResource", exc);
+                new LogRepository(new Services.DBPathService().GetDBPath()).SaveLog(_context, LogType.Error, "Error in GetImageResource", exc);
             }
 
             return bytesList;
@@ -131,7 +131,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception excp)
             {
-                new LogRepository(new Services.DBPathService().GetDBPath()).SaveLog(_context, LogType.ERROR, "Error in GetMainGridViews", excp);
+                new LogRepository(new Services.DBPathService().GetDBPath()).SaveLog(_context, LogType.Error, "Error in GetMainGridViews", excp);
             }
 
             return gridsList;
@@ -212,7 +212,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception excp)
             {
-                new LogRepository(new Services.DBPathService().GetDBPath()).SaveLog(_context, LogType.ERROR, "Error in GetMainGridViews", excp);
+                new LogRepository(new Services.DBPathService().GetDBPath()).SaveLog(_context, LogType.Error, "Error in GetMainGridViews", excp);
             }
 
             return gridsList;

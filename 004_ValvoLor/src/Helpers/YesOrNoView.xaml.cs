@@ -88,11 +88,11 @@ namespace ValvoLor.Helpers {
         }
 
         public MobileApi.Comun.Enums.CheckResult GetCheckedValue() {
-            MobileApi.Comun.Enums.CheckResult _value = MobileApi.Comun.Enums.CheckResult.None;
+            MobileApi.Comun.Enums.CheckResult _value = MobileApi.Comun.Enums.CheckResult.NoOne;
 
             try {
                 if ((chkYes.IsChecked && chkNo.IsChecked) || (!chkYes.IsChecked && !chkNo.IsChecked)) {
-                    _value = MobileApi.Comun.Enums.CheckResult.None;
+                    _value = MobileApi.Comun.Enums.CheckResult.NoOne;
                 }
                 else if (chkYes.IsChecked) {
                     _value = MobileApi.Comun.Enums.CheckResult.Yes;

@@ -62,7 +62,7 @@ namespace ValvoLor.Helpers
             }
             catch (Exception exc)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in UpdateGestures", exc);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in UpdateGestures", exc);
             }
         }
 

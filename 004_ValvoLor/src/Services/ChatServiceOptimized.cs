@@ -10,7 +10,6 @@ using System;
 using System.Globalization;
 using System.Text;
 using System.Threading;
-using ValvoLor.Views.Chat;
 using Xamarin.Forms;
 
 namespace ValvoLor.Services

@@ -10,5 +10,9 @@ namespace ValvoLor.Services
         AppRestartedChanel = 2006,
         CountryChangedChannel = 2007,
         FakeLocationChannel = 2008,
+        // channels the Android project (005) tests for
+        webAppService,
+        RouteDescription,
+        BreakStart,
     }
 }

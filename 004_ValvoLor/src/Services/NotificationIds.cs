@@ -16,5 +16,12 @@ namespace ValvoLor.Services
         FakeDateLocationsDetectedNotification = 1023,
         AppNoLocationPermisionLocationsDetectedNotification = 1024,
         OnlyInUseLocationsDetectedNotification = 1025,
+        // notifications of the Android project (005)
+        SendLocations,
+        LocationState,
+        StartState,
+        FTPState,
+        AuthState,
+        BelteRiaState,
     }
 }

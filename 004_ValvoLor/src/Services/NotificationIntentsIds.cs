@@ -12,5 +12,8 @@ namespace ValvoLor.Services
         AppRestartIntent = 3008,
         CountryChangedIntent = 3009,
         FakeLocationIntent = 3010,
+        // extras of the tracking service's notification intent (005)
+        ViewID,
+        NotificationAction,
     }
 }

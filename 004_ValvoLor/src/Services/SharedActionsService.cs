@@ -43,7 +43,7 @@ namespace ValvoLor.Services
             return DependencyService.Get<ISharedActionsService>().SaveFile(documentsType, Filename, file);
         }
 
-        public bool OpenFile(string path, byte[] file, OfflineDocumentsType documentsType, int driverDocumentId = -1, FileReadedStatus isReaded = FileReadedStatus.Unread, bool openWithAdobe = false, bool isClandestine = false)
+        public bool OpenFile(string path, byte[] file, OfflineDocumentsType documentsType, int driverDocumentId = -1, FileReadedStatus isReaded = FileReadedStatus.NotReaded, bool openWithAdobe = false, bool isClandestine = false)
         {
             bool result = false;
             try
@@ -53,7 +53,7 @@ namespace ValvoLor.Services
                 if (
                         // Windows
                         sharedActionService.GetDeviceType() == DeviceType.Windows ||
-                        !sharedActionService.IsAtLeastThisAndroidVersion(AndroidVersions.LOLLIPOP_21) ||
+                        !sharedActionService.IsAtLeastThisAndroidVersion(AndroidVersions.Lollipop) ||
                         openWithAdobe
                     )
                 {

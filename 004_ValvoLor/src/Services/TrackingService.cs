@@ -9,7 +9,6 @@ using MobileApi.WS.Enums;
 using MobileApi.WS.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using XamarinTableros.Helpers;
 
 namespace ValvoLor.Services
 {
@@ -77,7 +76,7 @@ namespace ValvoLor.Services
                 Precision = 0,
                 Velocidad = 0,
                 Distancia = 0,
-                Provider = OrigenLocation.GpsFake,
+                Provider = OrigenLocation.Fake2,
                 Hora = DateTime.UtcNow,
                 PrecisonVelocidad = null,
                 VelocidadLastLocation = 0
@@ -94,7 +93,7 @@ namespace ValvoLor.Services
                 Precision = 0,
                 Velocidad = 0,
                 Distancia = 0,
-                Provider = OrigenLocation.GsmFake,
+                Provider = OrigenLocation.Fake1,
                 Hora = DateTime.UtcNow,
                 PrecisonVelocidad = null,
                 VelocidadLastLocation = 0
@@ -111,7 +110,7 @@ namespace ValvoLor.Services
                 Precision = 0,
                 Velocidad = 0,
                 Distancia = 0,
-                Provider = OrigenLocation.FusedFake,
+                Provider = OrigenLocation.Mock,
                 Hora = DateTime.UtcNow,
                 PrecisonVelocidad = null,
                 VelocidadLastLocation = 0
@@ -128,7 +127,7 @@ namespace ValvoLor.Services
                 Precision = location == null ? 0 : location.Precision,
                 Velocidad = location == null ? 0 : location.Velocidad,
                 Distancia = location == null ? 0 : location.Distancia,
-                Provider = OrigenLocation.OpenRestart,
+                Provider = OrigenLocation.RestartLocation,
                 Hora = DateTime.UtcNow,
                 PrecisonVelocidad = location == null ? null : location.PrecisonVelocidad,
                 VelocidadLastLocation = location == null ? 0 : location.VelocidadLastLocation
@@ -163,7 +162,7 @@ namespace ValvoLor.Services
                 Precision = 0,
                 Velocidad = 0,
                 Distancia = 0,
-                Provider = OrigenLocation.TimeChanged,
+                Provider = OrigenLocation.CheckDateManipulation,
                 Hora = DateTime.UtcNow,
                 PrecisonVelocidad = null,
                 VelocidadLastLocation = 0
@@ -180,7 +179,7 @@ namespace ValvoLor.Services
                 Precision = 0,
                 Velocidad = 0,
                 Distancia = 0,
-                Provider = OrigenLocation.NotAllowedAll,
+                Provider = OrigenLocation.OnlyInUse,
                 Hora = DateTime.UtcNow,
                 PrecisonVelocidad = null,
                 VelocidadLastLocation = 0

@@ -2,7 +2,6 @@ using MobileApi;
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
-using MobileApi.Services;
 using MobileApi.SqLite.Repository;
 using MobileApi.SqLite.Tables;
 using MobileApi.Traducciones;
@@ -38,10 +37,10 @@ namespace ValvoLor.Utils
                 CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding
                 {
                     AutoClose = false,
-                    ButtonsType = PopUpButtonsType.OkButton,
+                    ButtonsType = PopUpButtonsType.NoOrAcept,
                     Description = withOtherUser ? Translations.another_user_desc : Translations.another_client_desc,
                     Tittle = Translations.seguro_cerrar_sesion,
-                    PopUpType = PopUpType.LogOut,
+                    PopUpType = PopUpType.Warn,
                     YesTask = new Task(async () => {
                         var loged = new LogedAccountRepository(DbPath).GetLoggedAccount();
                         var isTeamDriver = new LogedAccountRepository(DbPath).IsDriverInTeam();
@@ -64,7 +63,7 @@ namespace ValvoLor.Utils
 
                             if (apiRes != null && !string.IsNullOrEmpty(apiRes.ErrorMessage))
                             {
-                                new LogRepository(DbPath).SaveLog(LogContext.Android_CommonUtils, LogType.ERROR, "Imposible to LogOut", apiRes.ErrorMessage);
+                                new LogRepository(DbPath).SaveLog(LogContext.Android_CommonUtils, LogType.Error, "Imposible to LogOut", apiRes.ErrorMessage);
                             }
                         }
 
@@ -74,7 +73,7 @@ namespace ValvoLor.Utils
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.EXCEPTION, "Error in LogOutWithModal", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in LogOutWithModal", ex);
             }
         }
 
@@ -91,17 +90,17 @@ namespace ValvoLor.Utils
                 CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding
                 {
                     AutoClose = true,
-                    ButtonsType = PopUpButtonsType.Auto,
+                    ButtonsType = PopUpButtonsType.Nothing,
                     Description = string.Format(Translations.avisa_al_conductor, teamDriver.Name),
                     Tittle = string.Empty,
-                    PopUpType = PopUpType.SelectWithLoader,
-                    DriverSlot = DrivingType.SecondDriver,
+                    PopUpType = PopUpType.DriverSlot,
+                    DriverSlot = DrivingType.CoDriver,
                     AutoCloseSeconds = 7
                 }));
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.EXCEPTION, "Error in DriverSlotPopUpBeforeLogin", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in DriverSlotPopUpBeforeLogin", ex);
             }
         }
 
@@ -112,10 +111,10 @@ namespace ValvoLor.Utils
                 CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding
                 {
                     AutoClose = false,
-                    ButtonsType = PopUpButtonsType.OkButton,
+                    ButtonsType = PopUpButtonsType.NoOrAcept,
                     Description = $"{Translations.localizacion_segundo_desc}\r\n{Translations.background_location_use}",
                     Tittle = Translations.localizacion_segundo,
-                    PopUpType = PopUpType.Worning,
+                    PopUpType = PopUpType.Warn,
                     YesTask = new Task( () => {
                         new SharedActionsService().OnlyAskPermissions();
                         return;
@@ -128,7 +127,7 @@ namespace ValvoLor.Utils
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.EXCEPTION, "Error in ShowPermissionsPopUp", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in ShowPermissionsPopUp", ex);
             }
         }
 
@@ -139,7 +138,7 @@ namespace ValvoLor.Utils
                 CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding
                 {
                     AutoClose = false,
-                    ButtonsType = PopUpButtonsType.OkButton,
+                    ButtonsType = PopUpButtonsType.NoOrAcept,
                     Description = Translations.permiso_reinicio_desc,
                     Tittle = Translations.permiso_reinicio,
                     PopUpType = PopUpType.RestartPermissions,
@@ -152,7 +151,7 @@ namespace ValvoLor.Utils
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.EXCEPTION, "Error in ShowPermissionsPopUp", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in ShowPermissionsPopUp", ex);
             }
         }
 
@@ -174,19 +173,19 @@ namespace ValvoLor.Utils
                         {
                             if (new DeviceRepository(DbPath).ChangeDeviceId(apiRes.DeviceId))
                             {
-                                new LogRepository(DbPath).SaveLog(_context, LogType.INFO, $"Device Id was on bug and now has new value {apiRes.DeviceId}", null);
+                                new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"Device Id was on bug and now has new value {apiRes.DeviceId}");
                             }
                         });
                     }
                     else
                     {
-                        new LogRepository(DbPath).SaveLog(_context, LogType.INFO, $"Device Id was on bug and returned from WS with -1", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"Device Id was on bug and returned from WS with -1");
                     }
                 }
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.EXCEPTION, "Error in ChangeDeviceId", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in ChangeDeviceId", ex);
             }
         }
 
@@ -202,7 +201,7 @@ namespace ValvoLor.Utils
                 DocumentFileModel docFile = new DocumentFileModel()
                 {
                     FileName = "log",
-                    Type = DevicePictureTypeEnum.Other,
+                    Type = DevicePictureTypeEnum.Others,
                     Latitude = 0,
                     Longitude = 0,
                     AppVersion = CommonRepository.GetAppVersion(),
@@ -221,7 +220,7 @@ namespace ValvoLor.Utils
             catch (Exception ex)
             {
                 succes = false;
-                new LogRepository(DbPath).SaveLog(_context, LogType.EXCEPTION, "Error in SendLog", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in SendLog", ex);
             }
 
             return succes;
@@ -242,7 +241,7 @@ namespace ValvoLor.Utils
                             ButtonsType = PopUpButtonsType.Ok,
                             Description = notes,
                             Tittle = Translations.CountryChange,
-                            PopUpType = PopUpType.Msg
+                            PopUpType = PopUpType.Infor
                         }));
 
                     }
@@ -250,7 +249,7 @@ namespace ValvoLor.Utils
             }
             catch(Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.EXCEPTION, "Error in CheckCountryChangeNotificationsAndShow", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in CheckCountryChangeNotificationsAndShow", ex);
             }
         }
 
@@ -261,10 +260,10 @@ namespace ValvoLor.Utils
                 CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding
                 {
                     AutoClose = false,
-                    ButtonsType = PopUpButtonsType.YesDeny,
+                    ButtonsType = PopUpButtonsType.YesNo,
                     Description = "",
                     Tittle = "",
-                    PopUpType = PopUpType.LogOut,
+                    PopUpType = PopUpType.Warn,
                     YesTask = new Task(async () => {
                         var commonRepo = new CommonRepository(DbPath);
 
@@ -295,7 +294,7 @@ namespace ValvoLor.Utils
                                 }
                                 else
                                 {
-                                    CustomNavigation.HomeAndNavigate(new DriverOrVehicleDocumentsPage(DocumentsPageType.Filtered));
+                                    CustomNavigation.HomeAndNavigate(new DriverOrVehicleDocumentsPage(DocumentsPageType.Driver));
                                 }
                             }
                         }
@@ -309,7 +308,7 @@ namespace ValvoLor.Utils
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.EXCEPTION, "Error in LogOutWithModal", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in LogOutWithModal", ex);
             }
         }
 
@@ -320,19 +319,19 @@ namespace ValvoLor.Utils
                 CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding
                 {
                     AutoClose = false,
-                    ButtonsType = PopUpButtonsType.OkButton,
+                    ButtonsType = PopUpButtonsType.NoOrAcept,
                     Description = Translations.another_client_desc,
                     Tittle = Translations.seguro_cerrar_sesion,
-                    PopUpType = PopUpType.LogOut,
+                    PopUpType = PopUpType.Warn,
                     YesTask = new Task(async () => {
 
                         CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding
                         {
                             AutoClose = false,
-                            ButtonsType = PopUpButtonsType.OkButton,
+                            ButtonsType = PopUpButtonsType.NoOrAcept,
                             Description = Translations.company_change_desc,
                             Tittle = string.Empty,
-                            PopUpType = PopUpType.LogOut,
+                            PopUpType = PopUpType.Warn,
                             YesTask = new Task(async () => {
                                 var loged = new LogedAccountRepository(DbPath).GetLoggedAccount();
                                 var isTeamDriver = new LogedAccountRepository(DbPath).IsDriverInTeam();
@@ -383,7 +382,7 @@ namespace ValvoLor.Utils
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.EXCEPTION, "Error in LogOutWithModal", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in LogOutWithModal", ex);
             }
         }
 

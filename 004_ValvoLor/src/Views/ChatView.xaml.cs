@@ -6,15 +6,12 @@ using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
 using MobileApi.Comun.Models;
-using MobileApi.Comun.StatusCodes;
-using MobileApi.Comun.StatusCodes.Models;
 using MobileApi.SqLite.Repository;
 using MobileApi.SqLite.Tables;
 using MobileApi.Traducciones;
 using MobileApi.WS;
 using MobileApi.WS.Models.Chat;
 using MobileApi.WS.Models.Chat.HubModels;
-using MobileApi.WS.Models.Rutes;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using ValvoLor.Pages.Chat;
@@ -24,7 +21,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using Color = Xamarin.Forms.Color;
 using DeviceType = MobileApi.Comun.Enums.DeviceType;
-using MobileApi.WS.Models.Chat.Admin;
 
 namespace ValvoLor.Views
 {
@@ -161,7 +157,7 @@ namespace ValvoLor.Views
 
                 if (result != null && result.Success)
                 {
-                    ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.UpdateLastPictureId, result.LastPictureId));
+                    ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.LastPictureIdRecived, result.LastPictureId));
 
                     AllMessagesReaded(result.Messages);
 
@@ -198,7 +194,7 @@ namespace ValvoLor.Views
 
                 if (result != null && result.Success)
                 {
-                    ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.UpdateLastPictureId, result.LastPictureId));
+                    ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.LastPictureIdRecived, result.LastPictureId));
 
                     _binding.HasMoreMessagesToLoad = result.ThereAreMoreMsgsToLoad;
                     _binding.AddMoreMessages(result.Messages);
@@ -251,7 +247,7 @@ namespace ValvoLor.Views
                     var invalidMsg = _binding.MessagesList.FirstOrDefault(x => x.IdValid == false);
                     if (invalidMsg != null)
                     {
-                        var myMsg = messages.Where(x => x.Source == MessageSource.FromMobile).ToList();
+                        var myMsg = messages.Where(x => x.Source == MessageSource.MobileDevice).ToList();
 
                         var index = _binding.MessagesList.IndexOf(invalidMsg);
                         if (index != 0)
@@ -295,7 +291,7 @@ namespace ValvoLor.Views
 
                         if (result != null && result.Success)
                         {
-                            ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.UpdateLastPictureId, result.LastPictureId));
+                            ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.LastPictureIdRecived, result.LastPictureId));
 
                             ChangeMyMesages(result.Messages.Distinct().ToList());
                         }
@@ -365,7 +361,7 @@ namespace ValvoLor.Views
             {
                 var loged = new LogedAccountRepository(DbPath).GetLoggedAccount();
 
-                ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.MarkMessageListAsReadBtDriver,
+                ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.MarkMesaggesAsReaded,
                                                                                     new ChatMarkMessagesListAsReadByDriverModel
                                                                                     {
                                                                                         Messages = chatMessages.Select(x => new ChatMarkMessageAsReadModel { ID = x.ID }).ToList(),
@@ -387,7 +383,7 @@ namespace ValvoLor.Views
             {
                 msgRepeater.SelectedItem = null;
 
-                ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.UnFocusMessage));
+                ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.FocusChanged));
 
             }
             catch (Exception ex)
@@ -404,7 +400,7 @@ namespace ValvoLor.Views
 
         void chatView_Tapped(object sender, System.EventArgs e)
         {
-            ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.UnFocusMessage));
+            ChatOptimicedPage.ChatHandler?.Invoke(this, new ChatViewHandler(ChatHandlerType.FocusChanged));
         }
 
         public void SetOnScreen(bool onScreen)

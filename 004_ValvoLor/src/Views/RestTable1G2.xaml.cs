@@ -68,7 +68,7 @@ namespace ValvoLor.Views
                 }
                 else
                 {
-                    new LogRepository(DbPath).SaveLog(_context, LogType.Warning, $"Error in ChangeRow more rows than cells Row: {rowIndex}, Column 1 cells: {Column1.Children.Count},  Column 2 cells: {Column2.Children.Count},  Column 3 cells: {Column3.Children.Count}, Column 4 cells: {Column4.Children.Count}, Column 5 cells: {Column5.Children.Count}, Column 6 cells: {Column6.Children.Count}", null);
+                    new LogRepository(DbPath).SaveLog(_context, LogType.Warning, $"Error in ChangeRow more rows than cells Row: {rowIndex}, Column 1 cells: {Column1.Children.Count},  Column 2 cells: {Column2.Children.Count},  Column 3 cells: {Column3.Children.Count}, Column 4 cells: {Column4.Children.Count}, Column 5 cells: {Column5.Children.Count}, Column 6 cells: {Column6.Children.Count}");
                 }
             }
             catch (Exception e)

@@ -68,7 +68,7 @@ namespace ValvoLor.Views
                 else
                 {
                     var logRepo = new LogRepository(DbPath);
-                    logRepo.SaveLog(_context, LogType.Information, $"Error in ChangeRow more rows than cells Row: {rowIndex}, Column 1 cells: {Column1.Children.Count},  Column 2 cells: {Column2.Children.Count},  Column 3 cells: {Column3.Children.Count}, Column 4 cells: {Column4.Children.Count}", null);
+                    logRepo.SaveLog(_context, LogType.Info, $"Error in ChangeRow more rows than cells Row: {rowIndex}, Column 1 cells: {Column1.Children.Count},  Column 2 cells: {Column2.Children.Count},  Column 3 cells: {Column3.Children.Count}, Column 4 cells: {Column4.Children.Count}");
                 }
                 
             }

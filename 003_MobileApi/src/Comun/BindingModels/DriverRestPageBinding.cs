@@ -245,7 +245,7 @@ namespace MobileApi.Comun.BindingModels
         public DriverRestTextBinding(string text, bool markRed, string fontColor)
         {
             TextRedVisible = markRed;
-            TextRed = markRed ? $"<font color=\"{Color.Red.ToHex()}\">{text}</font>" : string.Empty;
+            TextRed = markRed ? $"<font color=\"#FF0000\">{text}</font>" : string.Empty;
             TextBlack = text;
             TextBlackColor = fontColor;
         }

@@ -3,6 +3,8 @@ namespace MobileApi.Comun.Enums
     public enum DeviceType
     {
         Ios,
-        Android
+        Android,
+        Windows,
+        HgoM
     }
 }

@@ -27,6 +27,12 @@ namespace MobileApi.Comun.Enums
         LocationEnabledChanged,
         RegionEntered,
         RegionLeaved,
-        CountryChanged
+        CountryChanged,
+        // Reinicia el envío de ubicaciones falsas
+        StartWithFakeLocation,
+        // Ubicación recibida para enviar (arranque, cierre forzado)
+        GotLocationFromSms,
+        // Actualiza el país de la configuración inicial
+        ActualizarPaisConfiguracionInicial
     }
 }

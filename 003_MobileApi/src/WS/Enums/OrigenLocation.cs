@@ -14,5 +14,6 @@ namespace MobileApi.WS.Enums
         OnlyInUse = 22, //  Ultimo GPS recibido con los permisos de ubicación -> While in use
         AppNoLocationPermission = 23, //  Ultimo GPS recibido con los permisos de ubicación -> No location shared
         PasiveProvider = 99, //  Pasive Provider
+        MOBILE = 100, //  Sin posición: el móvil envía el fichero sin ubicación
     }
 }

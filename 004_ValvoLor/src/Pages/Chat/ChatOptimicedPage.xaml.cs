@@ -1,6 +1,5 @@
 using FFImageLoading.Forms;
 using MobileApi.Comun;
-using MobileApi.Dbo;
 using MobileApi.SqLite.Repository;
 using MobileApi.SqLite.Tables;
 using MobileApi.Traducciones;
@@ -11,7 +10,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using ValvoLor.Helpers;
-using ValvoLor.Pages.Base;
 using ValvoLor.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
@@ -110,25 +108,25 @@ namespace ValvoLor.Pages.Chat
         {
             switch (e.HandlerType)
             {
-                case MobileApi.Comun.Enums.ChatHandlerType.CARGAR_MENSAJES_ANTERIORES:
+                case MobileApi.Comun.Enums.ChatHandlerType.MarkMesaggesAsReaded:
                     ChatMarkMessagesListAsReadByDriverModel val = (ChatMarkMessagesListAsReadByDriverModel)e.HandlerObject;
                     _service.MarkMessagesAsRead(val);
                     break;
-                case MobileApi.Comun.Enums.ChatHandlerType.ENVIAR_MENSAJE:
-                case MobileApi.Comun.Enums.ChatHandlerType.ENVIAR_IMAGEN:
+                case MobileApi.Comun.Enums.ChatHandlerType.MessageSended:
+                case MobileApi.Comun.Enums.ChatHandlerType.PictureSended:
                     var msg = (ChatMessageFromMobileModel)e.HandlerObject;
                     _service.SendMessage(msg);
                     chatView.MessageSended(msg);
                     chatSender.ShowKeyBoard();
-                    if (e.HandlerType== MobileApi.Comun.Enums.ChatHandlerType.ENVIAR_IMAGEN)
+                    if (e.HandlerType== MobileApi.Comun.Enums.ChatHandlerType.PictureSended)
                     {
                         SendMessagePictureWs(msg);
                     }
                     break;
-                case MobileApi.Comun.Enums.ChatHandlerType.HIDE_KEYBOARD:
+                case MobileApi.Comun.Enums.ChatHandlerType.FocusChanged:
                     chatSender.HideKeyBoard();
                     break;
-                case MobileApi.Comun.Enums.ChatHandlerType.SCROLL_TO_BOTTON:
+                case MobileApi.Comun.Enums.ChatHandlerType.LastPictureIdRecived:
                     int id = (int)e.HandlerObject;
                     chatSender.SetLastMessageId(id);
                     break;

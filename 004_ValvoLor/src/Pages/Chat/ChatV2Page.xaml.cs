@@ -116,18 +116,18 @@ namespace ValvoLor.Pages.Chat
             {
                 switch (e.HandlerType)
                 {
-                    case ChatHandlerType.sendMessage:
+                    case ChatHandlerType.MessageSended:
                         var mensaje = (string)e.HandlerObject;
                         conversation.AddMessage(mensaje);
                         var model = CreateLastMessage(mensaje);
                         _service.SendMessage(model);
                         conversation.ReloadAfterSending();
                         break;
-                    case ChatHandlerType.sendPicture:
+                    case ChatHandlerType.PictureSended:
                         var picture = (byte[])e.HandlerObject;
                         PictureSendedAsyncHandler(picture);
                         break;
-                    case ChatHandlerType.reloadConversation:
+                    case ChatHandlerType.EntryFocused:
                         conversation.ScrollToLastMessage(true, 150);
                         break;
                     default:
@@ -165,19 +165,19 @@ namespace ValvoLor.Pages.Chat
             {
                 switch (e.HandlerType)
                 {
-                    case ChatConversationHandlerType.markMessagesAsReaded:
+                    case ChatConversationHandlerType.ControlLoaded:
                         this.SendToMarkMessagesAsReaded();
                         conversation.ScrollToLastMessage(false, 300);
                         break;
-                    case ChatConversationHandlerType.logResizing:
+                    case ChatConversationHandlerType.SendLog:
                         ChatConversationLogModel log = (ChatConversationLogModel)e.HandlerObject;
                         foreach (var item in log.LogLines)
                         {
                             var repoLog = new LogRepository(this.DbPath);
-                            repoLog.SaveLog(_context, LogType.Info, item, null);
+                            repoLog.SaveLog(_context, LogType.Info, item);
                         }
                         var repoInfoLog = new LogRepository(this.DbPath);
-                        repoInfoLog.SaveLog(_context, LogType.Info, $"control: {nameof(ChatV2Page)}, height: {this.Height}, width: {this.Width}, when: {log.When}, messagesCount: {log.MessagesCount}", null);
+                        repoInfoLog.SaveLog(_context, LogType.Info, $"control: {nameof(ChatV2Page)}, height: {this.Height}, width: {this.Width}, when: {log.When}, messagesCount: {log.MessagesCount}");
                         break;
                     default:
 

@@ -1,6 +1,7 @@
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
+using DeviceType = MobileApi.Comun.Enums.DeviceType;
 using MobileApi.SqLite.Repository;
 using System.Threading.Tasks;
 using ValvoLor.Helpers;

@@ -24,7 +24,7 @@ namespace ValvoLor.Pages.Clandestinos
 
         private static string DbPath;
         public const LogContext _context = LogContext.ClandestinosDocumentsPage;
-        private ClandestinosDocumentsPageBinding _binding;
+        private DriverOrVehicleDocumentsBinding _binding;
 
         #endregion
 
@@ -35,7 +35,7 @@ namespace ValvoLor.Pages.Clandestinos
         {
             DbPath = new DBPathService().GetDBPath();
 
-            _binding = new ClandestinosDocumentsPageBinding();
+            _binding = new DriverOrVehicleDocumentsBinding(DocumentsPageType.Clandestine);
             BindingContext = _binding;
             InitializeComponent();
 
@@ -104,7 +104,7 @@ namespace ValvoLor.Pages.Clandestinos
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in LoadLisView", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in LoadLisView", ex);
 
                 DocumentsListView.IsVisible = false;
                 LoadingLayout.IsVisible = false;
@@ -131,12 +131,12 @@ namespace ValvoLor.Pages.Clandestinos
                 if (row != null)
                 {
                     // Go to SendOrDownloadDocumentPage
-                    CustomNavigation.PushPage(new SendOrDownloadDocumentPage(DocumentsPageType.ClandestinosDocumentationReceivedByDriver, row));
+                    CustomNavigation.PushPage(new SendOrDownloadDocumentPage(DocumentsPageType.Clandestine, row));
                 }
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in DocumentsListView_ItemSelected", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in DocumentsListView_ItemSelected", ex);
             }
         }
 
@@ -152,7 +152,7 @@ namespace ValvoLor.Pages.Clandestinos
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in AllOfCellsWhite", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in AllOfCellsWhite", ex);
             }
         }
 
@@ -193,7 +193,7 @@ namespace ValvoLor.Pages.Clandestinos
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in RefreshDocuments", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in RefreshDocuments", ex);
             }
             finally
             {

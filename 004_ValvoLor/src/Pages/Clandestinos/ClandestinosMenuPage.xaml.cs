@@ -1,16 +1,12 @@
 using MobileApi.Comun;
 using MobileApi.Comun.Models;
-using MobileApi.Dbo;
-using MobileApi.Dbo.CheckList;
-using MobileApi.Dbo.ClandestinosCheck;
-using MobileApi.ExternalApis;
 using MobileApi.SqLite.Repository;
+using MobileApi.SqLite.Tables;
 using MobileApi.Traducciones;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValvoLor.Helpers;
-using ValvoLor.Pages.Checklist;
 using ValvoLor.Pages.Clandestinos;
 using ValvoLor.Services;
 using Xamarin.Forms;
@@ -50,11 +46,11 @@ namespace ValvoLor.Pages.Clandestinos
         {
             LogedAccountClass loggedAccount = new LogedAccountRepository(DbPath).GetLoggedAccount();
             List<MobileApi.Comun.Enums.IdentifierType> IdentifiersForTrailer = new List<MobileApi.Comun.Enums.IdentifierType>() {
-                MobileApi.Comun.Enums.IdentifierType.Semirtremolque,
+                MobileApi.Comun.Enums.IdentifierType.SEMIREMOLQUE,
                 MobileApi.Comun.Enums.IdentifierType.VehiculoFBA}.ToList();
             if (loggedAccount.AsignedVehicle != null &&
                 !loggedAccount.AsignedVehicle.IsUnknown &&
-                IdentifiersForTrailer.Contains(loggedAccount.AsignedVehicle.VehicleType))
+                IdentifiersForTrailer.Contains((MobileApi.Comun.Enums.IdentifierType)loggedAccount.AsignedVehicle.VehicleType))
             {
                 if(loggedAccount.AsignedTrailer ==null || loggedAccount.AsignedTrailer.ID == -1)
                 {

@@ -7,7 +7,6 @@ using MobileApi.Traducciones;
 using Rg.Plugins.Popup.Pages;
 using System;
 using ValvoLor.Helpers;
-using ValvoLor.Pages.Menu;
 using ValvoLor.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -134,7 +134,7 @@ namespace ValvoLor.Pages.Config
                 logRepository.SaveLog(LogContext.ChangeStatePopUp, LogType.Exception, "Error in ChangingState", ex);
             }
             CustomNavigation.PopPopUp();
-            AppHelper.AppHelperHandler(new AppHelperHandlerModel(MobileApi.Comun.Enums.AppHelperHandlerEnum.Toast, toast));
+            AppHelper.AppHelperHandler(new AppHelperHandlerModel(MobileApi.Comun.Enums.AppHelperHandlerEnum.ShowNotificationOnMaster, toast));
         }
     }
 }

@@ -38,16 +38,16 @@ namespace ValvoLor.Pages.Config
         protected override void OnSizeAllocated(double width, double height)
         {
             var newOrientation = CustomNavigation.MainWidth > CustomNavigation.MainHeight
-                ? ScreenOrientation.Landscape
-                : ScreenOrientation.Portrait;
-            if (newOrientation != _orientation && _deviceType.DeviceType == DeviceType.Phone)
+                ? ScreenOrientation.Horizontal
+                : ScreenOrientation.Vertical;
+            if (newOrientation != _orientation && !_deviceType.IsTablet)
             {
                 _orientation = newOrientation;
-                if (_orientation == ScreenOrientation.Portrait && _deviceType.HasNotch)
+                if (_orientation == ScreenOrientation.Vertical && _deviceType.HasNotch)
                 {
                     grdPopUp.Padding = new Thickness(15, 15, 15, 35);
                 }
-                else if (_orientation == ScreenOrientation.Landscape && _deviceType.HasNotch)
+                else if (_orientation == ScreenOrientation.Horizontal && _deviceType.HasNotch)
                 {
                     grdPopUp.Padding = new Thickness(15, 15, 15, 20);
                 }

@@ -93,13 +93,13 @@ namespace ValvoLor.Pages.Config
         {
             try
             {
-                if (_binding.Type == ImageCroppeType.Crop)
+                if (_binding.Type == ImageCroppeType.CropImage)
                 {
                     CustomNavigation.PopPage();
                 }
-                else if (_binding.Type == ImageCroppeType.Result)
+                else if (_binding.Type == ImageCroppeType.ShowImage)
                 {
-                    _binding.Type = ImageCroppeType.Crop;
+                    _binding.Type = ImageCroppeType.CropImage;
                     _ResultSource = null;
                 }
             }
@@ -113,14 +113,14 @@ namespace ValvoLor.Pages.Config
         {
             try
             {
-                if (_binding.Type == ImageCroppeType.Crop)
+                if (_binding.Type == ImageCroppeType.CropImage)
                 {
                     loadedLayout.IsVisible = false;
                     loadingLayout.IsVisible = true;
                     ForceLayout();
                     CropImage();
                 }
-                else if (_binding.Type == ImageCroppeType.Result && CropImageHandler != null && _ResultSource != null)
+                else if (_binding.Type == ImageCroppeType.ShowImage && CropImageHandler != null && _ResultSource != null)
                 {
                     CropImageHandler(this, new FileWithNameAndId(_ResultSource, _OriginallSource.Name, _OriginallSource.Id));
                     CustomNavigation.PopPage();
@@ -155,7 +155,7 @@ namespace ValvoLor.Pages.Config
                         {
                             Stream str = new MemoryStream(_ResultSource);
                             imgSource.Source = ImageSource.FromStream(() => str);
-                            _binding.Type = ImageCroppeType.Result;
+                            _binding.Type = ImageCroppeType.ShowImage;
                         });
                     }
                 });

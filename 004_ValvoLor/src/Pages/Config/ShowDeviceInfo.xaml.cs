@@ -77,7 +77,7 @@ namespace ValvoLor.Pages.Config
             {
                 var view = sender as View;
 
-                if (view?.BindingContext is DeviceInfoModel info && info.Id == DeviceConfigEnum.Alias)
+                if (view?.BindingContext is DeviceInfoModel info && info.Id == DeviceConfigEnum.NickName)
                 {
                     var aliasEnabled = new DeviceSettingsRepository(DbPath).ChangeAliasEnabled();
 
@@ -126,7 +126,7 @@ namespace ValvoLor.Pages.Config
                 {
                     switch (info.Id)
                     {
-                        case DeviceConfigEnum.Code:
+                        case DeviceConfigEnum.SerialNumber:
                             NumberOfTaps++;
                             if (NumberOfTaps >= 10)
                             {
@@ -140,7 +140,7 @@ namespace ValvoLor.Pages.Config
                                 }).Start();
                             }
                             break;
-                        case DeviceConfigEnum.Log:
+                        case DeviceConfigEnum.Version:
                             NumberOfLogTaps++;
                             if (NumberOfLogTaps >= 10)
                             {
@@ -150,7 +150,7 @@ namespace ValvoLor.Pages.Config
                                 SendLog();
                             }
                             break;
-                        case DeviceConfigEnum.Identifier:
+                        case DeviceConfigEnum.DriverIdentificador:
                             NumberOfIdentifierTaps++;
                             if (NumberOfIdentifierTaps >= 10)
                             {
@@ -160,7 +160,7 @@ namespace ValvoLor.Pages.Config
                                 SendDataBaseState();
                             }
                             break;
-                        case DeviceConfigEnum.Gps:
+                        case DeviceConfigEnum.LastGpsDate:
                             NumberOfGpsTaps++;
                             if (NumberOfGpsTaps >= 20)
                             {

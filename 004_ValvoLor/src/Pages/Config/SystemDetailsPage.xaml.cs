@@ -137,12 +137,12 @@ namespace ValvoLor.Pages.Config
                     var issuccess = repo.DeleteOfflineLocations();
                     if (issuccess)
                     {//Save log
-                        new LogRepository(DbPath).SaveLog(_context, LogType.Information, $"{offlinelocations.Count} ofline locations send succsesfully", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"{offlinelocations.Count} ofline locations send succsesfully");
                         new NotificationService().ShowToast(string.Format(Translations.locations_offline_ok, offlinelocations.Count), ToastDuration.Short, ToastType.Toast);
                     }
                     else
                     {//Save log
-                        new LogRepository(DbPath).SaveLog(_context, LogType.Error, $"{offlinelocations.Count} ofline locations send but not deleted", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Error, $"{offlinelocations.Count} ofline locations send but not deleted");
                         new NotificationService().ShowToast(string.Format(Translations.locations_offline_error, offlinelocations.Count), ToastDuration.Short, ToastType.Toast);
                     }
                 }
@@ -157,12 +157,12 @@ namespace ValvoLor.Pages.Config
                     var issuccess = repo.DeleteOfflinePois();
                     if (issuccess)
                     {//Save log
-                        new LogRepository(DbPath).SaveLog(_context, LogType.Information, $"{offlinePois.Count} ofline pois send succsesfully", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"{offlinePois.Count} ofline pois send succsesfully");
                         new NotificationService().ShowToast(string.Format(Translations.locations_offline_ok, offlinePois.Count), ToastDuration.Short, ToastType.Toast);
                     }
                     else
                     {//Save log
-                        new LogRepository(DbPath).SaveLog(_context, LogType.Error, $"{offlinePois.Count} ofline pois send but not deleted", null);
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Error, $"{offlinePois.Count} ofline pois send but not deleted");
                         new NotificationService().ShowToast(string.Format(Translations.locations_offline_error, offlinePois.Count), ToastDuration.Short, ToastType.Toast);
                     }
                 }

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ValvoLor.Helpers;
-using ValvoLor.Helpers.DataTemplates;
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
@@ -102,7 +101,7 @@ namespace ValvoLor.Pages.Documentation
         {
 
             // Offline documents open in list mode.
-            CustomNavigation.PushPage(new OfflineDocumentsPage(OfflineDocumentsType.List));
+            CustomNavigation.PushPage(new OfflineDocumentsPage(OfflineDocumentsType.Documents));
         }
     }
 }

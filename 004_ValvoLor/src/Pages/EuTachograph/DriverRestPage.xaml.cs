@@ -1,7 +1,6 @@
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
-using MobileApi.Services.EuTachograph.DriverRestService;
 using MobileApi.WS.Models.DriverScheduleData;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -31,7 +30,7 @@ namespace ValvoLor.Pages.EuTachograph
         {
             base.OnSizeAllocated(width, height);
 
-            var orientation = (CustomNavigation.MainWidth > CustomNavigation.MainHeight) ? ScreenOrientation.Landscape : ScreenOrientation.Portrait;
+            var orientation = (CustomNavigation.MainWidth > CustomNavigation.MainHeight) ? ScreenOrientation.Horizontal : ScreenOrientation.Vertical;
 
             _binding.Orientation = orientation;
         }

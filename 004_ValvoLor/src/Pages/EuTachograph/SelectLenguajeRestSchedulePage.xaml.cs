@@ -73,7 +73,7 @@ namespace ValvoLor.Pages.EuTachograph
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in ActualComboIndex", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in ActualComboIndex", ex);
             }
         }
 
@@ -83,7 +83,7 @@ namespace ValvoLor.Pages.EuTachograph
             {
                 var languaje = (LanguageModel)SelectLenguajeCombo.SelectedItem;
 
-                if(_PageType == SchedulerOrRestType.SCHEDULE)
+                if(_PageType == SchedulerOrRestType.Scheduler)
                 {
                     ScheduleContinueTapped(languaje);
                     return;
@@ -93,7 +93,7 @@ namespace ValvoLor.Pages.EuTachograph
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in btnContinue_Tapped", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in btnContinue_Tapped", ex);
             }
         }
             
@@ -109,7 +109,7 @@ namespace ValvoLor.Pages.EuTachograph
                 loadingLayout.IsVisible = true;
 
                 var commonRep = new CommonRepository(DbPath);
-                var driverModel = new DriverScheduleData.GetDriverSchedulerExtendedDataModel()
+                var driverModel = new MobileApi.WS.Models.DriverScheduleData.GetDriverSchedulerExtendedDataModel()
                 {
                     DeviceID = commonRep.GetSerialNumber(),
                     Language = languaje.Code,
@@ -130,7 +130,7 @@ namespace ValvoLor.Pages.EuTachograph
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in ScheduleContinueTapped", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in ScheduleContinueTapped", ex);
             }
 
             LoadedLayout.IsVisible = true;
@@ -149,7 +149,7 @@ namespace ValvoLor.Pages.EuTachograph
                 loadingLayout.IsVisible = true;
 
                 var commonRep = new CommonRepository(DbPath);
-                var driverModel = new DriverScheduleData.GetDriverSchedulerDataModel()
+                var driverModel = new MobileApi.WS.Models.DriverScheduleData.GetDriverSchedulerDataModel()
                 {
                     DeviceID = commonRep.GetSerialNumber(),
                     Language = languaje.Code,
@@ -169,7 +169,7 @@ namespace ValvoLor.Pages.EuTachograph
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in RestContinueTapped", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in RestContinueTapped", ex);
             }
 
             LoadedLayout.IsVisible = true;

@@ -72,7 +72,7 @@ namespace ValvoLor.Pages.EuTachograph
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(LogContext.TachoEuMenuPage, LogType.ERROR, "Error in btnScheduler_Tapped", ex);
+                new LogRepository(DbPath).SaveLog(LogContext.TachoEuMenuPage, LogType.Error, "Error in btnScheduler_Tapped", ex);
             }
         }
 
@@ -93,7 +93,7 @@ namespace ValvoLor.Pages.EuTachograph
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(LogContext.TachoEuMenuPage, LogType.ERROR, "Error in btnRest_Tapped", ex);
+                new LogRepository(DbPath).SaveLog(LogContext.TachoEuMenuPage, LogType.Error, "Error in btnRest_Tapped", ex);
             }
         }
 

@@ -1,12 +1,9 @@
-using ValvoLor.Models.Fleet;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ValvoLor.CustomNavigation;
 using ValvoLor.Helpers;
 
 namespace ValvoLor.Pages.Fleet
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CargoDetailsPage : NorleliaView
     {
         // Cell showing the volume of a cargo row.

@@ -11,9 +11,10 @@ using Xamarin.Forms.Internals;
 
 namespace ValvoLor.Pages.Fleet
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CargoDetailsPage : NorleliaView
     {
+        DataTemplate _TemlateList;
+
         void LoadDataTemplate()
         {
             _TemlateList = new DataTemplate(() =>

@@ -47,7 +47,7 @@ namespace ValvoLor.Pages.Fleet
         {
             DbPath = new DBPathService().GetDBPath();
             SelectedCargo = selectedCargo;
-            SelectionMode = TravelsPageType.NONE;
+            SelectionMode = TravelsPageType.NoDeclare;
             IncidenceType = incidenceType;
             InitializeComponent();
             loadedLayout.IsVisible = false;
@@ -104,7 +104,7 @@ namespace ValvoLor.Pages.Fleet
             catch (Exception ex)
             {
                 LogRepository _repoLog = new LogRepository(DbPath);
-                _repoLog.SaveLog(LogContext.CargoDetailsPage, LogType.ERROR, "Error in IncidencesBinding", ex);
+                _repoLog.SaveLog(LogContext.CargoDetailsPage, LogType.Error, "Error in IncidencesBinding", ex);
                 incidencesList = new List<CargoIncidencencesListViewModel>();
             }
             if (pageBinding != null)
@@ -188,7 +188,7 @@ namespace ValvoLor.Pages.Fleet
                     CargoID = SelectedCargo.ID_DB,
                     DeviceID = deviceId,
                     Language = CommonRepository.GetLenguaje(),
-                    Mode = SelectionMode != TravelsPageType.NONE ? CargoDetailsLoadingDestination.TRIP : (IncidenceType == CargoListType.NEW ? CargoDetailsLoadingDestination.INCIDENCE_NEW_TRIP : CargoDetailsLoadingDestination.INCIDENCE_CLIENT),
+                    Mode = SelectionMode != TravelsPageType.NoDeclare ? CargoDetailsLoadingDestination.DeclareLoad : (IncidenceType == CargoListType.IncidenceToLoad ? CargoDetailsLoadingDestination.AddIncidence : CargoDetailsLoadingDestination.AddTransportDoc),
                     Numcli = numcli,
                     Location = new TrackingService().GetLocationWithNullForService()
                 };
@@ -201,7 +201,7 @@ namespace ValvoLor.Pages.Fleet
             catch (Exception ex)
             {
                 LogRepository _repoLog = new LogRepository(DbPath);
-                _repoLog.SaveLog(LogContext.CargoDetailsPage, LogType.ERROR, "Error in GetCargoModel", ex);
+                _repoLog.SaveLog(LogContext.CargoDetailsPage, LogType.Error, "Error in GetCargoModel", ex);
                 result = null;
             }
             return result;
@@ -212,7 +212,7 @@ namespace ValvoLor.Pages.Fleet
 
         private void btnDeclare_Tapped(object sender, EventArgs e)
         {
-            if (SelectionMode != TravelsPageType.NONE) //viene del viaje
+            if (SelectionMode != TravelsPageType.NoDeclare) //viene del viaje
             {
                 ShowWarningToChangeState();
             }
@@ -227,7 +227,7 @@ namespace ValvoLor.Pages.Fleet
                 }
                 else
                 {
-                    CustomNavigation.PushPage(new FleetUploaderPage(SelectedCargo, IncidenceType == CargoListType.CLIENT ? IncidencePageType.CLIENT : IncidencePageType.NEW_TRIP));
+                    CustomNavigation.PushPage(new FleetUploaderPage(SelectedCargo, IncidenceType == CargoListType.SignedTransportDoc ? IncidencePageType.TransportDocs : IncidencePageType.CargoIncidence));
                 }
             }
         }
@@ -236,13 +236,13 @@ namespace ValvoLor.Pages.Fleet
         {
             try
             {
-                string message = SelectionMode == TravelsPageType.DELIVERED ? Translations.set_cargo_loaded_confirm_f : Translations.set_cargo_unloaded_confirm_f;
+                string message = SelectionMode == TravelsPageType.DeclareCargoLoad ? Translations.set_cargo_loaded_confirm_f : Translations.set_cargo_unloaded_confirm_f;
                 PopUpView popUp = new PopUpView(new PopUpPageBinding
                 {
                     AutoClose = false,
-                    ButtonsType = PopUpButtonsType.YES_NO,
+                    ButtonsType = PopUpButtonsType.YesNo,
                     Description = string.Format(message, SelectedCargo.ID_Client),
-                    PopUpType = PopUpType.QUESTION,
+                    PopUpType = PopUpType.Warn,
                     YesTask = new Task(() => DeclareCargoButtonHelper()),
                     Tittle = "",
                 });
@@ -251,7 +251,7 @@ namespace ValvoLor.Pages.Fleet
             catch (Exception ex)
             {
                 LogRepository _repoLog = new LogRepository(DbPath);
-                _repoLog.SaveLog(LogContext.CargoDetailsPage, LogType.ERROR, "Error in ShowWarningToChangeState", ex);
+                _repoLog.SaveLog(LogContext.CargoDetailsPage, LogType.Error, "Error in ShowWarningToChangeState", ex);
             }
         }
 
@@ -274,13 +274,13 @@ namespace ValvoLor.Pages.Fleet
                     SendedPalets = sendedPkr.ActualValue,
                     IsPalets = pageBinding.ShowPalets
                 };
-                var result = SelectionMode == TravelsPageType.DELIVERED ? await ws.SetCargoLoaded(requestModel) : await ws.SetCargoUnloaded(requestModel);
+                var result = SelectionMode == TravelsPageType.DeclareCargoLoad ? await ws.SetCargoLoaded(requestModel) : await ws.SetCargoUnloaded(requestModel);
                 if (result != null && result.Success)
                 {
                     CustomNavigation.DeletePagesFromStack(2);
                     CustomNavigation.PushPage(new TravelsPage(SelectionMode));
                     new NotificationService().ShowToast(Translations.cargo_state_changed, ToastDuration.Short, ToastType.Toast);
-                    if (SelectionMode == TravelsPageType.DELIVERED)
+                    if (SelectionMode == TravelsPageType.DeclareCargoLoad)
                     {
                         new ChatServiceOptimized().FleetLoadCollectedMessage(Trip.ID_Client, SelectedCargo.ID_Client);
                     }
@@ -297,7 +297,7 @@ namespace ValvoLor.Pages.Fleet
             catch (Exception ex)
             {
                 LogRepository _repoLog = new LogRepository(DbPath);
-                _repoLog.SaveLog(LogContext.CargoDetailsPage, LogType.ERROR, "Error in DeclareCargoButtonHelper", ex);
+                _repoLog.SaveLog(LogContext.CargoDetailsPage, LogType.Error, "Error in DeclareCargoButtonHelper", ex);
             }
             loadedLayout.IsVisible = true;
             loadingLayout.IsVisible = false;

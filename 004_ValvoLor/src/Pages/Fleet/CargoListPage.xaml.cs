@@ -81,7 +81,7 @@ namespace ValvoLor.Pages.Fleet
             {
                 loadedRefreshLayout.IsVisible = false;
                 loadingLayout.IsVisible = true;
-                CargoLoadingDestination cargoLoadingDestination = _pageType == CargoListType.Unload ? CargoLoadingDestination.UnloadList : CargoLoadingDestination.LoadList;
+                CargoLoadingDestination cargoLoadingDestination = _pageType == CargoListType.SignedTransportDoc ? CargoLoadingDestination.AddTransportDoc : CargoLoadingDestination.AddIncidence;
                 AvailableCargosListModel model = await this.GetCargosFromService(cargoLoadingDestination);
 
                 if (model != null && model.Success)
@@ -148,7 +148,7 @@ namespace ValvoLor.Pages.Fleet
             List<CargasListViewModel> bindingList = new List<CargasListViewModel>();
             try
             {
-                CargoLoadingDestination cargoLoadingDestination = _pageType == CargoListType.Unload ? CargoLoadingDestination.UnloadList : CargoLoadingDestination.LoadList;
+                CargoLoadingDestination cargoLoadingDestination = _pageType == CargoListType.SignedTransportDoc ? CargoLoadingDestination.AddTransportDoc : CargoLoadingDestination.AddIncidence;
                 AvailableCargosListModel model = await GetCargosFromService(cargoLoadingDestination);
                 if (model != null && model.Success)
                 {

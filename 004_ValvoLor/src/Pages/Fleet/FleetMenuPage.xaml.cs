@@ -48,19 +48,19 @@ namespace ValvoLor.Pages.Fleet
 
         private void btnDeclareCargoLoad_Tapped(object sender, EventArgs e)
         {
-            CustomNavigation.PushPage(new TravelsPage(TravelsPageType.Load));
+            CustomNavigation.PushPage(new TravelsPage(TravelsPageType.DeclareCargoLoad));
         }
         private void btnDeclareCargoUnload_Tapped(object sender, EventArgs e)
         {
-            CustomNavigation.PushPage(new TravelsPage(TravelsPageType.Unload));
+            CustomNavigation.PushPage(new TravelsPage(TravelsPageType.DeclareCargoUnload));
         }
         private void btnSignedTransportDocs_Tapped(object sender, EventArgs e)
         {
-            CustomNavigation.PushPage(new CargoListPage(CargoListType.ReturnCargoToLoan));
+            CustomNavigation.PushPage(new CargoListPage(CargoListType.SignedTransportDoc));
         }
         private void btnIncidenceToLoad_Tapped(object sender, EventArgs e)
         {
-            CustomNavigation.PushPage(new CargoListPage(CargoListType.CargoIncidence));
+            CustomNavigation.PushPage(new CargoListPage(CargoListType.IncidenceToLoad));
         }
 
         private void btnIncidenceToTrips_Tapped(object sender, EventArgs e)

@@ -37,13 +37,13 @@ namespace ValvoLor.Pages.Fleet
         public FleetUploaderPage(TripWithIncidencesModel trip)
         {
             DbPath = new DBPathService().GetDBPath();
-            _orientation = MobileApi.Comun.Enums.ScreenOrientation.Portrait;
+            _orientation = MobileApi.Comun.Enums.ScreenOrientation.Vertical;
             InitializeComponent();
             Application.Current.On<Android>().UseWindowSoftInputModeAdjust(WindowSoftInputModeAdjust.Resize);
 
             loadingLayout.IsVisible = false;
             loadedLayout.IsVisible = true;
-            pageBinding = new FleetUploaderBinding(trip.ID_DB, trip.ID_Client, IncidencePageType.Trip);
+            pageBinding = new FleetUploaderBinding(trip.ID_DB, trip.ID_Client, IncidencePageType.TripIncidence);
             BindingContext = pageBinding;
 
             PhotoIndex = 0;
@@ -60,7 +60,7 @@ namespace ValvoLor.Pages.Fleet
             BindingContext = pageBinding;
 
             PhotoIndex = 0;
-            PhotoName = type == IncidencePageType.Trip ? $"Cargo_Incidence_Trip{cargo.ID_Client}_" : $"Cargo_SignedDocument_Trip{cargo.ID_Client}_";
+            PhotoName = type == IncidencePageType.CargoIncidence ? $"Cargo_Incidence_Trip{cargo.ID_Client}_" : $"Cargo_SignedDocument_Trip{cargo.ID_Client}_";
         }
         public override void OnAppearing()
         {
@@ -79,7 +79,7 @@ namespace ValvoLor.Pages.Fleet
             if (actualOrientation != _orientation)
             {
                 _orientation = actualOrientation;
-                if (_orientation == MobileApi.Comun.Enums.ScreenOrientation.Landscape)
+                if (_orientation == MobileApi.Comun.Enums.ScreenOrientation.Horizontal)
                 {
                     lstPictures.HeightRequest = 100;
                     CustomNavigation.SetMenuVisibility(true);
@@ -100,7 +100,7 @@ namespace ValvoLor.Pages.Fleet
                 var storageRead = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
                 if (storageRead != PermissionStatus.Granted)
                 {
-                    storageRead = new SharedActionsService().GetDeviceType() == MobileApi.Comun.Enums.DeviceType.Tablet ? await Permissions.RequestAsync<Permissions.StorageRead>() : new SharedActionsService().AskStoragePermission();
+                    storageRead = new SharedActionsService().GetDeviceType() == MobileApi.Comun.Enums.DeviceType.Android ? await Permissions.RequestAsync<Permissions.StorageRead>() : new SharedActionsService().AskStoragePermission();
                 }
                 if (Plugin.Media.CrossMedia.Current.IsPickPhotoSupported && storageRead == PermissionStatus.Granted)
                 {
@@ -153,7 +153,7 @@ namespace ValvoLor.Pages.Fleet
                 var camPermission = await Permissions.CheckStatusAsync<Permissions.Camera>();
                 if (camPermission != PermissionStatus.Granted)
                 {
-                    camPermission = new SharedActionsService().GetDeviceType() == MobileApi.Comun.Enums.DeviceType.Tablet ? await Permissions.RequestAsync<Permissions.Camera>() : new SharedActionsService().AskCameraPermission();
+                    camPermission = new SharedActionsService().GetDeviceType() == MobileApi.Comun.Enums.DeviceType.Android ? await Permissions.RequestAsync<Permissions.Camera>() : new SharedActionsService().AskCameraPermission();
                 }
                 if (Plugin.Media.CrossMedia.Current.IsCameraAvailable && camPermission == PermissionStatus.Granted)
                 {
@@ -315,7 +315,7 @@ namespace ValvoLor.Pages.Fleet
                         Language = CommonRepository.GetLenguaje(),
                         Comment = txtComment.Text.Trim(),
                         OwnerEntityID = pageBinding.Id,
-                        Source = pageBinding.Type
+                        Source = (FleetFilesUploadSource)pageBinding.Type
                     };
 
                     var imagesList = pageBinding.ImagesList ?? new List<FleetImage>();
@@ -329,7 +329,7 @@ namespace ValvoLor.Pages.Fleet
                         var result = await new MobileApi.WS.MobileApi(DbPath).SendFleetFiles(files, filesToSend);
                         if (result != null && result.Success)
                         {
-                            if (pageBinding.Type == IncidencePageType.Incidences)
+                            if (pageBinding.Type == IncidencePageType.TransportDocs)
                             {
                                 CustomNavigation.DeletePagesFromStack(1);
                             }
@@ -337,13 +337,13 @@ namespace ValvoLor.Pages.Fleet
                             new NotificationService().ShowToast(pageBinding.IsIncidence ? Translations.incidence_successfully_stored : Translations.all_files_saved, ToastDuration.Short, ToastType.Toast);
                             switch (pageBinding.Type)
                             {
-                                case MobileApi.Comun.Enums.IncidencePageType.Cargo:
+                                case MobileApi.Comun.Enums.IncidencePageType.CargoIncidence:
                                     new ChatServiceOptimized().FleetIncidencesToLoadMessage(pageBinding.CustomerId);
                                     break;
-                                case MobileApi.Comun.Enums.IncidencePageType.Trip:
+                                case MobileApi.Comun.Enums.IncidencePageType.TripIncidence:
                                     new ChatServiceOptimized().FleetIncidencesToJourneyMessage(pageBinding.CustomerId);
                                     break;
-                                case MobileApi.Comun.Enums.IncidencePageType.Incidences:
+                                case MobileApi.Comun.Enums.IncidencePageType.TransportDocs:
                                     new ChatServiceOptimized().FleetSignedTransportDocummentMessage(pageBinding.CustomerId);
                                     break;
                             }
@@ -383,12 +383,12 @@ namespace ValvoLor.Pages.Fleet
                     ParameterClientId = pageBinding.CustomerId,
                     FileContent = x.File,
                     FileName = x.Name,
-                    FileType = pageBinding.Type,
+                    FileType = (SavedFileType)pageBinding.Type,
                     ParameterId = pageBinding.Id
                 }).ToList());
                 if (result)
                 {
-                    if (pageBinding.Type == IncidencePageType.Incidences)
+                    if (pageBinding.Type == IncidencePageType.TransportDocs)
                     {
                         CustomNavigation.DeletePagesFromStack(1);
                     }

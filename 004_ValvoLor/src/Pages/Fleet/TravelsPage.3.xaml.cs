@@ -1,6 +1,4 @@
-using ValvoLor.Classes;
 using ValvoLor.Helpers;
-using ValvoLor.Pages.Popups;
 using ValvoLor.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -9,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ValvoLor.Pages.Fleet
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TravelsPage : NorleliaView
     {
         private ViewCell CreateTravelCell()
@@ -117,7 +114,7 @@ namespace ValvoLor.Pages.Fleet
                 Margin = new Thickness(10, 10, 10, 0)
             };
             trayectosListView.SetBinding(RepeaterView.ItemsSourceProperty, "Trayectos");
-            trayectosListView.SetValue(RepeaterView.ItemTemplateProperty, new DataTemplate(CreateTrayectoItem));
+            trayectosListView.SetValue(RepeaterView.ItemTemplateProperty, CreateTravelTemplate());
             contentStack.Children.Add(trayectosListView);
 
             // Loads
@@ -194,7 +191,7 @@ namespace ValvoLor.Pages.Fleet
                 View = cardFrame
             };
 
-            var nameScope = new NameScope();
+            INameScope nameScope = new NameScope();
             NameScope.SetNameScope(cell, nameScope);
             nameScope.RegisterName("trayectosListView", trayectosListView);
             nameScope.RegisterName("cargosListView", cargosListView);

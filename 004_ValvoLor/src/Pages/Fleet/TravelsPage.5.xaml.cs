@@ -1,7 +1,5 @@
 using System;
 using MobileApi.Comun.Enums;
-using MobileApi.Comun.Responses;
-using Rg.Plugins.Popup.Extensions;
 using ValvoLor.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -9,16 +7,9 @@ using Xamarin.Forms.Xaml;
 
 namespace ValvoLor.Pages.Fleet
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TravelsPage : NorleliaView
     {
         private static readonly Color TravelFrameColor = Color.FromRgb(20, 34, 58);
-
-        public TravelsPage()
-        {
-            InitializeComponent();
-            InitHeader();
-        }
 
         private DataTemplate CreateTravelTemplate()
         {
@@ -72,7 +63,7 @@ namespace ValvoLor.Pages.Fleet
                     WidthRequest = 30,
                     HorizontalOptions = LayoutOptions.CenterAndExpand
                 };
-                cargoIcon.SetValue(ImageSvgView.ImageResourceProperty, LocalResources.Cargo);
+                cargoIcon.SetValue(ImageSvgView.ImageResourceProperty, LocalResources.cargas);
 
                 var cargoLabel = new Label
                 {

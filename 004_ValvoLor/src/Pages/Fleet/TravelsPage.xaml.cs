@@ -10,8 +10,6 @@ using MobileApi;
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
-using MobileApi.Resources;
-using MobileApi.SqLite.Enums;
 using MobileApi.SqLite.Repository;
 using MobileApi.SqLite.Tables;
 using MobileApi.Traducciones;
@@ -20,7 +18,7 @@ using MobileApi.WS.Models.FleetManagement;
 using Newtonsoft.Json;
 using ValvoLor.Helpers;
 using ValvoLor.Services;
-using MobileApi.Comun.Converter;
+using DeviceType = MobileApi.Comun.Enums.DeviceType;
 
 namespace ValvoLor.Pages.Fleet
 {
@@ -31,17 +29,18 @@ namespace ValvoLor.Pages.Fleet
         private const LogContext _context = LogContext.TravelsPage;
         private static TravelsPageType _PageType;
         private List<TripModel> trips;
-        private TravelsPageBinding _binding;
+        private TravelsHeaderBinding _binding;
 
         public TravelsPage(TravelsPageType pageType)
         {
             DbPath = new DBPathService().GetDBPath();
             _PageType = pageType;
 
-            _binding = new TravelsPageBinding();
+            _binding = new TravelsHeaderBinding();
             BindingContext = _binding;
 
             InitializeComponent();
+            tripsListView.ItemTemplate = new DataTemplate(CreateTravelCell);
 
             trips = new List<TripModel>();
         }
@@ -97,7 +96,7 @@ namespace ValvoLor.Pages.Fleet
             List<ViajesListViewModel> travelsList = new List<ViajesListViewModel>();
             try
             {
-                AvaliableTripsListModel tripsList = await GetTripsListModel(_PageType == TravelsPageType.MainTrips ? TripSelectionMode.MainTrips : TripSelectionMode.ASAPTrip);
+                AvaliableTripsListModel tripsList = await GetTripsListModel(_PageType == TravelsPageType.DeclareCargoLoad ? TripSelectionMode.DeclareLoadLoaded : TripSelectionMode.UnLoaded);
 
                 if (tripsList != null && tripsList.Success)
                 {
@@ -171,10 +170,10 @@ namespace ValvoLor.Pages.Fleet
                             new PopUpPageBinding()
                             {
                                 AutoClose = true,
-                                ButtonsType = PopUpButtonsType.AcceptOnly,
+                                ButtonsType = PopUpButtonsType.Ok,
                                 Description = trayecto.DriverName,
                                 Tittle = Translations.driver,
-                                PopUpType = PopUpType.Information,
+                                PopUpType = PopUpType.Infor,
                             }));
                     }
                 }
@@ -201,10 +200,10 @@ namespace ValvoLor.Pages.Fleet
                             new PopUpPageBinding()
                             {
                                 AutoClose = true,
-                                ButtonsType = PopUpButtonsType.AcceptOnly,
+                                ButtonsType = PopUpButtonsType.Ok,
                                 Description = trayecto.CodriverName,
                                 Tittle = Translations.co_driver,
-                                PopUpType = PopUpType.Information,
+                                PopUpType = PopUpType.Infor,
                             }));
                     }
                 }
@@ -231,10 +230,10 @@ namespace ValvoLor.Pages.Fleet
                             new PopUpPageBinding()
                             {
                                 AutoClose = true,
-                                ButtonsType = PopUpButtonsType.AcceptOnly,
+                                ButtonsType = PopUpButtonsType.Ok,
                                 Description = trayecto.VehiclerName,
                                 Tittle = Translations.vehicle,
-                                PopUpType = PopUpType.BigTruck,
+                                PopUpType = PopUpType.Vehicle,
                             }));
                     }
                 }
@@ -261,7 +260,7 @@ namespace ValvoLor.Pages.Fleet
                             new PopUpPageBinding()
                             {
                                 AutoClose = true,
-                                ButtonsType = PopUpButtonsType.AcceptOnly,
+                                ButtonsType = PopUpButtonsType.Ok,
                                 Description = trayecto.TrailerName,
                                 Tittle = Translations.trailer,
                                 PopUpType = PopUpType.Trailer,
@@ -317,10 +316,10 @@ namespace ValvoLor.Pages.Fleet
                             new PopUpPageBinding()
                             {
                                 AutoClose = true,
-                                ButtonsType = PopUpButtonsType.AcceptOnly,
+                                ButtonsType = PopUpButtonsType.Ok,
                                 Description = trayecto.CargosList,
                                 Tittle = Translations.cargos,
-                                PopUpType = PopUpType.InformationList,
+                                PopUpType = PopUpType.Cargo,
                             }));
                     }
                 }
@@ -343,7 +342,7 @@ namespace ValvoLor.Pages.Fleet
             List<ViajesListViewModel> travelsList = new List<ViajesListViewModel>();
             try
             {
-                AvaliableTripsListModel tripsList = await GetTripsListModel(_PageType == TravelsPageType.MainTrips ? TripSelectionMode.MainTrips : TripSelectionMode.ASAPTrip);
+                AvaliableTripsListModel tripsList = await GetTripsListModel(_PageType == TravelsPageType.DeclareCargoLoad ? TripSelectionMode.DeclareLoadLoaded : TripSelectionMode.UnLoaded);
 
                 if (tripsList != null && tripsList.Success)
                 {

@@ -58,7 +58,7 @@ namespace ValvoLor.Pages.Fleet
                 {
                     DeviceID = commonRepository.GetSerialNumber(),
                     Language = CommonRepository.GetLenguaje(),
-                    Mode = TripSelectionMode.IncidenceReport,
+                    Mode = TripSelectionMode.AddTravelIncidence,
                     Numcli = commonRepository.GetNumcli()
                 };
                 var tripsResult = await new MobileApi.WS.MobileApi(DbPath).GetAvaliableTripsWithIncidences(model);
@@ -135,7 +135,7 @@ namespace ValvoLor.Pages.Fleet
                 {
                     DeviceID = commonRepository.GetSerialNumber(),
                     Language = CommonRepository.GetLenguaje(),
-                    Mode = TripSelectionMode.IncidenceReport,
+                    Mode = TripSelectionMode.AddTravelIncidence,
                     Numcli = commonRepository.GetNumcli()
                 };
                 var tripsResult = await new MobileApi.WS.MobileApi(DbPath).GetAvaliableTripsWithIncidences(model);

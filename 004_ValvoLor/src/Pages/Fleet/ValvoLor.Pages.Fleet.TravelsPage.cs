@@ -6,12 +6,8 @@ namespace ValvoLor.Pages.Fleet {
 
     public partial class TravelsPage : NorleliaView {
 
-        private sealed partial class hj {
-
-            internal sealed partial class hl {
-
                 /// <summary>Builds the cell shown for each cargo trip.</summary>
-                internal object LoadDataTemplate() {
+                private object CreateCargoItem() {
                     var cell = new ViewCell();
 
                     var cargoFrame = new Frame {
@@ -23,7 +19,7 @@ namespace ValvoLor.Pages.Fleet {
                         Margin = new Thickness(0, 5, 0, 5)
                     };
                     var tapGesture = new TapGestureRecognizer();
-                    tapGesture.Tapped += root.CargoItem_Tapped;
+                    tapGesture.Tapped += CargoItem_Tapped;
                     cargoFrame.GestureRecognizers.Add(tapGesture);
 
                     var cargoStack = new StackLayout();
@@ -44,7 +40,7 @@ namespace ValvoLor.Pages.Fleet {
                         HeightRequest = 40,
                         WidthRequest = 40
                     };
-                    logo.SetValue(ImageSvgView.ImageResourceProperty, LocalResources.AppLogo);
+                    logo.SetValue(ImageSvgView.ImageResourceProperty, LocalResources.logo);
                     logoStack.Children.Add(logo);
 
                     var cargoIdLabel = new Label {
@@ -130,7 +126,7 @@ namespace ValvoLor.Pages.Fleet {
                     };
                     Grid.SetRow(arrivalIndexFrame, 3);
                     arrivalIndexFrame.SetBinding(Frame.CornerRadiusProperty, "IndexRadius");
-                    arrivalIndexFrame.SetBinding(Layout.PaddingProperty, "IndexPadding");
+                    arrivalIndexFrame.SetBinding(Xamarin.Forms.Layout.PaddingProperty, "IndexPadding");
 
                     var arrivalIndexLabel = new Label {
                         TextColor = Color.Black,
@@ -212,7 +208,7 @@ namespace ValvoLor.Pages.Fleet {
                     };
                     Grid.SetRow(destinationIndexFrame, 3);
                     destinationIndexFrame.SetBinding(Frame.CornerRadiusProperty, "IndexRadius");
-                    destinationIndexFrame.SetBinding(Layout.PaddingProperty, "IndexPadding");
+                    destinationIndexFrame.SetBinding(Xamarin.Forms.Layout.PaddingProperty, "IndexPadding");
 
                     var destinationIndexLabel = new Label {
                         TextColor = Color.Black,
@@ -236,7 +232,5 @@ namespace ValvoLor.Pages.Fleet {
                     cell.View = cargoFrame;
                     return cell;
                 }
-            }
-        }
     }
 }

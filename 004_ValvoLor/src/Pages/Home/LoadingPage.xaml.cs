@@ -30,13 +30,13 @@ namespace ValvoLor.Pages.Home
             {
                 if (MainHeight == MainWidth)
                 {
-                    return ScreenOrientation.Unknown;
+                    return ScreenOrientation.NotAllocated;
                 }
                 if (MainWidth > MainHeight)
                 {
-                    return ScreenOrientation.Landscape;
+                    return ScreenOrientation.Horizontal;
                 }
-                return ScreenOrientation.Portrait;
+                return ScreenOrientation.Vertical;
             }
         }
 
@@ -136,7 +136,7 @@ namespace ValvoLor.Pages.Home
                             CheckSendLogTask();
                         }
 
-                        if (pendingTasks.Where(x => new FenveToType[] { FenveToType.SelectDriver, FenveToType.SelectVehicle }.Contains(x)).Count() == 0)
+                        if (pendingTasks.Where(x => new FenveToType[] { FenveToType.ChangeDriver, FenveToType.ChangeVehicleAndDriver }.Contains(x)).Count() == 0)
                         {
                             var driver = new LogedAccountRepository(DbPath).GetDriver();
                             if (driver.HasCardVerification == false)
@@ -168,10 +168,10 @@ namespace ValvoLor.Pages.Home
                             {
                                 switch (task)
                                 {
-                                    case FenveToType.SelectVehicle:
+                                    case FenveToType.ChangeVehicleAndDriver:
                                         FailLoginSelectVehicle();
                                         break;
-                                    case FenveToType.SelectDriver:
+                                    case FenveToType.ChangeDriver:
                                         FailLoginSelectDriver();
                                         break;
                                 }
@@ -278,7 +278,7 @@ namespace ValvoLor.Pages.Home
                 {
                     if (executionTime.Value.Date == DateTime.Now.Date)
                     {
-                        new LogRepository(DbPath).SaveLog(LogContext.FromIgniteToLogin, LogType.Info, "Log sent because the device yesterday sent positions with IdDevice = -1", null);
+                        new LogRepository(DbPath).SaveLog(LogContext.FromIgniteToLogin, LogType.Info, "Log sent because the device yesterday sent positions with IdDevice = -1");
                         bool resSendLog = await new CommonUtils().SendLog();
                         if (resSendLog)
                         {

@@ -14,7 +14,6 @@ using System.Timers;
 using System.Reflection.Emit;
 using System.Threading;
 using System.Threading.Tasks;
-using ValvoLor.Extensions;
 using ValvoLor.Helpers;
 using ValvoLor.Pages.Chat;
 using ValvoLor.Pages.Clandestinos;
@@ -30,6 +29,7 @@ using ValvoLor.Readers.Card;
 using ValvoLor.Services;
 using ValvoLor.Utils;
 using Xamarin.Essentials;
+using DeviceType = MobileApi.Comun.Enums.DeviceType;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -41,7 +41,7 @@ namespace ValvoLor.Pages.Home
         public static string DbPath;
         private const LogContext _context = LogContext.MainMenu;
 
-        public static MainMenuPageBinding pageBinding = new MainMenuPageBinding();
+        public static MainMenuPageBinding pageBinding;
 
         private CardReaderService _CardService;
         private DriverCardResult _CardResult;
@@ -103,7 +103,7 @@ namespace ValvoLor.Pages.Home
                 else
                     txtSpeedFormat.Text = "km/h";
 
-                txtSpeed.Text = new SharedActionsService().GetDeviceType() == DeviceType.Tablet ? string.Empty : " ";
+                txtSpeed.Text = new SharedActionsService().GetDeviceType() == DeviceType.Android ? string.Empty : " ";
 
                 grdSpeedPanel.IsVisible = new DeviceSettingsRepository(DbPath).GetGpsFrecuency() == Convert.ToInt32(MobileApi.Comun.Enums.TrackingFrecuency.Live);
             }
@@ -291,14 +291,14 @@ namespace ValvoLor.Pages.Home
                 // Android al abrir la aplicación, el lector pasa por algun tipo de calvario por lo que para pasar la primera vez que abre esta pantalla
                 // Vamos a esperar 3 seg por el motivo que sea.  El celular lo ve solo una vez.
                 DeviceType deviceType = new SharedActionsService().GetDeviceType();
-                if (deviceType == DeviceType.Tablet)
+                if (deviceType == DeviceType.Android)
                 {
                     await Task.Delay(3000);
                 }
 
                 bool HasReaderConnected = await _CardService.IsReaderConnected();
 
-                if (!HasReaderConnected && deviceType == DeviceType.Tablet)
+                if (!HasReaderConnected && deviceType == DeviceType.Android)
                 {
                     _CardService.StartService();
                     await Task.Delay(300);
@@ -315,7 +315,7 @@ namespace ValvoLor.Pages.Home
 
                     // Abrir la tarjeta en modo exclusivo impide a Windows Print acceder a la tarjeta
                     // Por este motivo desconectamos la tarjeta al hacer la lectura
-                    if (deviceType == DeviceType.Tablet)
+                    if (deviceType == DeviceType.Android)
                     {
                         _CardService.DisconectCardSync();
                         await Task.Delay(300);
@@ -327,12 +327,12 @@ namespace ValvoLor.Pages.Home
                     }
                     else {
                         new LogRepository(DbPath).SaveLog(_context, LogType.Error, "no se logro",  JsonConvert.SerializeObject(cardResult));
-                        AppHelper.AppHelperHandler(new AppHelperHandlerModel(MobileApi.Comun.Enums.AppHelperHandlerEnum.CardDisconnected));
+                        AppHelper.AppHelperHandler(new AppHelperHandlerModel(MobileApi.Comun.Enums.AppHelperHandlerEnum.DriverCardDisconnected));
                     }
                 }
                 else
                 {
-                    AppHelper.AppHelperHandler(new AppHelperHandlerModel(MobileApi.Comun.Enums.AppHelperHandlerEnum.CardDisconnected));
+                    AppHelper.AppHelperHandler(new AppHelperHandlerModel(MobileApi.Comun.Enums.AppHelperHandlerEnum.DriverCardDisconnected));
                 }
 
             }
@@ -352,7 +352,7 @@ namespace ValvoLor.Pages.Home
                     if (!ret)
                     {
                         new NotificationService().ShowToast(Translations.tarjeta_no_detectada, ToastDuration.Short, ToastType.Toast);
-                        AppHelper.AppHelperHandler(new AppHelperHandlerModel(MobileApi.Comun.Enums.AppHelperHandlerEnum.CardDisconnected));
+                        AppHelper.AppHelperHandler(new AppHelperHandlerModel(MobileApi.Comun.Enums.AppHelperHandlerEnum.DriverCardDisconnected));
                     }
                 });
             }

@@ -109,12 +109,12 @@ namespace ValvoLor.Pages.Login
                 _CardService.DisconectCardSync();
                 if (_CardService.IsLoginValid(cardLogin, _driver))
                 {
-                    new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, LogType.Info, $"User loged with card {cardLogin.CardNumber}", null);
+                    new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, LogType.Info, $"User loged with card {cardLogin.CardNumber}");
                     SendToHandler(new DriverCardResult(true, _driver, cardLogin.ReadedFile, cardLogin.HolderName));
                 }
                 else
                 {
-                    new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, LogType.Warn, $"User NOT loged with card {cardLogin}", null);
+                    new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, LogType.Warning, $"User NOT loged with card {cardLogin}");
                     SendToHandler(new DriverCardResult());
                 }
             }
@@ -127,7 +127,7 @@ namespace ValvoLor.Pages.Login
         protected override void OnDisappearing()
         {
             var deviceType = new SharedActionsService().GetDeviceType();
-            if (deviceType == DeviceType.Controller)
+            if (deviceType == DeviceType.Android)
             {
                 this._CardService.DisconectCard();
                 this._CardService = null;

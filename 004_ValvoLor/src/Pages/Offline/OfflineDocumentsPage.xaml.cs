@@ -67,7 +67,7 @@ namespace ValvoLor.Pages.Offline
                 LoadedLayout.IsVisible = false;
                 OfflineDocuments doc = (sender as View)?.BindingContext as OfflineDocuments;
 
-                bool canOpenFile =  new Services.SharedActionsService().OpenFile(doc.Path, doc.Content, _PageType, -1, FileReadedStatus.Opened, false, false);
+                bool canOpenFile =  new Services.SharedActionsService().OpenFile(doc.Path, doc.Content, _PageType, -1, FileReadedStatus.ImposibleRead, false, false);
                 if (!canOpenFile)
                 {
                     new Services.NotificationService().ShowToast(MobileApi.Traducciones.Translations.necesita_app_pdf, Services.ToastDuration.Short, Services.ToastType.Toast);

@@ -7,7 +7,6 @@ using MobileApi.Traducciones;
 using MobileApi.WS;
 using MobileApi.WS.Enums;
 using MobileApi.WS.Models;
-using MobileApi.WS.Models.DevicePicture;
 using MobileApi.WS.Models.FileDownlod;
 using MobileApi.WS.Models.FleetManagement;
 using Rg.Plugins.Popup.Services;
@@ -94,9 +93,9 @@ namespace ValvoLor.Pages.PendingFiles
                     var fileToSend = pendingFiles[index];
                     switch (fileToSend.FileType)
                     {
-                        case SavedFileType.Fleet:
-                        case SavedFileType.CargoControl:
-                        case SavedFileType.TransportDocument:
+                        case SavedFileType.CargoIncidence:
+                        case SavedFileType.TripIncidence:
+                        case SavedFileType.TransportDoc:
                             if (await SendFleetFile(fileToSend))
                             {
                                 pageBinding.Succes++;
@@ -107,7 +106,7 @@ namespace ValvoLor.Pages.PendingFiles
                                 pageBinding.Fail++;
                             }
                             break;
-                        case SavedFileType.Document:
+                        case SavedFileType.PoiDocument:
                             if (await SendPoiFile(fileToSend))
                             {
                                 pageBinding.Succes++;
@@ -118,7 +117,7 @@ namespace ValvoLor.Pages.PendingFiles
                                 pageBinding.Fail++;
                             }
                             break;
-                        case SavedFileType.TachoDigital:
+                        case SavedFileType.TachoDriver:
                             if (await SendCardTachoFile(fileToSend))
                             {
                                 pageBinding.Succes++;
@@ -130,7 +129,7 @@ namespace ValvoLor.Pages.PendingFiles
                             }
 
                             break;
-                        case SavedFileType.TachoManual:
+                        case SavedFileType.TachoVehicle:
                             if (await SendTachoFile(fileToSend))
                             {
                                 pageBinding.Succes++;
@@ -172,7 +171,7 @@ namespace ValvoLor.Pages.PendingFiles
                     DeviceID = common.GetSerialNumber(),
                     Language = CommonRepository.GetLenguaje(),
                     OwnerEntityID = fileToSend.ParameterId.Value,
-                    Source = fileToSend.FileType
+                    Source = (FleetFilesUploadSource)fileToSend.FileType
             };
                 filesContent.Add(new FileWithName(fileToSend.FileContent, fileToSend.FileName));
                 var ret = await new MobileApi.WS.MobileApi(DbPath).SendFleetFiles(file, filesContent);
@@ -191,13 +190,13 @@ namespace ValvoLor.Pages.PendingFiles
                         }
                         switch (file.Source)
                         {
-                            case FleetFilesUploadSource.IncidenceIntoLoad:
+                            case FleetFilesUploadSource.CargoIncidence:
                                 new ChatServiceOptimized().FleetIncidencesToLoadMessage(id);
                                 break;
-                            case FleetFilesUploadSource.IncidenceIntoJourney:
+                            case FleetFilesUploadSource.TravelIncidence:
                                 new ChatServiceOptimized().FleetIncidencesToJourneyMessage(id);
                                 break;
-                            case FleetFilesUploadSource.TransportDocument:
+                            case FleetFilesUploadSource.SignedTransportDocs:
                                 new ChatServiceOptimized().FleetSignedTransportDocummentMessage(id);
                                 break;
                         }
@@ -228,7 +227,7 @@ namespace ValvoLor.Pages.PendingFiles
                     Latitude = fileToSend.Latitude.Value,
                     Longitude = fileToSend.Longitude.Value,
                     Origin = fileToSend.LocationOrigin,
-                    Type = DevicePictureTypeEnum.Document
+                    Type = DevicePictureTypeEnum.CMR
                 };
                 var retFile = await new MobileApi.WS.MobileApi(DbPath).SendPicture(file, new FileWithName(fileToSend.FileContent, fileToSend.FileName));
                 if (retFile != null)
@@ -255,7 +254,7 @@ namespace ValvoLor.Pages.PendingFiles
                     AppVersion = CommonRepository.GetAppVersion(),
                     Comment = "",
                     DeviceID = common.GetSerialNumber(),
-                    DeviceType = MobileApi.WS.Enums.DeviceTachoFileType.Digital,
+                    DeviceType = MobileApi.WS.Enums.DeviceTachoFileType.Driver,
                     FileName = fileToSend.FileName,
                     Latitude = fileToSend.Latitude.Value,
                     LocationTime = fileToSend.LocationTime.Value,

@@ -41,7 +41,7 @@ private MobileApi.WS.Models.FileDownlod.PostingDocumentCountry _Country;
                     IsNewVersion = true,
                     Language = MobileApi.Comun.CommonRepository.GetLenguaje(),
                     NumCli = commonRepo.GetNumcli(),
-                    Type = MobileApi.WS.Models.FileDownlod.DriverPostingType.Austria
+                    Type = MobileApi.WS.Models.FileDownlod.DriverPostingType.ManualForm
                 };
                 var fileResult = await new MobileApi.WS.MobileApi(DbPath).GetAustriaManualForm(request);
                 if (fileResult != null && fileResult.Files != null)
@@ -131,7 +131,7 @@ private MobileApi.WS.Models.FileDownlod.PostingDocumentCountry _Country;
                     IsNewVersion = true,
                     Language = MobileApi.Comun.CommonRepository.GetLenguaje(),
                     NumCli = commonRepo.GetNumcli(),
-                    Type = MobileApi.WS.Models.FileDownlod.DriverPostingType.Austria
+                    Type = MobileApi.WS.Models.FileDownlod.DriverPostingType.ManualForm
                 };
                 var fileResult = await new MobileApi.WS.MobileApi(DbPath).GetAustriaManualForm(request);
                 if (fileResult != null && fileResult.Files != null)

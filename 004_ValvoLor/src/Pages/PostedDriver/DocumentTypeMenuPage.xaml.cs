@@ -50,7 +50,7 @@ namespace ValvoLor.Pages.PostedDriver
             {
                 CustomNavigation.PushPage(new AustrianManualFormPage(Country));
             }
-            else if (Country == PostingDocumentCountry.Imi)
+            else if (Country == PostingDocumentCountry.IMI)
             {
                 CustomNavigation.PushPage(new ImiManualFormPage());
             }
@@ -77,11 +77,11 @@ namespace ValvoLor.Pages.PostedDriver
                     return "FR";
                 case PostingDocumentCountry.Italy:
                     return "IT";
-                case PostingDocumentCountry.Czech:
+                case PostingDocumentCountry.Czech_republic:
                     return "CZ";
                 case PostingDocumentCountry.Luxemburg:
                     return "LU";
-                case PostingDocumentCountry.Nl:
+                case PostingDocumentCountry.Netherland:
                     return "NL";
                 case PostingDocumentCountry.Denmark:
                     return "DA";
@@ -122,7 +122,7 @@ namespace ValvoLor.Pages.PostedDriver
                     string msg = response == default(FileWithInfoDownloadPreviewModel)
                         ? Translations.no_internet_connection
                         : Translations.no_files_to_download;
-                    noticationService.ShowToast(message: msg, duration: ToastDuration.Short, type: ToastType.Toast);
+                    noticationService.ShowToast(message: msg, duration: ToastDuration.Short, toastType: ToastType.Toast);
                 }
             }
             catch (Exception ex)
@@ -160,7 +160,7 @@ namespace ValvoLor.Pages.PostedDriver
                     string msg = response == default(FileToDownloadPreviewModel)
                         ? Translations.no_internet_connection
                         : Translations.no_files_to_download;
-                    noticationService.ShowToast(message: msg, duration: ToastDuration.Short, type: ToastType.Toast);
+                    noticationService.ShowToast(message: msg, duration: ToastDuration.Short, toastType: ToastType.Toast);
                 }
             }
             catch (Exception ex)
@@ -199,7 +199,7 @@ namespace ValvoLor.Pages.PostedDriver
                     string msg = result == default(PostingCovidResponseDataModel)
                         ? Translations.no_internet_connection
                         : Translations.no_files_to_download;
-                    noticationService.ShowToast(message: msg, duration: ToastDuration.Short, type: ToastType.Toast);
+                    noticationService.ShowToast(message: msg, duration: ToastDuration.Short, toastType: ToastType.Toast);
                 }
             }
             catch (Exception ex)

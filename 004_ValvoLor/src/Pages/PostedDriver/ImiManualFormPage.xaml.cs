@@ -147,10 +147,10 @@ namespace ValvoLor.Pages.PostedDriver
                 var popUp = new PopUpView(new PopUpPageBinding()
                 {
                     AutoClose = false,
-                    ButtonsType = PopUpButtonsType.OkButton,
+                    ButtonsType = PopUpButtonsType.Ok,
                     Description = imiNotAvailable.NotAvailableCertificatedata.Message,
                     Tittle = string.Empty,
-                    PopUpType = PopUpType.WhiteWithBlackText,
+                    PopUpType = PopUpType.ImiPendingCert,
                     TableItems = new List<TableItemRepeater>()
                     {
                         new TableItemRepeater(imiNotAvailable.NotAvailableCertificatedata.CertificateIdTitle, imiNotAvailable.NotAvailableCertificatedata.CompanyId.ToString()),

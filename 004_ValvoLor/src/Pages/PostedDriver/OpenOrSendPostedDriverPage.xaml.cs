@@ -4,6 +4,7 @@ using MobileApi.Comun.BindingModels;
 using MobileApi.SqLite.Repository;
 using MobileApi.WS;
 using MobileApi.WS.Models.FileDownlod;
+using Traducciones = MobileApi.Traducciones;
 using System;
 using ValvoLor.Services;
 using Xamarin.Forms;
@@ -81,7 +82,7 @@ namespace ValvoLor.Pages.PostedDriver
         {
             DbPath = new DBPathService().GetDBPath();
             Country = PostingDocumentCountry.Belgium;
-            PostingType = DriverPostingType.imi;
+            PostingType = DriverPostingType.ManualForm;
             FileToDownloadImi = preview;
             _binding = new OpenOrSendMenuPageBinding(preview);
             BindingContext = _binding;
@@ -127,8 +128,8 @@ namespace ValvoLor.Pages.PostedDriver
 
                 if (fileContent != null)
                 {
-                    var fileName = new SharedActionsService().SaveFile(MobileApi.Comun.Enums.OfflineDocumentsType.pdf, FileName, fileContent);
-                    var fileOpened = new SharedActionsService().OpenFile(fileName, fileContent, Comun.Enums.OfflineDocumentsType.pdf, -1, Comun.Enums.FileReadedStatus.NeverRead);
+                    var fileName = new SharedActionsService().SaveFile(MobileApi.Comun.Enums.OfflineDocumentsType.PostedDriver, FileName, fileContent);
+                    var fileOpened = new SharedActionsService().OpenFile(fileName, fileContent, MobileApi.Comun.Enums.OfflineDocumentsType.PostedDriver, -1, MobileApi.Comun.Enums.FileReadedStatus.ImposibleRead);
                     if (!fileOpened)
                         new NotificationService().ShowToast(Traducciones.Translations.necesita_app_pdf, ToastDuration.Short, ToastType.Toast);
                 }
@@ -139,7 +140,7 @@ namespace ValvoLor.Pages.PostedDriver
 
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(LogContext.PostedDriver, Comun.LogType.Error,
+                new LogRepository(DbPath).SaveLog(LogContext.PostedDriver, LogType.Error,
                     string.Format("Error in OpenFile Type: {0}, Country: {1}, FileId: {2}", PostingType, Country, FileNfax), ex);
             }
             loadedLayout.IsVisible = true;
@@ -155,7 +156,7 @@ namespace ValvoLor.Pages.PostedDriver
 
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(LogContext.PostedDriver, Comun.LogType.Error, "Error in btnSendMail_Tapped", ex);
+                new LogRepository(DbPath).SaveLog(LogContext.PostedDriver, LogType.Error, "Error in btnSendMail_Tapped", ex);
             }
 
         }

@@ -109,10 +109,10 @@ namespace ValvoLor.Pages.PostedDriver
                 // A null result from the API leads to the download-error toast, not an exception.
                 if (fileContent != null)
                 {
-                    var file = new SharedActionsService().SaveFile(OfflineDocumentsType.PostedDrivers, FileToDownload.FileName, fileContent);
+                    var file = new SharedActionsService().SaveFile(OfflineDocumentsType.PostedDriver, FileToDownload.FileName, fileContent);
 
                     // A false result from opening leads to a toast saying a PDF app is needed.
-                    if (!new SharedActionsService().OpenFile(file, fileContent, OfflineDocumentsType.PostedDrivers, -1, FileReadedStatus.Unknown, false, false))
+                    if (!new SharedActionsService().OpenFile(file, fileContent, OfflineDocumentsType.PostedDriver, -1, FileReadedStatus.ImposibleRead, false, false))
                     {
                         new NotificationService().ShowToast(Translations.necesita_app_pdf, ToastDuration.Short, ToastType.Toast);
                     }

@@ -115,7 +115,7 @@ namespace ValvoLor.Pages.PostedDriver
         {
             if (_binding.DriverIsEnabled)
             {
-                CustomNavigation.PushPage(new DocumentTypeMenuPage(PostingDocumentCountry.CzechRepublic));
+                CustomNavigation.PushPage(new DocumentTypeMenuPage(PostingDocumentCountry.Czech_republic));
             }
             else
             {
@@ -151,7 +151,7 @@ namespace ValvoLor.Pages.PostedDriver
         {
             if (_binding.DriverIsEnabled)
             {
-                CustomNavigation.PushPage(new DocumentTypeMenuPage(PostingDocumentCountry.Netherlands));
+                CustomNavigation.PushPage(new DocumentTypeMenuPage(PostingDocumentCountry.Netherland));
             }
             else
             {
@@ -163,7 +163,7 @@ namespace ValvoLor.Pages.PostedDriver
         {
             if (_binding.VehicleIsEnabled)
             {
-                CustomNavigation.PushPage(new DocumentTypeMenuPage(PostingDocumentCountry.UK));
+                CustomNavigation.PushPage(new DocumentTypeMenuPage(PostingDocumentCountry.KAP_UK));
             }
             else
             {

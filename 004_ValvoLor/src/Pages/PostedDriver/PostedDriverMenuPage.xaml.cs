@@ -83,7 +83,7 @@ namespace ValvoLor.Pages.PostedDriver
 
         void btnOfflineDocuments_Tapped(System.Object sender, System.EventArgs e)
         {
-            CustomNavigation.PushPage(new OfflineDocumentsPage(OfflineDocumentsType.PostingDriver));
+            CustomNavigation.PushPage(new OfflineDocumentsPage(OfflineDocumentsType.PostedDriver));
         }
 
         void btnImi_Tapped(System.Object sender, System.EventArgs e)

@@ -7,6 +7,7 @@ using Plugin.Media.Abstractions;
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
+using DeviceType = MobileApi.Comun.Enums.DeviceType;
 using MobileApi.SqLite.Repository;
 using MobileApi.SqLite.Tables;
 using MobileApi.Traducciones;
@@ -63,7 +64,7 @@ namespace ValvoLor.Pages.SendPoi
                 var status = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
 
                 if (status != PermissionStatus.Granted)
-                    status = new SharedActionsService().GetDeviceType() == DeviceType.Mobile ? await Permissions.RequestAsync<Permissions.StorageRead>() : new SharedActionsService().AskStoragePermission();
+                    status = new SharedActionsService().GetDeviceType() == DeviceType.Android ? await Permissions.RequestAsync<Permissions.StorageRead>() : new SharedActionsService().AskStoragePermission();
 
                 if (CrossMedia.Current.IsPickPhotoSupported && status == PermissionStatus.Granted)
                 {
@@ -110,7 +111,7 @@ namespace ValvoLor.Pages.SendPoi
             {
                 var status = await Permissions.CheckStatusAsync<Permissions.Camera>();
                 if (status != PermissionStatus.Granted)
-                    status = new SharedActionsService().GetDeviceType() == DeviceType.Mobile ? await Permissions.RequestAsync<Permissions.Camera>() : new SharedActionsService().AskCameraPermission();
+                    status = new SharedActionsService().GetDeviceType() == DeviceType.Android ? await Permissions.RequestAsync<Permissions.Camera>() : new SharedActionsService().AskCameraPermission();
 
                 if (CrossMedia.Current.IsCameraAvailable && status == PermissionStatus.Granted)
                 {
@@ -175,7 +176,7 @@ namespace ValvoLor.Pages.SendPoi
                     Latitude = location.Latitud,
                     Longitude = location.Longitud,
                     Origin = location.Provider.ToString(),
-                    Type = DevicePictureTypeEnum.Document
+                    Type = DevicePictureTypeEnum.CMR
                 };
 
                 if (unableToSendFiles)
@@ -241,7 +242,7 @@ namespace ValvoLor.Pages.SendPoi
                     Comment = model.Comment,
                     FileContent = _binding.File.File,
                     FileName = _binding.FileName,
-                    FileType = SavedFileType.Document,
+                    FileType = SavedFileType.PoiDocument,
                     LocationOrigin = origin.ToString()
                 };
 
@@ -288,14 +289,14 @@ namespace ValvoLor.Pages.SendPoi
                             CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding()
                             {
                                 AutoClose = false,
-                                ButtonsType = PopUpButtonsType.OkCancel,
+                                ButtonsType = PopUpButtonsType.YesNo,
                                 Description = string.Format(Translations.location_date_warning_f, location.Hora.ToString("dd/MM/yyyy")),
                                 Tittle = Translations.location_could_be_obsolete_headear,
                                 YesTask = new Task(() =>
                                 {
                                     SendFile(comment, !SendFiles, location);
                                 }),
-                                PopUpType = PopUpType.Warning
+                                PopUpType = PopUpType.Warn
                             }));
                         }
                     }

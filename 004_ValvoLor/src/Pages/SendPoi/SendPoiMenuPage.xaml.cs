@@ -1,5 +1,4 @@
 using MobileApi.Comun.BindingModels;
-using MobileApi.Comun.LogsConst.TokenConst;
 using System;
 using ValvoLor.Helpers;
 using ValvoLor.Services;
@@ -24,7 +23,7 @@ namespace ValvoLor.Pages.SendPoi
 
         public override void OnAppearing()
         {
-            Helpers.AppHelper.ValidateTokken(_context);
+            AppHelper.ValidateTokken(_context);
             base.OnAppearing();
         }
 

@@ -157,7 +157,7 @@ namespace ValvoLor.Pages.SendPoi
                                 YesTask = new Task(() =>{
                                     SendPoi(Comment, odometer, lastLocation);
                                 }),
-                                PopUpType = PopUpType.Confirm
+                                PopUpType = PopUpType.Warn
                             }));
                         }
                     }

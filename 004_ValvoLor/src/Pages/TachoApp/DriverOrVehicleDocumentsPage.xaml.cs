@@ -1,8 +1,6 @@
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
-using MobileApi.Helpers;
-using MobileApi.SqLite.Models.AppModels;
 using MobileApi.SqLite.Repository;
 using MobileApi.Traducciones;
 using MobileApi.WS;
@@ -56,7 +54,7 @@ namespace ValvoLor.Pages.TachoApp
                ExistingFiles = new List<ExistingDocumentationFileModel>(),
                Language = CommonRepository.GetLenguaje(),
                NumCli = repo.GetNumcli(),
-               Type = PageType
+               Type = (DocumentationSource)PageType
             };
 
             DocumentationFilesToDownloadModel result = await new MobileApi.WS.MobileApi(DbPath).GetDocumentationFilesList(data);
@@ -152,7 +150,7 @@ namespace ValvoLor.Pages.TachoApp
                ExistingFiles = new List<ExistingDocumentationFileModel>(),
                Language = CommonRepository.GetLenguaje(),
                NumCli = repo.GetNumcli(),
-               Type = PageType
+               Type = (DocumentationSource)PageType
             };
 
             DocumentationFilesToDownloadModel result = await new MobileApi.WS.MobileApi(DbPath).GetDocumentationFilesList(data);

@@ -33,7 +33,7 @@ namespace ValvoLor.Pages.TachoApp
             ActualComboIndex();
             LoadedLayout.IsVisible = true;
             loadingLayout.IsVisible = false;
-            _ScreenOrientation = ScreenOrientation.None;
+            _ScreenOrientation = ScreenOrientation.NotAllocated;
         }
 
         public override void OnAppearing()
@@ -162,7 +162,7 @@ namespace ValvoLor.Pages.TachoApp
                     if(result != null && result.Success)
                     {
                         S3ReportState state = (S3ReportState)result.Response;
-                        if(state == S3ReportState.Preparing || state != S3ReportState.Preparing && state != S3ReportState.Present && state != S3ReportState.CreatinFile)
+                        if(state == S3ReportState.OK || state != S3ReportState.OK && state != S3ReportState.PROCESSING_1 && state != S3ReportState.PROCESSING_8)
                         {
                             response = result;
                             ExitLoop = true;
@@ -184,7 +184,7 @@ namespace ValvoLor.Pages.TachoApp
                     await Task.Delay(20*1000);
                     if (isShowing && AppHelper.AppOpened)
                     {
-                        CustomNavigation.PushPage(new DriverOrVehicleDocumentsPage(DocumentsPageType.Tachograph)); //DESPUES DE deSCARGAR EL INFORME TE MANDA A TACOGRAFO
+                        CustomNavigation.PushPage(new DriverOrVehicleDocumentsPage(DocumentsPageType.Driver)); //DESPUES DE deSCARGAR EL INFORME TE MANDA A TACOGRAFO
                         CustomNavigation.DeletePagesFromStack(1);
                         new NotificationService().ShowToast(Translations.informe_s3_exito, ToastDuration.Short, ToastType.Toast);
                     }
@@ -281,7 +281,7 @@ namespace ValvoLor.Pages.TachoApp
         {
             try
             {
-                if (oldOrientation != ScreenOrientation.None && oldOrientation != newOrientation)
+                if (oldOrientation != ScreenOrientation.NotAllocated && oldOrientation != newOrientation)
                 {
                     if (oldOrientation == ScreenOrientation.Horizontal)
                     {

@@ -81,16 +81,16 @@ namespace ValvoLor.Pages.TachoApp
                 switch (aux)
                 {
                     case "DE":
-                        result = PostingDocumentCountry.DE;
+                        result = PostingDocumentCountry.Germany;
                         break;
                     case "FR":
-                        result = PostingDocumentCountry.FR;
+                        result = PostingDocumentCountry.France;
                         break;
                     case "IT":
-                        result = PostingDocumentCountry.IT;
+                        result = PostingDocumentCountry.Italy;
                         break;
                     case "NL":
-                        result = PostingDocumentCountry.NL;
+                        result = PostingDocumentCountry.Netherland;
                         break;
                     default:
                         result = PostingDocumentCountry.NA;
@@ -115,7 +115,7 @@ namespace ValvoLor.Pages.TachoApp
                 loadingLayout.WidthRequest = loadedLayout.Width;
                 loadingLayout.ForceLayout();
                 loadingLayout.IsVisible = true;
-                if (Document.DocumentType == SendDocumentType.IndividualDocument)
+                if (Document.DocumentType == SendDocumentType.NormalDocument)
                 {
                     var commonRepository = new CommonRepository(DbPath);
                     var request = new SendFileViaEmailModel

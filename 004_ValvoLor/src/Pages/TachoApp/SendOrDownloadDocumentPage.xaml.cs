@@ -1,14 +1,12 @@
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
-using MobileApi.Comun.Settings;
 using MobileApi.SqLite.Repository;
 using MobileApi.Traducciones;
 using MobileApi.WS;
 using MobileApi.WS.Models.FileDownlod;
 using System;
 using ValvoLor.Helpers;
-using ValvoLor.Popups;
 using ValvoLor.Services;
 using ValvoLor.Utils;
 using Xamarin.Forms;
@@ -53,7 +51,7 @@ namespace ValvoLor.Pages.TachoApp
 				{
 						base.OnSizeAllocated(width, height);
 
-						ScreenOrientation actualOrientation = (CustomNavigation.MainWidth > CustomNavigation.MainHeight) ? ScreenOrientation.Landscape : ScreenOrientation.Portrait;
+						ScreenOrientation actualOrientation = (CustomNavigation.MainWidth > CustomNavigation.MainHeight) ? ScreenOrientation.Horizontal : ScreenOrientation.Vertical;
 						if (_binding.Orientation != actualOrientation)
 						{
 								_binding.Orientation = actualOrientation;
@@ -118,11 +116,11 @@ namespace ValvoLor.Pages.TachoApp
 						{
 								if (FileContent != null)
 								{
-										string path = new SharedActionsService().SaveFile(OfflineDocumentsType.DriverFiles, Document.PdfName, FileContent);
+										string path = new SharedActionsService().SaveFile(OfflineDocumentsType.Documents, Document.PdfName, FileContent);
 
-										FileReadedStatus status = (PageType == DocumentsPageType.NotReadedDriverOrVehcileDocumentsPage || PageType == DocumentsPageType.MonthlyDriverFiles) ? (Document.LeidoYAceptado) ? FileReadedStatus.Readed : FileReadedStatus.MustRead : FileReadedStatus.General;
+										FileReadedStatus status = (PageType == DocumentsPageType.Driver || PageType == DocumentsPageType.Clandestine) ? (Document.LeidoYAceptado) ? FileReadedStatus.Readed : FileReadedStatus.NotReaded : FileReadedStatus.ImposibleRead;
 
-										bool opened = new SharedActionsService().OpenFile(path, FileContent, OfflineDocumentsType.DriverFiles, Document.DriverFileId, status, false, PageType == DocumentsPageType.MonthlyDriverFiles);
+										bool opened = new SharedActionsService().OpenFile(path, FileContent, OfflineDocumentsType.Documents, Document.DriverFileId, status, false, PageType == DocumentsPageType.Clandestine);
 										if (!opened)
 										{
 												new NotificationService().ShowToast(Translations.necesita_app_pdf, ToastDuration.Short, ToastType.Toast);
@@ -143,7 +141,7 @@ namespace ValvoLor.Pages.TachoApp
 								{
 										CommonUtils.ComonUtilsHandler += CommonUtilesBoolResult;
 
-										new CommonUtils().ConfirmAndReadDocument(Document.DriverFileId, false, PageType == DocumentsPageType.MonthlyDriverFiles);
+										new CommonUtils().ConfirmAndReadDocument(Document.DriverFileId, false, PageType == DocumentsPageType.Clandestine);
 								}
 						}
 						catch (Exception ex)

@@ -2,9 +2,7 @@ using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
 using System;
-using ValvoLor.Core;
 using ValvoLor.Helpers;
-using ValvoLor.Popups;
 using ValvoLor.Pages;
 using ValvoLor.Services;
 using ValvoLor.Pages.TachoApp;
@@ -46,7 +44,7 @@ namespace ValvoLor.Pages.TachoApp
 
         private void btnShowReport_Tapped(object sender, EventArgs e)
         {
-            CustomNavigation.PushPage(new DriverOrVehicleDocumentsPage(DocumentsPageType.TachoAppMenu));
+            CustomNavigation.PushPage(new DriverOrVehicleDocumentsPage(DocumentsPageType.Driver));
         }
 
         private void btnCreateReport_Tapped(object sender, EventArgs e)

@@ -29,13 +29,13 @@ namespace ValvoLor.Pages.Test
         {
             get
             {
-                // The sizes are first checked for exact equality, so 600 by 600 gives Square,
-                // while 800 wide by 600 high gives Landscape. Before the first layout both sizes
-                // are -1, which also gives Square.
+                // The sizes are first checked for exact equality, so 600 by 600 gives NotAllocated,
+                // while 800 wide by 600 high gives Horizontal. Before the first layout both sizes
+                // are -1, which also gives NotAllocated.
                 if (MainHeight == MainWidth)
-                    return MobileApi.Comun.Enums.ScreenOrientation.Square;
+                    return MobileApi.Comun.Enums.ScreenOrientation.NotAllocated;
                 else
-                    return MainWidth > MainHeight ? MobileApi.Comun.Enums.ScreenOrientation.Landscape : MobileApi.Comun.Enums.ScreenOrientation.Portrait;
+                    return MainWidth > MainHeight ? MobileApi.Comun.Enums.ScreenOrientation.Horizontal : MobileApi.Comun.Enums.ScreenOrientation.Vertical;
             }
         }
 

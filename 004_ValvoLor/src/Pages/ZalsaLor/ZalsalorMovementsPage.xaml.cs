@@ -1,6 +1,7 @@
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
+using DeviceType = MobileApi.Comun.Enums.DeviceType;
 using MobileApi.SqLite.Repository;
 using MobileApi.Traducciones;
 using MobileApi.WS;
@@ -95,7 +96,7 @@ namespace ValvoLor.Pages.ZalsaLor
             catch (Exception ex)
             {
                 new MobileApi.SqLite.Repository.LogRepository(DbPath)
-                    .SaveLog(_context, LogType.EXCEPTION, "Error in LoadCardMovements", ex);
+                    .SaveLog(_context, LogType.Exception, "Error in LoadCardMovements", ex);
                 movements = new System.Collections.Generic.List<ZalsaLorMovementsItem>();
             }
             finally
@@ -138,7 +139,7 @@ namespace ValvoLor.Pages.ZalsaLor
             catch(Exception ex)
             {
                 new MobileApi.SqLite.Repository.LogRepository(DbPath)
-                    .SaveLog(_context, LogType.EXCEPTION, "Error in movement_Tapped", ex);
+                    .SaveLog(_context, LogType.Exception, "Error in movement_Tapped", ex);
             }
         }
 
@@ -172,7 +173,7 @@ namespace ValvoLor.Pages.ZalsaLor
             catch (Exception ex)
             {
                 new MobileApi.SqLite.Repository.LogRepository(DbPath)
-                    .SaveLog(_context, LogType.EXCEPTION, "Error in MovementSelected", ex);
+                    .SaveLog(_context, LogType.Exception, "Error in MovementSelected", ex);
             }
             finally
             {
@@ -187,7 +188,7 @@ namespace ValvoLor.Pages.ZalsaLor
                 var cameraStatus = await Permissions.CheckStatusAsync<Permissions.Camera>();
                 if (cameraStatus != PermissionStatus.Granted) //Si el permiso no está concedido, se solicita de nuevo.
                 {
-                    if (new SharedActionsService().GetDeviceType() == DeviceType.MOBILE)
+                    if (new SharedActionsService().GetDeviceType() == DeviceType.Android)
                         cameraStatus = await Permissions.RequestAsync<Permissions.Camera>();
                     else
                         cameraStatus = new SharedActionsService().AskCameraPermission();
@@ -232,7 +233,7 @@ namespace ValvoLor.Pages.ZalsaLor
             catch(Exception ex)
             {
                 new MobileApi.SqLite.Repository.LogRepository(DbPath)
-                    .SaveLog(_context, LogType.EXCEPTION, "Error in TakePhotoCamera", ex);
+                    .SaveLog(_context, LogType.Exception, "Error in TakePhotoCamera", ex);
             }
         }
 
@@ -275,7 +276,7 @@ namespace ValvoLor.Pages.ZalsaLor
             catch (Exception ex)
             {
                 new MobileApi.SqLite.Repository.LogRepository(DbPath)
-                    .SaveLog(LogContext.ZALSALORMOVEMENTS, LogType.EXCEPTION, "Error in LoadLayout", ex);
+                    .SaveLog(LogContext.ZALSALORMOVEMENTS, LogType.Exception, "Error in LoadLayout", ex);
                 movements = new System.Collections.Generic.List<ZalsaLorMovementsItem>();
             }
             finally

@@ -83,7 +83,7 @@ namespace ValvoLor.Readers.Card
                         AppVersion = CommonRepository.GetAppVersion(),
                         Comment = string.Empty,
                         DeviceID = repo.GetSerialNumber(),
-                        DeviceType = DeviceTachoFileType.Card,
+                        DeviceType = DeviceTachoFileType.Driver,
                         FileName = cardFile.Name,
                         Latitude = location.Latitud,
                         LocationTime = location.Hora,
@@ -132,7 +132,7 @@ namespace ValvoLor.Readers.Card
             {
                 var savedFileModel = new MobileApi.SqLite.Tables.SavedFilesModel()
                 {
-                    FileType = SavedFileType.CardDownloadRequest,
+                    FileType = SavedFileType.TachoDriver,
                     Comment = string.Empty,
                     FileContent = cardFile.File,
                     FileName = cardFile.Name,

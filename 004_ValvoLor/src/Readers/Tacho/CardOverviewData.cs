@@ -58,7 +58,7 @@ namespace ValvoLor.Readers.Tacho
             try
             {
                 var builder = new StringBuilder(string.Format("{0} {1}", Surname, Name));
-                if (origin == DriverFileOriginEnum.Original)
+                if (origin == DriverFileOriginEnum.Card)
                 {
                     builder.AppendFormat("_{0}_", DateTime.UtcNow.ToString("yyyy-MM-dd_HH-mm"));
                 }
@@ -66,7 +66,7 @@ namespace ValvoLor.Readers.Tacho
                 {
                     builder.AppendFormat("-{0}-{1}", ActivityBegin.ToString("yyyyMMdd_HHmm"), ActivityEnd.ToString("yyyyMMdd_HHmm"));
                 }
-                builder.AppendFormat(".{0}", isG2 ? FileExtension.C2B : FileExtension.C1B);
+                builder.AppendFormat(".{0}", isG2 ? FileExtension.C1C : FileExtension.C1B);
 
                 return NameFilter.FilterFileName(builder.ToString());
             }
@@ -81,7 +81,7 @@ namespace ValvoLor.Readers.Tacho
             {
                 var builder = new StringBuilder(string.Format("C_{0} {1}", Surname, Name));
 
-                if (origin == DriverFileOriginEnum.Original)
+                if (origin == DriverFileOriginEnum.Card)
                 {
                     builder.AppendFormat("_{0}_", DateTime.Now.ToString("yyyy-MM-dd_HH-mm"));
                 }

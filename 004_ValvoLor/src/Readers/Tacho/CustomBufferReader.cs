@@ -6,7 +6,7 @@ namespace ValvoLor.Readers.Tacho
     {
         public byte[] Buffer { get; set; }
         public int Position { get; set; }
-        public CustomBufferReader(byte[] buffer, int position)
+        public CustomBufferReader(byte[] buffer, int position = 0)
         {
             Buffer = buffer;
             Position = position;

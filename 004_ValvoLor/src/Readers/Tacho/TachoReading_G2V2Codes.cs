@@ -48,6 +48,9 @@ namespace ValvoLor.Readers.Tacho
         public const int BUFFER_SIZE = 260;
         public static byte[] START_COM_PACKET = { 0x81, VU_ADR, IDE_ADR, 0x81, 0xE0 };
         public static byte[] DOWNLOAD_REQUES_TEMPLATE = { 0x00, 0x00, 0x00, 0x00, 0x00, 0xFF, 0xFF, 0xFF, 0xFF };
+        public const byte START_DIAGNOSTIC_SESSION_EXT = 0x81; // StartDiagnosticSession: standard diagnostic session
+        public const byte TACHO_NODE_RETURN_CODE_NOT_AVAILABLE = 0xFA; // negative response: data not available
+        public const byte TACHO_NODE_RETURN_CODE_OTPOR = 0x31; // negative response: request out of range
     }
     public class TrtpCodes
     {

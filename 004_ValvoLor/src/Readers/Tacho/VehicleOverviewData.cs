@@ -131,7 +131,7 @@ namespace ValvoLor.Readers.Tacho
                         this.DownloadedActivitiesBegin.ToString("yyyy-MM-dd"),
                         this.DownloadedActivitesEnd.ToString("yyyy-MM-dd"));
                 }
-                builder.AppendFormat(".{0}", isG2 ? FileExtension.V2B : FileExtension.V1B);
+                builder.AppendFormat(".{0}", isG2 ? FileExtension.V1C : FileExtension.V1B);
                 return FilterFileName(builder.ToString());
             }
             catch (Exception)

@@ -34,7 +34,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
                     {
                         if (b.IsPicture)
                         {
-                            CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding() { AutoClose = true, ButtonsType = PopUpButtonsType.OnlyOkay, ImgArray = b.OriginalBytes, PopUpType = PopUpType.ChatImageView }));
+                            CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding() { AutoClose = true, ButtonsType = PopUpButtonsType.Ok, ImgArray = b.OriginalBytes, PopUpType = PopUpType.ImagePreview }));
                         }
                     }
                 }

@@ -12,8 +12,6 @@ using MobileApi.WS.Models.DeviceConfiguration;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValvoLor.ModalViews;
-using ValvoLor.Resx;
 using ValvoLor.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -52,7 +50,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
 
         protected override void OnSizeAllocated(double width, double height)
         {
-            if (height != -1 && _deviceType.DeviceType == DeviceType.Smartphone)
+            if (height != -1 && _deviceType.DeviceType == MobileApi.Comun.Enums.DeviceType.Ios)
             {
                 if (_height == -1 || height > _height)
                 {
@@ -92,7 +90,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
             {
                 ret = null;
                 LogRepository logs = new LogRepository(DbPath);
-                logs.SaveLog(_context, LogType.error, "Error in GetWsModel", ex);
+                logs.SaveLog(_context, LogType.Error, "Error in GetWsModel", ex);
             }
 
             return ret;
@@ -108,7 +106,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
                 if (ret != null && ret.Success)
                 {
                     binding.FirstLoad(ret);
-                    if (ConversationHandler != null) ConversationHandler.Invoke(this, new ChatConversationHandlerModel(ChatConversationHandlerType.FullLoaded, null));
+                    if (ConversationHandler != null) ConversationHandler.Invoke(this, new ChatConversationHandlerModel(MobileApi.Comun.Enums.ChatConversationHandlerType.ControlLoaded, null));
 
                 }
                 else
@@ -119,7 +117,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
             catch (Exception ex)
             {
                 LogRepository logs = new LogRepository(DbPath);
-                logs.SaveLog(_context, LogType.error, "Error in LoadPrivate", ex);
+                logs.SaveLog(_context, LogType.Error, "Error in LoadPrivate", ex);
             }
         }
 
@@ -181,7 +179,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
             catch (Exception ex)
             {
                 LogRepository logs = new LogRepository(DbPath);
-                logs.SaveLog(_context, LogType.error, "Error in ReloadAfterSending", ex);
+                logs.SaveLog(_context, LogType.Error, "Error in ReloadAfterSending", ex);
             }
         }
 
@@ -215,7 +213,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
             catch (Exception ex)
             {
                 LogRepository logs = new LogRepository(DbPath);
-                logs.SaveLog(_context, LogType.error, "Error in RefreshView", ex);
+                logs.SaveLog(_context, LogType.Error, "Error in RefreshView", ex);
             }
         }
 
@@ -230,14 +228,14 @@ namespace ValvoLor.Helpers.Views.ChatViews
 
                 if (result != null && result.Success)
                 {
-                    ret = result.Messages.Where(x => x.Source == MessageSource.Driver && x.MsgReaded == false).Select(x => x.ID).ToList();
+                    ret = result.Messages.Where(x => x.Source == MessageSource.Web && x.MsgReaded == false).Select(x => x.ID).ToList();
                 }
             }
             catch (Exception ex)
             {
                 ret = new List<long>();
                 LogRepository logs = new LogRepository(DbPath);
-                logs.SaveLog(_context, LogType.error, "Error in ReloadAfterSending", ex);
+                logs.SaveLog(_context, LogType.Error, "Error in ReloadAfterSending", ex);
             }
 
             return ret;

@@ -2,9 +2,7 @@ using MobileApi;
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
-using MobileApi.Comun.Helpers;
 using MobileApi.Comun.Models;
-using MobileApi.Comun.SharedPojos;
 using MobileApi.SqLite.Repository;
 using System;
 using System.Threading.Tasks;
@@ -63,7 +61,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
 
                 if (focused && ChatFooterHandler != null)
                 {
-                    ChatFooterHandler(this, new ChatFooterHandlerModel(ChatHandlerType.ClearNotifications));
+                    ChatFooterHandler(this, new ChatFooterHandlerModel(ChatHandlerType.EntryFocused));
                 }
             }
             catch (Exception ex)
@@ -94,7 +92,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
                     if (msg != string.Empty)
                     {
                         txtMsg.Text = string.Empty;
-                        ChatFooterHandler(this, new ChatFooterHandlerModel(ChatHandlerType.Text, msg));
+                        ChatFooterHandler(this, new ChatFooterHandlerModel(ChatHandlerType.MessageSended, msg));
                     }
                 }
             }
@@ -134,7 +132,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
                         CustomNavigation.ShowPopUp(
                         new PopUpView(new PopUpPageBinding
                         {
-                            PopUpType = PopUpType.SendPictureConfirmation,
+                            PopUpType = PopUpType.ImagePreview,
                             AutoClose = false,
                             ButtonsType = PopUpButtonsType.YesNo,
                             ImgArray = imageBytes,
@@ -144,7 +142,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
                                 {
                                     if (ChatFooterHandler != null)
                                     {
-                                        ChatFooterHandler(this, new ChatFooterHandlerModel(ChatHandlerType.Picture, imageBytes));
+                                        ChatFooterHandler(this, new ChatFooterHandlerModel(ChatHandlerType.PictureSended, imageBytes));
                                     }
                                 });
                             }),

@@ -4,7 +4,6 @@ using MobileApi.SqLite.Repository;
 using MobileApi.Traducciones;
 using System;
 using ValvoLor.Helpers;
-using ValvoLor.Pages.PreInstall;
 using ValvoLor.Readers.Card;
 using ValvoLor.Services;
 using Xamarin.Forms;

@@ -64,7 +64,7 @@ namespace ValvoLor.Pages.EuTachograph.Tacho
                         AppVersion = CommonRepository.GetAppVersion(),
                         Comment = string.Empty,
                         DeviceID = commonRepository.GetSerialNumber(),
-                        DeviceType = tachoResult.IsTachoFile ? DeviceTachoFileType.Tachograph : DeviceTachoFileType.DigitalMemoryKey,
+                        DeviceType = tachoResult.IsTachoFile ? DeviceTachoFileType.Vehicle : DeviceTachoFileType.Driver,
                         FileName = tachoResult.FileName,
                         Latitude = cl.Latitud,
                         LocationTime = cl.Hora,
@@ -116,7 +116,7 @@ namespace ValvoLor.Pages.EuTachograph.Tacho
             {
                 SavedFilesModel file = new SavedFilesModel()
                 {
-                    FileType = SavedFileType.File,
+                    FileType = SavedFileType.TachoVehicle,
                     Comment = fileModel.Comment,
                     FileContent = content,
                     FileName = fileModel.FileName,

@@ -114,7 +114,7 @@ namespace ValvoLor.Pages.Login
                 };
                 SelectVehicleCombo.ItemsSource = vehicleListAux;
                 SelectVehicleCombo.SelectedIndex = 0;
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in GetVehicles", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in GetVehicles", ex);
             }
 
             loadedLayout.IsVisible = true;
@@ -144,7 +144,7 @@ namespace ValvoLor.Pages.Login
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERROR, "Error in btnSelect_Clicked", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in btnSelect_Clicked", ex);
             }
         }
 

@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 using ValvoLor.Helpers;
 using ValvoLor.Pages.Home;
 using ValvoLor.Services;
-using ValvoLor.Services.DataBaseServices;
 using ValvoLor.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -271,11 +270,11 @@ namespace ValvoLor.Pages.Login
                     PopUpView popUpView = new PopUpView(new PopUpPageBinding()
                     {
                         AutoClose = true,
-                        ButtonsType = Comun.Enums.PopUpButtonsType.OK,
-                        Description = account.AsignedDriver.Slot == DrivingType.AlternativeDriverFirstSlot || account.AsignedDriver.Slot == DrivingType.Driver ?
+                        ButtonsType = MobileApi.Comun.Enums.PopUpButtonsType.Ok,
+                        Description = account.AsignedDriver.Slot == DrivingType.SoloDriving || account.AsignedDriver.Slot == DrivingType.Driver ?
                                       Translations.primer_conductor : Translations.segundo_conductor,
                         Tittle = string.Empty,
-                        PopUpType = Comun.Enums.PopUpType.Info,
+                        PopUpType = MobileApi.Comun.Enums.PopUpType.Infor,
                         DriverSlot = account.AsignedDriver.Slot,
                         AutoCloseSeconds = 2
                     });
@@ -291,7 +290,7 @@ namespace ValvoLor.Pages.Login
                 }
                 else
                 {
-                    if (!new FenveToRepository(DbPath).HasPendingTask(Comun.Enums.FenveToType.SendSelectedDriver))
+                    if (!new FenveToRepository(DbPath).HasPendingTask(MobileApi.Comun.Enums.FenveToType.ChangeDriver))
                         CustomNavigation.SetMainNoLogedPage(new SelectVehiclePage());
                 }
             }
@@ -326,7 +325,7 @@ namespace ValvoLor.Pages.Login
                 if (resultModel != null && resultModel.Success)
                 {
                     ret = new LogedAccountRepository(DbPath).SaveConfiguration(resultModel.DeviceConfig);
-                    if (new FenveToRepository(DbPath).DeleteTask(Comun.Enums.FenveToType.SendSelectedDriver, Comun.Enums.FenveToType.SendSelectedVehicle))
+                    if (new FenveToRepository(DbPath).DeleteTask(new MobileApi.Comun.Enums.FenveToType[] { MobileApi.Comun.Enums.FenveToType.ChangeDriver, MobileApi.Comun.Enums.FenveToType.ChangeVehicleAndDriver }))
                         new TrackingService().LocationEnabledChanged(true);
                 }
                 else

@@ -2,7 +2,6 @@ using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
 using MobileApi.Comun.Models;
-using MobileApi.SqLite.Domain;
 using MobileApi.SqLite.Repository;
 using MobileApi.WS.Models.FileDownlod;
 using System;
@@ -53,7 +52,7 @@ namespace ValvoLor.Pages.EuTachograph.Cards {
                     if (IsCanceled == false && cardResult != null && cardResult.Succes == true) {
                         DriverFileSendingResult sendResult = await _service.SendFile(new FileWithName(cardResult.FileContent, cardResult.FileName));
                         if (_binding != null) {
-                            if (sendResult == DriverFileSendingResult.GotHead) {
+                            if (sendResult == DriverFileSendingResult.SendToWS) {
                                 _binding.FinishText = Traducciones.Translations.file_sended_to_service;
                                 _binding.Succes = true;
                             } else if (sendResult == DriverFileSendingResult.SaveOnPending) {

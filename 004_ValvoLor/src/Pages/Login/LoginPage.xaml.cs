@@ -17,6 +17,7 @@ using MobileApi.WS.Models.DeviceConfiguration.ServerConfiguration;
 using System.Linq;
 using MobileApi.Comun.Enums;
 using Xamarin.Essentials;
+using Traducciones = MobileApi.Traducciones;
 
 namespace ValvoLor.Pages.Login
 {
@@ -38,7 +39,7 @@ namespace ValvoLor.Pages.Login
 
             loadingLayout.IsVisible = false;
 
-            _screenOrientation = ScreenOrientation.None;
+            _screenOrientation = ScreenOrientation.NotAllocated;
 
             verticalLayout.IsVisible = _screenOrientation == ScreenOrientation.Vertical;
             horizontalLayout.IsVisible = _screenOrientation == ScreenOrientation.Horizontal;
@@ -58,7 +59,7 @@ namespace ValvoLor.Pages.Login
 
             loadingLayout.IsVisible = false;
 
-            _screenOrientation = ScreenOrientation.None;
+            _screenOrientation = ScreenOrientation.NotAllocated;
 
             verticalLayout.IsVisible = _screenOrientation == ScreenOrientation.Vertical;
             horizontalLayout.IsVisible = _screenOrientation == ScreenOrientation.Horizontal;
@@ -101,7 +102,7 @@ namespace ValvoLor.Pages.Login
 
             if (_screenOrientation != newOrientation)
             {
-                if (_screenOrientation != ScreenOrientation.None)
+                if (_screenOrientation != ScreenOrientation.NotAllocated)
                 {
                     ChangeDataFromOrientation(newOrientation);
                 }
@@ -246,8 +247,8 @@ namespace ValvoLor.Pages.Login
             {
                 new DeviceSettingsRepository(DbPath).SaveDeviceSettings(model.MainFeaturesSettings);
 
-                SelectedStateModel state = (model.MainFeaturesSettings.AvaliableStates.FirstOrDefault(x => x.State == (int)MobileApi.WS.Enums.State.Parking) != null
-                                    ? model.MainFeaturesSettings.AvaliableStates.Select(x => new SelectedStateModel((MobileApi.WS.Enums.State)x.State, x.ColorHex)).FirstOrDefault(x => x.State == MobileApi.WS.Enums.State.Parking)
+                SelectedStateModel state = (model.MainFeaturesSettings.AvaliableStates.FirstOrDefault(x => x.State == (int)MobileApi.WS.Enums.State.Disposition) != null
+                                    ? model.MainFeaturesSettings.AvaliableStates.Select(x => new SelectedStateModel((MobileApi.WS.Enums.State)x.State, x.ColorHex)).FirstOrDefault(x => x.State == MobileApi.WS.Enums.State.Disposition)
                                     : null)
                                     ??
                                     model.MainFeaturesSettings.AvaliableStates.Select(x => new SelectedStateModel((MobileApi.WS.Enums.State)x.State, x.ColorHex)).FirstOrDefault()
@@ -335,7 +336,7 @@ namespace ValvoLor.Pages.Login
 
                 if (!model.IsValidDeviceDate)
                 {
-                    CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding { AutoClose = false, ButtonsType = PopUpButtonsType.ChangeDate, Description = Traducciones.Translations.date_changed_desc, Tittle = string.Empty, PopUpType = PopUpType.Info }));
+                    CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding { AutoClose = false, ButtonsType = PopUpButtonsType.Ok, Description = Traducciones.Translations.date_changed_desc, Tittle = string.Empty, PopUpType = PopUpType.Infor }));
                     new LogRepository(DbPath).SaveLog(LogContext.LoginActivity, LogType.Error, "Device date is not valid");
                 }
             }
@@ -363,7 +364,7 @@ namespace ValvoLor.Pages.Login
 
                 if (!model.IsValidDeviceDate)
                 {
-                    CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding { AutoClose = false, ButtonsType = PopUpButtonsType.ChangeDate, Description = Traducciones.Translations.date_changed_desc, Tittle = string.Empty, PopUpType = PopUpType.Info }));
+                    CustomNavigation.ShowPopUp(new PopUpView(new PopUpPageBinding { AutoClose = false, ButtonsType = PopUpButtonsType.Ok, Description = Traducciones.Translations.date_changed_desc, Tittle = string.Empty, PopUpType = PopUpType.Infor }));
                     new LogRepository(DbPath).SaveLog(LogContext.LoginActivity, LogType.Error, "Device date is not valid");
                 }
             }

@@ -1,0 +1,24 @@
+using System;
+using Xamarin.Forms;
+
+namespace ValvoLor.Helpers.Views.PhotoCropping
+{
+    public class TouchActionEventArgs : EventArgs
+    {
+        public TouchActionEventArgs(long id, TouchActionType type, Point location, bool isInContact)
+        {
+            Id = id;
+            Type = type;
+            Location = location;
+            IsInContact = isInContact;
+        }
+
+        public long Id { get; }
+
+        public TouchActionType Type { get; }
+
+        public Point Location { get; }
+
+        public bool IsInContact { get; }
+    }
+}
