@@ -22,7 +22,10 @@ using Xamarin.Essentials;
 
 using AndroidApplication = Android.App.Application;
 using AndroidPlatform = Xamarin.Essentials.Platform;
-using AndroidProcess = Android.OS.Process;
+using DBPathService = ValvoLor.Droid.Services.DBPathService;
+using NotificationService = ValvoLor.Droid.Services.NotificationService;
+using SharedActionsService = ValvoLor.Droid.Services.SharedActionsService;
+using TrackingService = ValvoLor.Droid.Services.TrackingService;
 
 using AndroidX.Core.Content;
 using Xamarin.Forms.Platform.Android;
@@ -107,7 +110,7 @@ namespace ValvoLor.Droid
         protected override void OnNewIntent(Intent intent)
         {
             base.OnNewIntent(intent);
-            int notification_action = intent.GetIntExtra(NotificationIntentsIds.NotificationId.ToString(), -1);
+            int notification_action = intent.GetIntExtra(NotificationIntentsIds.AndroidNotificationsExtra.ToString(), -1);
             if (notification_action != -1)
             {
                 NotificationIds notification_id = (NotificationIds)notification_action;
@@ -160,12 +163,12 @@ namespace ValvoLor.Droid
                 int notification_action = this.Intent.GetIntExtra(NotificationIntentsIds.NotificationAction.ToString(), -1);
                 if ((notification_action != -1) && (notification_action == 2005))
                 {
-                    AppHelper.NotificationTapped(NotificationIds.SendLocations);
+                    LoadApplication(new App(NotificationIds.SendLocations));
                 }
                 else
                 {
-                    int notification_id = this.Intent.GetIntExtra(NotificationIntentsIds.NotificationId.ToString(), -1);
-                    AppHelper.NotificationTapped((NotificationIds)notification_id);
+                    int notification_id = this.Intent.GetIntExtra(NotificationIntentsIds.AndroidNotificationsExtra.ToString(), -1);
+                    LoadApplication(new App((NotificationIds)notification_id));
                 }
             }
         }
@@ -188,7 +191,7 @@ namespace ValvoLor.Droid
 
         private bool IsNotificationStart()
         {
-            int notification_id = this.Intent.GetIntExtra(NotificationIntentsIds.NotificationId.ToString(), -1);
+            int notification_id = this.Intent.GetIntExtra(NotificationIntentsIds.AndroidNotificationsExtra.ToString(), -1);
             return (notification_id != -1);
         }
 
@@ -227,7 +230,7 @@ namespace ValvoLor.Droid
             bool result;
             try
             {
-                result = !_Instance.ShouldShowRequestPermissionRationale(permission);
+                result = ContextCompat.CheckSelfPermission(_Instance, permission) == Android.Content.PM.Permission.Granted;
 
             }
             catch (Exception e)

@@ -217,6 +217,14 @@ public static class ChatHub
     {
         lock (store.Lock)
         {
+            // the app sends a picture twice, through the hub (Foto) and SendChatPicture, both under its IMG_... name
+            var same = picture == null || picture.Length == 0 ? null
+                : store.Chat.LastOrDefault(x => x.Numcli == numcli && x.DriverId == driverId && !x.FromOffice && x.Picture != null && x.Message == text);
+            if (same != null)
+            {
+                same.Picture = picture;
+                return same;
+            }
             var e = new ChatEntry
             {
                 ID = store.NextId(), Numcli = numcli, DriverId = driverId, FromOffice = false, Message = text,

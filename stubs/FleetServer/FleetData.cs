@@ -165,6 +165,17 @@ public class DriverSchedule
     public int LastDailyRestMinutes { get; set; } = 660;
     public int LastWeeklyRestEndedHoursAgo { get; set; }
     public int LastWeeklyRestMinutes { get; set; } = 2700;
+    // the weekly rest analysis: the card generation, the last activity read from the card and the weekly rests taken
+    public bool IsG2 { get; set; }
+    public int LastActivityMinutesAgo { get; set; }
+    public List<WeeklyRest> WeeklyRests { get; set; } = new List<WeeklyRest>();
+}
+
+public class WeeklyRest
+{
+    public DateTime Begin { get; set; }
+    public DateTime End { get; set; }
+    public string City { get; set; }
 }
 
 public class CovidDeclaration

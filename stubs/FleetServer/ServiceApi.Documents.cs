@@ -233,6 +233,7 @@ public static partial class ServiceApi
         return new S3ResponseModel { Success = true, ReportId = id, Response = 0 };
     }
 
+    /// <summary>The report, kept as a driver's document: the app shows reports on the driver's documents page.</summary>
     static Document MakeReport(ApiCall c, ReportRequest r)
     {
         var driver = c.Customer.Drivers.FirstOrDefault(d => d.ID == r.DriverId);
@@ -251,7 +252,7 @@ public static partial class ServiceApi
         lines.AddRange(files.Select(f => $"  {f.TimeUtc:yyyy-MM-dd HH:mm} {f.Kind} {f.FileName} ({f.Size} bytes)"));
         var doc = new Document
         {
-            ID = c.Store.NextId(), Category = "Tachograph", OwnerId = r.DriverId, TypeID = 0,
+            ID = c.Store.NextId(), Category = "Driver", OwnerId = r.DriverId, TypeID = 0,
             FileName = $"report-{r.ReportId}.pdf", DisplayNameMain = $"Activity report {since:dd/MM} - {DateTime.UtcNow:dd/MM}",
             DisplayNameExtra = $"{r.ReportDays} days", FileDate = DateTime.UtcNow, DocumentState = "New", Generate = false
         };

@@ -1,5 +1,6 @@
 // Stand-in for the company's fleet web service: the driver's schedule figures (driving and rest analysis),
 // worked out from the driver's seeded driving/rest figures with the EU 561/2006 limits.
+using System.Globalization;
 using MobileApi.WS.Models.DriverScheduleData;
 
 namespace FleetServer;
@@ -81,10 +82,63 @@ public static partial class ServiceApi
         };
     }
 
-    static object SchedulerData(ApiCall c) => new DriverSchedulerDataModel
+    static readonly int RegularWeeklyRest = 45 * 60, ReducedWeeklyRest = 24 * 60;
+
+    static string Hours(int minutes) => $"{minutes / 60:00}:{minutes % 60:00}h";
+    static int Week(DateTime d) => ISOWeek.GetWeekOfYear(d);
+
+    /// <summary>The weekly rest analysis of the device's driver: each weekly rest (too short, or begun more than six
+    /// 24 h periods after the last one, is marked), each two consecutive weeks (two regular rests, or one regular and
+    /// one reduced) and the compensation of each reduced rest, taken en bloc with a later rest within three weeks.</summary>
+    static object SchedulerData(ApiCall c)
     {
-        Success = true, HaveData = c.Customer.Schedules.Any(x => x.DriverId == c.Device.DriverId)
-    };
+        var s = c.Customer.Schedules.FirstOrDefault(x => x.DriverId == c.Device.DriverId);
+        if (s == null) return new DriverSchedulerDataModel { Success = true, HaveData = false };
+
+        var now = DateTime.UtcNow;
+        var rests = s.WeeklyRests.OrderBy(r => r.Begin).ToList();
+        var minutes = rests.Select(r => (int)(r.End - r.Begin).TotalMinutes).ToList();
+        var weeklyRests = new List<WeeklyRestNodeModel>();
+        int lastAssigned = 0;
+        for (int i = 0; i < rests.Count; i++)
+        {
+            int assigned = Week(rests[i].Begin) == lastAssigned ? Week(rests[i].Begin.AddDays(7)) : Week(rests[i].Begin);
+            lastAssigned = assigned;
+            bool late = i > 0 && (rests[i].Begin - rests[i - 1].End).TotalHours > 144;
+            weeklyRests.Add(new WeeklyRestNodeModel(i + 1, rests[i].Begin, rests[i].End, minutes[i], Week(rests[i].Begin), assigned,
+                minutes[i] < ReducedWeeklyRest || late) { GNSSCityCountry = s.IsG2 ? rests[i].City : null });
+        }
+
+        var fortnights = new List<FortnightNodeModel>();
+        for (int i = 0; i + 1 < rests.Count; i++)
+        {
+            int longer = Math.Max(minutes[i], minutes[i + 1]), shorter = Math.Min(minutes[i], minutes[i + 1]);
+            var type = shorter >= RegularWeeklyRest ? SchedulerWarningType.O
+                : shorter < ReducedWeeklyRest ? SchedulerWarningType.C
+                : longer >= RegularWeeklyRest ? SchedulerWarningType.A : SchedulerWarningType.B;
+            fortnights.Add(new FortnightNodeModel($"{i + 1}-{i + 2}", $"{rests[i].Begin:dd/MM/yyyy} - {rests[i + 1].End:dd/MM/yyyy}",
+                Hours(longer), Hours(shorter), Hours(Math.Max(0, RegularWeeklyRest - shorter)), type, null,
+                type == SchedulerWarningType.B || type == SchedulerWarningType.C));
+        }
+
+        var compensations = new List<CompensationNodeModel>();
+        for (int i = 0; i < rests.Count; i++)
+        {
+            if (minutes[i] >= RegularWeeklyRest || minutes[i] < ReducedWeeklyRest) continue;
+            int owed = RegularWeeklyRest - minutes[i];
+            int by = Enumerable.Range(i + 1, rests.Count - i - 1)
+                .FirstOrDefault(j => rests[j].Begin <= rests[i].End.AddDays(21) && minutes[j] - RegularWeeklyRest >= owed, -1);
+            compensations.Add(by < 0 ? new CompensationNodeModel((i + 1).ToString(), owed, null, 0)
+                : new CompensationNodeModel((i + 1).ToString(), owed, $"{by + 1} ({rests[by].Begin:dd/MM/yyyy})", minutes[by] - RegularWeeklyRest));
+        }
+
+        return new DriverSchedulerDataModel
+        {
+            Success = true, HaveData = true, DriverName = c.Driver?.Name, IsG2 = s.IsG2,
+            LastActivity = now.AddMinutes(-s.LastActivityMinutesAgo), CalculationDate = now,
+            WeeklyRests = weeklyRests, Fortnights = fortnights, Compensations = compensations
+        };
+    }
 
     static object SchedulerBlocks(ApiCall c)
     {

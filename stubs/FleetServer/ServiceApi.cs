@@ -265,6 +265,7 @@ public static partial class ServiceApi
         if (cust == null || user == null)
         {
             r.IsValid = false;
+            r.SerialNumber = "";
             r.ErrorMessage = "Unknown customer, user or password";
             return r;
         }

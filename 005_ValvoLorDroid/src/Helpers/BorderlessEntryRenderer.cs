@@ -2,6 +2,7 @@ using Android.Content;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ValvoLor.Helpers.BorderlessEntry), typeof(ValvoLor.Droid.Helpers.BorderlessEntryRenderer))]
 namespace ValvoLor.Droid.Helpers
 { 
     public class BorderlessEntryRenderer : EntryRenderer

@@ -8,7 +8,7 @@ using ValvoLor.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(Editor), typeof(ChatEntryRenderer))]
+[assembly: ExportRenderer(typeof(ChatEntry), typeof(ChatEntryRenderer))]
 namespace ValvoLor.Droid.Helpers
 {
     public class ChatEntryRenderer : EditorRenderer

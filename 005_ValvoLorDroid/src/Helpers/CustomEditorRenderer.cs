@@ -4,6 +4,7 @@ using Android.Runtime;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ValvoLor.Helpers.CustomEditor), typeof(ValvoLor.Droid.Helpers.CustomEditorRenderer))]
 namespace ValvoLor.Droid.Helpers
 { 
     public class CustomEditorRenderer : EditorRenderer

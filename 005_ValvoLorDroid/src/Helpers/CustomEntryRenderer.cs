@@ -4,6 +4,7 @@ using Android.Runtime;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ValvoLor.Helpers.CustomEntry), typeof(ValvoLor.Droid.Helpers.CustomEntryRenderer))]
 namespace ValvoLor.Droid.Helpers
 { 
     public class CustomEntryRenderer : EntryRenderer

@@ -7,6 +7,7 @@ using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ValvoLor.Helpers.CustomFrame), typeof(ValvoLor.Droid.Helpers.CustomFrameRenderer))]
 namespace ValvoLor.Droid.Helpers
 {
     public class CustomFrameRenderer : FrameRenderer

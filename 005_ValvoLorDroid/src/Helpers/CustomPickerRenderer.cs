@@ -5,6 +5,7 @@ using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ValvoLor.Helpers.CustomPicker), typeof(ValvoLor.Droid.Helpers.CustomPickerRenderer))]
 namespace ValvoLor.Droid.Helpers
 {
     public class CustomPickerRenderer : PickerRenderer

@@ -8,6 +8,7 @@ using ValvoLor.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ValvoLor.Helpers.KeyboardWithImputView), typeof(ValvoLor.Droid.Helpers.KeyboardWithImputViewRenderer))]
 namespace ValvoLor.Droid.Helpers
 {
     
@@ -35,7 +36,7 @@ namespace ValvoLor.Droid.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in OnElementChanged", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in OnElementChanged", ex);
             }
         }
 
@@ -48,7 +49,7 @@ namespace ValvoLor.Droid.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in ManualHideKeyboard", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in ManualHideKeyboard", ex);
             }
         }
 
@@ -84,7 +85,7 @@ namespace ValvoLor.Droid.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in QuitHandlers", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in QuitHandlers", ex);
             }
         }
 
@@ -117,7 +118,7 @@ namespace ValvoLor.Droid.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in SetHandlers", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in SetHandlers", ex);
             }
         }
 
@@ -129,7 +130,7 @@ namespace ValvoLor.Droid.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in HideKeyBoard", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in HideKeyBoard", ex);
             }
         }
 
@@ -144,7 +145,7 @@ namespace ValvoLor.Droid.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in KeyBoardShow", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in KeyBoardShow", ex);
             }
         }
 
@@ -157,7 +158,7 @@ namespace ValvoLor.Droid.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in FocusView", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in FocusView", ex);
             }
         }
 
@@ -173,7 +174,7 @@ namespace ValvoLor.Droid.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in UnFocusView", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in UnFocusView", ex);
             }
         }
     }   

@@ -11,6 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Android.Graphics.Color;
 
+[assembly: ExportRenderer(typeof(ValvoLor.Helpers.PrintableGrid), typeof(ValvoLor.Droid.Helpers.PrintableGridRenderer))]
 namespace ValvoLor.Droid.Helpers
 {
  
@@ -60,7 +61,7 @@ namespace ValvoLor.Droid.Helpers
             }
             catch (Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in NewElement_OnDrawBitmap", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in NewElement_OnDrawBitmap", ex);
             }
         }
 
@@ -89,7 +90,7 @@ namespace ValvoLor.Droid.Helpers
             catch (Exception ex)
             {
                 data = null;
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in SaveBitmapToFile", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in SaveBitmapToFile", ex);
             }
 
             return data;

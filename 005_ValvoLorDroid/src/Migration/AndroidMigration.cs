@@ -42,7 +42,7 @@ namespace ValvoLor.Droid.Migration
             catch (System.Exception ex)
             {
                 exists = false;
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in AndroidStudioDbExists", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in AndroidStudioDbExists", ex);
             }
 
             return exists;
@@ -53,7 +53,7 @@ namespace ValvoLor.Droid.Migration
 			{
                 if (AndroidStudioDbExists())
                 {
-                    new LogRepository(DbPath).SaveLog(_context, LogType.INF, "Is a Version update old db exists");
+                    new LogRepository(DbPath).SaveLog(_context, LogType.Info, "Is a Version update old db exists");
 
                     account lastAccount;
                     deviceInfo lastDeviceInfo;
@@ -126,7 +126,7 @@ namespace ValvoLor.Droid.Migration
                             if (lastDeviceInfo != null)
                             {
                                 cnn.DeleteAll<DeviceInformation>();
-                                var HexColor = new Android.Graphics.Color(lastAccount.StateColor);
+                                var HexColor = new Android.Graphics.Color(lastAccount != null ? lastAccount.StateColor : 0);
                                 var colorForms = new Xamarin.Forms.Color(HexColor.R / 255.0, HexColor.G / 255.0, HexColor.B / 255.0, HexColor.A / 255.0);
 
 
@@ -137,7 +137,7 @@ namespace ValvoLor.Droid.Migration
                                     IdDevice = lastDeviceInfo.IdDevice,
                                     ManuFacturer = DeviceInfo.Manufacturer,
                                     Model = DeviceInfo.Model,
-                                    State = lastAccount.state,
+                                    State = lastAccount != null ? lastAccount.state : 0,
                                     StateHex = colorForms.ToHex()
                                 };
                                 var result = cnn.Insert(di);
@@ -205,21 +205,21 @@ namespace ValvoLor.Droid.Migration
                             cnn.Close();
                         }
                        
-                        if (accountFlag && devicesFlag )
+                        if (accountFlag && devicesFlag && settingsFlag)
                         {
-                            new LogRepository(DbPath).SaveLog(_context, LogType.INF, "All data restored from old version");
+                            new LogRepository(DbPath).SaveLog(_context, LogType.Info, "All data restored from old version");
                             File.Delete(GetOldDbPath());
                         }
                         else
                         {
-                            new LogRepository(DbPath).SaveLog(_context, LogType.INF, "Imposible to restore data from old version");
+                            new LogRepository(DbPath).SaveLog(_context, LogType.Info, "Imposible to restore data from old version");
                         }
                     }
                 }
             }
             catch (System.Exception ex)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.ERR, "Error in GetAndroidDbDataAndSave", ex);
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in GetAndroidDbDataAndSave", ex);
             }
         }
     }

@@ -76,7 +76,7 @@ namespace ValvoLor.Droid.Services
         {
             if (_Instance == null)
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.Information, $"Creating {nameof(ChatServiceOptimized)} Instance");
+                new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"Creating {nameof(ChatServiceOptimized)} Instance");
 
                 StartService();
 
@@ -144,10 +144,10 @@ namespace ValvoLor.Droid.Services
                     NumCli = -1,
                     DriverID = driver == null ? -1 : driver.ID,
                     Token = token == null ? string.Empty : token.Token,
-                    Type = UserType.Driver
+                    Type = UserType.Mobile
                 };
 
-                mHubConnection = new HubConnection("https://www.chat-hub.example/Service/signalR/hubs", "", false);
+                mHubConnection = new HubConnection(ServiceConstants.SIGNALR_SERVER_URL, "", false);
                 mHubConnection.Headers.Add("model", JsonConvert.SerializeObject(user));
 
                 mHubProxy = mHubConnection.CreateHubProxy(SERVER_HUB_CHAT);
@@ -203,7 +203,7 @@ namespace ValvoLor.Droid.Services
                     Message = msg,
                     MessageDate = DateTime.Now,
                     MsgReaded = false,
-                    Source = MessageSource.Company,
+                    Source = MessageSource.Web,
                     TcUserName = userName
                 };
 
@@ -232,7 +232,7 @@ namespace ValvoLor.Droid.Services
                 }
                 else
                 {
-                    WaitToConect(CharWaiterType.Send, message);
+                    WaitToConect(CharWaiterType.SendMesage, message);
                 }
             }
             catch (Exception ex)
@@ -251,7 +251,7 @@ namespace ValvoLor.Droid.Services
                 }
                 else
                 {
-                    WaitToConect(CharWaiterType.MarkromMessageAsRead, messages);
+                    WaitToConect(CharWaiterType.MarkAsReaded, messages);
                 }
             }
             catch (Exception ex)
@@ -278,15 +278,15 @@ namespace ValvoLor.Droid.Services
 
                     switch (type)
                     {
-                        case CharWaiterType.MarkromMessageAsRead:
+                        case CharWaiterType.MarkAsReaded:
                             mHubProxy.Invoke(SERVER_METHOD_MARK_AS_READ, (ChatMarkMessagesListAsReadByDriverModel)message);
                             break;
-                        case CharWaiterType.Send:
+                        case CharWaiterType.SendMesage:
                             mHubProxy.Invoke(SERVER_METHOD_SEND, (ChatMessageFromMobileModel)message);
                             break;
-                        case CharWaiterType.EnshureRight:
+                        case CharWaiterType.Reconnect:
                             var time = DateTime.UtcNow - limit;
-                            new LogRepository(DbPath).SaveLog(_context, LogType.Information, $"SignalR force to reconnect, reconnection duration {(int)time.TotalMinutes} minutes");
+                            new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"SignalR force to reconnect, reconnection duration {(int)time.TotalMinutes} minutes");
                             break;
                     }
                 });
@@ -314,7 +314,7 @@ namespace ValvoLor.Droid.Services
                     LoadUnreadMessages();
                 }
 
-                var notification = new NotificationModel(NotificationIds.IncomingChat,
+                var notification = new NotificationModel(NotificationIds.ChatNotification,
                     Translations.chat,
                     msg.Message,
                     msg.ID);
@@ -348,8 +348,8 @@ namespace ValvoLor.Droid.Services
                 if (response != null && response.Success)
                 {
                     MainMenuPage.pageBinding.Chat = response.Count == 0
-                        ? new CustomButtonWithPictureBinding(Translations.chat, LocalResources.CHAT_ICON)
-                        : new CustomButtonWithPictureBinding(string.Format("{0} ({1})", Translations.chat, response.Count), LocalResources.CHAT_ICON);
+                        ? new CustomButtonWithPictureBinding(Translations.chat, LocalResources.chat)
+                        : new CustomButtonWithPictureBinding(string.Format("{0} ({1})", Translations.chat, response.Count), LocalResources.chat);
                 }
             }
             catch (Exception ex)
@@ -374,7 +374,7 @@ namespace ValvoLor.Droid.Services
                     _Thread = null;
                 }
 
-                new LogRepository(DbPath).SaveLog(_context, LogType.Information, "Restarting SignalR Thread");
+                new LogRepository(DbPath).SaveLog(_context, LogType.Info, "Restarting SignalR Thread");
 
                 _Thread = new OptimicedSignalRAliveThread();
                 _Thread.Start();
@@ -392,7 +392,7 @@ namespace ValvoLor.Droid.Services
             {
                 if (!IsSignalREnabled())
                 {
-                    WaitToConect(CharWaiterType.EnshureRight);
+                    WaitToConect(CharWaiterType.Reconnect);
                 }
             }
             catch (Exception ex)
@@ -416,7 +416,7 @@ namespace ValvoLor.Droid.Services
                 {
                     if (!IsSignalREnabled())
                     {
-                        WaitToConect(CharWaiterType.EnshureRight);
+                        WaitToConect(CharWaiterType.Reconnect);
 
                         ChangeNotificationEnabled(true);
 
@@ -446,7 +446,7 @@ namespace ValvoLor.Droid.Services
             {
                 DbPath = new DBPathService().GetDataBasePath();
 
-                new LogRepository(DbPath).SaveLog(_context, LogType.Information, "Starting NoMoveLocationsThread");
+                new LogRepository(DbPath).SaveLog(_context, LogType.Info, "Starting NoMoveLocationsThread");
 
                 IsCanceled = false;
 
@@ -480,7 +480,7 @@ namespace ValvoLor.Droid.Services
 
                             if (_Instance == null || !_Instance.IsSignalREnabled())
                             {
-                                _Instance.WaitToConect(CharWaiterType.EnshureRight);
+                                GetInstance().WaitToConect(CharWaiterType.Reconnect);
                             }
                         }
 
@@ -500,7 +500,7 @@ namespace ValvoLor.Droid.Services
 
             public void Cancel()
             {
-                new LogRepository(DbPath).SaveLog(_context, LogType.Information, "NoMoveLocationsThread canceled");
+                new LogRepository(DbPath).SaveLog(_context, LogType.Info, "NoMoveLocationsThread canceled");
                 IsCanceled = true;
             }
         }

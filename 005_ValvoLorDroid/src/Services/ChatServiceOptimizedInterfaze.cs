@@ -1,5 +1,6 @@
 using ValvoLor.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ValvoLor.Droid.Services.ChatServiceOptimizedInterfaze))]
 namespace ValvoLor.Droid.Services
 {
     public class ChatServiceOptimizedInterfaze : ChatServiceOptimizedInterface
@@ -12,7 +13,7 @@ namespace ValvoLor.Droid.Services
             {
                 if (!service.IsSignalREnabled())
                 {
-                    service.WaitToConect(MobileApi.Comun.Enums.CharWaiterType.EnshureRight);
+                    service.WaitToConect(MobileApi.Comun.Enums.CharWaiterType.Reconnect);
                 }
 
                 service.ChangeNotificationEnabled(true);

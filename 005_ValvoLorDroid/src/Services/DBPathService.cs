@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using ValvoLor.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ValvoLor.Droid.Services.DBPathService))]
 namespace ValvoLor.Droid.Services
 {
 

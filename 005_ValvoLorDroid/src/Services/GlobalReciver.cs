@@ -116,17 +116,17 @@ namespace ValvoLor.Droid.Services
                 {
                     new LogRepository(DbPath).SaveLog(_context, LogType.Warning, "Driver reader detached");
 
-                    AppHelper.AppHelperHandler(new AppHelperHandlerModel(AppHelperHandlerEnum.CardReaderDismatch));
+                    AppHelper.AppHelperHandler(new AppHelperHandlerModel(AppHelperHandlerEnum.DriverCardDisconnected));
                 }
                 else
                 {
-                    new LogRepository(DbPath).SaveLog(_context, LogType.Warning, "Card reatached work perfect", null);
+                    new LogRepository(DbPath).SaveLog(_context, LogType.Warning, "Card reatached work perfect");
                 }
             }
             catch (Exception ex)
             {
                 new LogRepository(DbPath).SaveLog(_context, LogType.Error, $"Error in {nameof(CardDisconnected)}", ex);
-                AppHelper.AppHelperHandler(new AppHelperHandlerModel(AppHelperHandlerEnum.CardReaderDismatch));
+                AppHelper.AppHelperHandler(new AppHelperHandlerModel(AppHelperHandlerEnum.DriverCardDisconnected));
             }
         }
         #endregion

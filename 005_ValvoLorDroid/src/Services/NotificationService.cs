@@ -17,6 +17,7 @@ using ValvoLor.Droid.Services;
 using ValvoLor.Services;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ValvoLor.Droid.Services.NotificationService))]
 namespace ValvoLor.Droid.Services
 {
     class NotificationService : INotificationService
@@ -58,8 +59,8 @@ namespace ValvoLor.Droid.Services
                 if (notificationManager != null)
                 {
                     Intent intent = new Intent(Android.App.Application.Context, typeof(MainActivity));
-                    intent.PutExtra(NotificationIntentsIds.NotificationId.ToString(), (int)noti.NotificationId);
-                    intent.PutExtra(NotificationIntentsIds.NotificationChannelId.ToString(), (int)noti.NotificationChannelId);
+                    intent.PutExtra(NotificationIntentsIds.AndroidNotificationsExtra.ToString(), (int)noti.NotificationId);
+                    intent.PutExtra(NotificationIntentsIds.AndroidChannelIdExtra.ToString(), (int)noti.NotificationChannelId);
                     PendingIntent pending = PendingIntent.GetActivity(Android.App.Application.Context, (int)noti.NotificationIntent, intent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Mutable);
 
                     Notification.Builder builder = new Notification.Builder(Android.App.Application.Context)
@@ -99,7 +100,7 @@ namespace ValvoLor.Droid.Services
                         if (noti.IsFakeLocationNotification)
                         {
                             chan1.SetVibrationPattern(new long[] { 0, 250, 250, 250 });
-                            var Sound = Android.Net.Uri.Parse("android.resource://com.qualanex/raw/zumbido.mp3");
+                            var Sound = Android.Net.Uri.Parse("android.resource://com.qualanex/raw/zumbido");
                             chan1.SetSound(Sound, null);
                         }
 
@@ -282,13 +283,13 @@ namespace ValvoLor.Droid.Services
                 if (new SharedActionsService().HasOverlayPermissions())
                 {
                     Intent IRparam = new Intent(Android.App.Application.Context, typeof(MainActivity));
-                    IRparam.PutExtra(NotificationIntentsIds.NotificationId.ToString(), (int)NotificationIds.AppRestarted);
+                    IRparam.PutExtra(NotificationIntentsIds.AndroidNotificationsExtra.ToString(), (int)NotificationIds.AppRestartedNotification);
                     IRparam.AddFlags(ActivityFlags.NewTask);
                     Android.App.Application.Context.StartActivity(IRparam);
                 }
                 else
                 {
-                    new NotificationService().SendNotification(new NotificationModel(NotificationIds.AppRestarted, Translations.app_name, Translations.telefono_reiniciado));
+                    new NotificationService().SendNotification(new NotificationModel(NotificationIds.AppRestartedNotification, Translations.app_name, Translations.telefono_reiniciado));
                 }
             }
             catch (Exception e)

@@ -17,6 +17,7 @@ using ValvoLor.Droid.Migration;
 using ValvoLor.Services;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ValvoLor.Droid.Services.SharedActionsService))]
 namespace ValvoLor.Droid.Services
 {
     class SharedActionsService : ISharedActionsService
@@ -31,7 +32,7 @@ namespace ValvoLor.Droid.Services
         public SharedActionsService()
         {
             DbPath = new DBPathService().GetDataBasePath();
-            TcDocumentsPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "TC_Documents");
+            TcDocumentsPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "TC_Documents");
             DriverDocumentsPath = System.IO.Path.Combine(TcDocumentsPath, "Driver_Documents");
             PostedDriverDocumentsPath = System.IO.Path.Combine(TcDocumentsPath, "PostedDriver_Documents");
             RasterizerDocumentsPath = System.IO.Path.Combine(TcDocumentsPath, "Rasterized_Documents");
@@ -39,7 +40,7 @@ namespace ValvoLor.Droid.Services
 
         private string GetFolderPath(OfflineDocumentsType documentsType)
         {
-            if (documentsType == OfflineDocumentsType.Driver)
+            if (documentsType == OfflineDocumentsType.Documents)
             {
                 return DriverDocumentsPath;
             }
@@ -53,13 +54,12 @@ namespace ValvoLor.Droid.Services
         {
             try
             {
-                MainThread.BeginInvokeOnMainThread(() =>
                 {
                     System.IO.Directory.CreateDirectory(TcDocumentsPath);
                     System.IO.Directory.CreateDirectory(DriverDocumentsPath);
                     System.IO.Directory.CreateDirectory(PostedDriverDocumentsPath);
                     System.IO.Directory.CreateDirectory(RasterizerDocumentsPath);
-                });
+                }
                 DeleteOldFolders();
             }
             catch (Exception ex)
@@ -406,7 +406,7 @@ namespace ValvoLor.Droid.Services
                     NotificationManager mgr = (NotificationManager)Android.App.Application.Context.GetSystemService(Context.NotificationService);
                     if (mgr != null)
                     {
-                        mgr.Cancel((int)NotificationIds.BatteryOptimizationId);
+                        mgr.Cancel((int)NotificationIds.BatteryOptimizationNotification);
                     }
                 }
             }
@@ -425,7 +425,7 @@ namespace ValvoLor.Droid.Services
                 {
                     Intent notificationIntent = new Intent();
                     notificationIntent.SetAction(Android.Provider.Settings.ActionIgnoreBatteryOptimizationSettings);
-                    PendingIntent notificationPendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, (int)PendingIntentCodes.BatteryOptimization, notificationIntent, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
+                    PendingIntent notificationPendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, (int)NotificationIntentsIds.BatteryOptimizationIntent, notificationIntent, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
 
 
                     Notification.Builder mBuilder = new Notification.Builder(Android.App.Application.Context)
@@ -442,16 +442,16 @@ namespace ValvoLor.Droid.Services
                     if ((int)Android.OS.Build.VERSION.SdkInt >= 26)
                     {
                         NotificationManager notifyMgr = (NotificationManager)Android.App.Application.Context.GetSystemService(Context.NotificationService);
-                        NotificationChannel battChannel = new NotificationChannel(((int)NotificationChannelsIds.Battery).ToString(), "Battery optimizations", NotificationImportance.Min);
+                        NotificationChannel battChannel = new NotificationChannel(((int)NotificationChannelsIds.BatteryOptimizationChannel).ToString(), "Battery optimizations", NotificationImportance.Min);
                         battChannel.SetShowBadge(false);
                         notifyMgr.CreateNotificationChannel(battChannel);
-                        mBuilder.SetChannelId(((int)NotificationChannelsIds.Battery).ToString());
+                        mBuilder.SetChannelId(((int)NotificationChannelsIds.BatteryOptimizationChannel).ToString());
                     }
 
                     Notification battNotification = mBuilder.Build();
                     battNotification.Flags |= NotificationFlags.AutoCancel;
 
-                    mgr.Notify((int)NotificationIds.BatteryOptimizationId, battNotification);
+                    mgr.Notify((int)NotificationIds.BatteryOptimizationNotification, battNotification);
                 }
             }
             catch (Exception ex)
@@ -584,7 +584,7 @@ namespace ValvoLor.Droid.Services
                 }
                 else
                 {
-                    new NotificationService().ShowToast(Translations.limite_permisos, ToastDuration.Long, ToastType.Info);
+                    new NotificationService().ShowToast(Translations.limite_permisos, ToastDuration.Long, ToastType.SnackBar);
                     Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() =>
                     {
                         Intent appInfoIntent = new Intent(Android.Provider.Settings.ActionApplicationDetailsSettings);
@@ -699,7 +699,7 @@ namespace ValvoLor.Droid.Services
 
         private LocationPermissions HasLocationPermissions()
         {
-            LocationPermissions ret = LocationPermissions.NotGranted;
+            LocationPermissions ret = LocationPermissions.Denied;
             try
             {
                 bool hasFine = AndroidX.Core.Content.ContextCompat.CheckSelfPermission(Android.App.Application.Context, Android.Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted;
@@ -708,20 +708,20 @@ namespace ValvoLor.Droid.Services
 
                 if (hasFine && hasCoarse && hasBackground)
                 {
-                    ret = LocationPermissions.GrantedAll;
+                    ret = LocationPermissions.Granted;
                 }
                 else if (hasFine && hasCoarse && !hasBackground)
                 {
-                    ret = LocationPermissions.GrantedWithBackgroundLimit;
+                    ret = LocationPermissions.OnlyInUse;
                 }
                 else
                 {
-                    ret = LocationPermissions.NotGranted;
+                    ret = LocationPermissions.Denied;
                 }
             }
             catch (Exception ex)
             {
-                ret = LocationPermissions.NotGranted;
+                ret = LocationPermissions.Denied;
                 new LogRepository(DbPath).SaveLog(LogContext.SharedActionsService, LogType.Error, "Error in HasLocationPermissions", ex);
             }
 
@@ -742,7 +742,7 @@ namespace ValvoLor.Droid.Services
 
         public void QuitRestartNotification()
         {
-            new NotificationService().DeleteNotification(NotificationIds.ForegroundService);
+            new NotificationService().DeleteNotification(NotificationIds.AppRestartedNotification);
         }
 
         public bool HasOverlayPermissions()

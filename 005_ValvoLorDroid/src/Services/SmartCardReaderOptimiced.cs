@@ -294,7 +294,7 @@ namespace ValvoLor.Droid.Services
                     if(AppHelper.IsCardDetachedEnabled && new LogedAccountRepository(DbPath).DeviceIsLoged())
                     {
                         new LogRepository(DbPath).SaveLog(LogContext.SmartCardReaderService, LogType.Info, $"Driver card detached");
-                        AppHelper.AppHelperHandler(new AppHelperHandlerModel(AppHelperHandlerEnum.LogOut));
+                        AppHelper.AppHelperHandler(new AppHelperHandlerModel(AppHelperHandlerEnum.DriverCardDisconnected));
                     }
                 }
             }
@@ -333,7 +333,7 @@ namespace ValvoLor.Droid.Services
                             if(state < 0 && AppHelper.IsCardDetachedEnabled && new LogedAccountRepository(DbPath).DeviceIsLoged())
                             {
                                 new LogRepository(DbPath).SaveLog(LogContext.SmartCardReaderService, LogType.Info, $"Driver card detached");
-                                AppHelper.AppHelperHandler(new AppHelperHandlerModel(AppHelperHandlerEnum.LogOut));
+                                AppHelper.AppHelperHandler(new AppHelperHandlerModel(AppHelperHandlerEnum.DriverCardDisconnected));
                             }
                             #region TEST 60 MIN
                             if(totalTime.TotalMinutes > 60 || !AppHelper.IsCardDetachedEnabled || !new LogedAccountRepository(DbPath).DeviceIsLoged())

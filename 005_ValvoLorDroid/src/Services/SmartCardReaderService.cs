@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using ValvoLor.Readers.Card;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ValvoLor.Droid.Services.SmartCardReaderService))]
 namespace ValvoLor.Droid.Services
 {
     public class SmartCardReaderService : ICardReader

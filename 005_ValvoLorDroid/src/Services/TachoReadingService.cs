@@ -1,15 +1,14 @@
 using MobileApi.Comun;
 using MobileApi.Comun.Enums;
 using MobileApi.Comun.Models;
-using MobileApi.Draw2d;
 using MobileApi.SqLite.Repository;
 using System;
 using System.Threading.Tasks;
 using ValvoLor.Droid.Readers.Tacho;
-using ValvoLor.Pages.Digital_Tacograph.SubPages;
 using ValvoLor.Readers.Tacho;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ValvoLor.Droid.Services.TachoReadingService))]
 namespace ValvoLor.Droid.Services
 {
     public class TachoReadingService : ITachoReader

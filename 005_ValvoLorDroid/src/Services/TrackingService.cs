@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ValvoLor.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ValvoLor.Droid.Services.TrackingService))]
 namespace ValvoLor.Droid.Services
 {
     public class TrackingService : ITrackingService
@@ -27,7 +28,7 @@ namespace ValvoLor.Droid.Services
                     var addressProviders = new List<MobileApi.WS.Enums.OrigenLocation>
                     {
                         MobileApi.WS.Enums.OrigenLocation.GPS,
-                        MobileApi.WS.Enums.OrigenLocation.Network
+                        MobileApi.WS.Enums.OrigenLocation.GSM
                     };
                     if(addressProviders.Contains(location.Provider))
                     {

@@ -98,7 +98,7 @@ namespace ValvoLor.Droid.Services
                 {
                     var logRepository = new LogRepository(DbPath);
                     logRepository.SaveLog(LogContext.TrackingService, LogType.Error, "Error in StartService", ex);
-                    LocationHandlerModel model = new LocationHandlerModel(Enums.LocationHandlerEnum.FakeLooper, LocationUtils.GetFake2());
+                    LocationHandlerModel model = new LocationHandlerModel(Enums.LocationHandlerEnum.FakeLooperSendLocation, LocationUtils.GetFake2());
                     TrackingServiceOptimiced.NotifyHandler(model);
                 }
             });
@@ -118,7 +118,7 @@ namespace ValvoLor.Droid.Services
                 {
                     var logRepository = new LogRepository(DbPath);
                     logRepository.SaveLog(LogContext.TrackingService, LogType.Error, "Error in StopService", ex);
-                    LocationHandlerModel model = new LocationHandlerModel(Enums.LocationHandlerEnum.FakeLooper, LocationUtils.GetFake2());
+                    LocationHandlerModel model = new LocationHandlerModel(Enums.LocationHandlerEnum.FakeLooperSendLocation, LocationUtils.GetFake2());
                     NotifyHandler(model);
                 }
             });
@@ -161,7 +161,7 @@ namespace ValvoLor.Droid.Services
 
                         if (providers.Contains(LocationManager.GpsProvider))
                         {
-                            LocationTrackingListener listener = new LocationTrackingListener(OrigenLocation.Gps);
+                            LocationTrackingListener listener = new LocationTrackingListener(OrigenLocation.GPS);
                             Xamain.Essentials.MainThread.BeginInvokeOnMainThread(() =>
                             {
                                 lm.RequestLocationUpdates(LocationManager.GpsProvider, GpsFrecuency, _MinDistance, listener);
@@ -171,7 +171,7 @@ namespace ValvoLor.Droid.Services
 
                         if (providers.Contains(LocationManager.NetworkProvider))
                         {
-                            LocationTrackingListener listener = new LocationTrackingListener(OrigenLocation.Wifi);
+                            LocationTrackingListener listener = new LocationTrackingListener(OrigenLocation.GSM);
                             Xamain.Essentials.MainThread.BeginInvokeOnMainThread(() =>
                             {
                                 lm.RequestLocationUpdates(LocationManager.NetworkProvider, GpsFrecuency, _MinDistance, listener);
@@ -181,7 +181,7 @@ namespace ValvoLor.Droid.Services
 
                         if (providers.Contains(LocationManager.PassiveProvider))
                         {
-                            LocationTrackingListener listener = new LocationTrackingListener(OrigenLocation.Passive);
+                            LocationTrackingListener listener = new LocationTrackingListener(OrigenLocation.PasiveProvider);
                             Xamain.Essentials.MainThread.BeginInvokeOnMainThread(() =>
                             {
                                 lm.RequestLocationUpdates(LocationManager.PassiveProvider, GpsFrecuency, _MinDistance, listener);
@@ -223,7 +223,7 @@ namespace ValvoLor.Droid.Services
                     _Listeners.Clear();
                 }
                 _Listeners = null;
-                _ServiceStarted = ServiceState.Stopped;
+                _ServiceStarted = ServiceState.Closed;
             }
             catch (Exception ex)
             {
@@ -269,11 +269,11 @@ namespace ValvoLor.Droid.Services
                 {
                     locationToSend = LocationUtils.GetFake2();
                 }
-                else if (locationPermissions == LocationPermissions.HasLocationInUse)
+                else if (locationPermissions == LocationPermissions.OnlyInUse)
                 {
                     locationToSend = LocationUtils.GetFakeOnlyInUse();
                 }
-                else if (locationPermissions == LocationPermissions.NoLocationPermission)
+                else if (locationPermissions == LocationPermissions.Denied)
                 {
                     locationToSend = LocationUtils.GetFakeAppNoLocationPermission();
                 }
@@ -314,7 +314,7 @@ namespace ValvoLor.Droid.Services
                 locationToSend.Distancia = 0;
                 locationToSend.Hora = DateTime.UtcNow;
                 _LastLocationTime = DateTime.UtcNow;
-                var handler = hasToRestart ? Enums.LocationHandlerEnum.StartWithFakeLocation : Enums.LocationHandlerEnum.FakeLooper;
+                var handler = hasToRestart ? Enums.LocationHandlerEnum.StartWithFakeLocation : Enums.LocationHandlerEnum.FakeLooperSendLocation;
                 NotifyHandler(new LocationHandlerModel(handler, locationToSend));
             }
             catch (Exception ex)
@@ -337,11 +337,11 @@ namespace ValvoLor.Droid.Services
                     else
                     {
                         var locationPermissions = HasLocationPermissions();
-                        if (locationPermissions == LocationPermissions.HasLocationInUse)
+                        if (locationPermissions == LocationPermissions.OnlyInUse)
                         {
                             locationToSend = LocationUtils.GetFakeOnlyInUse();
                         }
-                        else if (locationPermissions == LocationPermissions.NoLocationPermission)
+                        else if (locationPermissions == LocationPermissions.Denied)
                         {
                             locationToSend = LocationUtils.GetFakeAppNoLocationPermission();
                         }
@@ -372,7 +372,7 @@ namespace ValvoLor.Droid.Services
                     locationToSend.Distancia = 0;
                     locationToSend.Hora = DateTime.UtcNow;
                     _LastLocationTime = DateTime.UtcNow;
-                    NotifyHandler(new LocationHandlerModel(Enums.LocationHandlerEnum.FakeLooper, locationToSend));
+                    NotifyHandler(new LocationHandlerModel(Enums.LocationHandlerEnum.FakeLooperSendLocation, locationToSend));
                 }
             }
             catch (Exception ex)
@@ -507,11 +507,11 @@ namespace ValvoLor.Droid.Services
                     else
                     {
                         var locationPermissions = HasLocationPermissions();
-                        if (locationPermissions == LocationPermissions.HasLocationInUse)
+                        if (locationPermissions == LocationPermissions.OnlyInUse)
                         {
                             location = LocationUtils.GetFakeOnlyInUse();
                         }
-                        else if (locationPermissions == LocationPermissions.NoLocationPermission)
+                        else if (locationPermissions == LocationPermissions.Denied)
                         {
                             location = LocationUtils.GetFakeAppNoLocationPermission();
                         }
@@ -622,7 +622,7 @@ namespace ValvoLor.Droid.Services
 
         public OrigenLocation SepareFake2()
         {
-            OrigenLocation result = OrigenLocation.fake2;
+            OrigenLocation result = OrigenLocation.Fake2;
             try
             {
                 var lm = _locationManager;
@@ -630,25 +630,25 @@ namespace ValvoLor.Droid.Services
                 {
                     if (!AreProvidersEnabled())
                     {
-                        result = OrigenLocation.fake2;
+                        result = OrigenLocation.Fake2;
                     }
                     else
                     {
                         var locationPermissions = HasLocationPermissions();
-                        if (locationPermissions == LocationPermissions.HasLocationInUse)
+                        if (locationPermissions == LocationPermissions.OnlyInUse)
                         {
-                            result = OrigenLocation.fake1UseBackground;
+                            result = OrigenLocation.OnlyInUse;
                         }
-                        else if (locationPermissions == LocationPermissions.NoLocationPermission)
+                        else if (locationPermissions == LocationPermissions.Denied)
                         {
-                            result = OrigenLocation.fake2NoLocationPermission;
+                            result = OrigenLocation.AppNoLocationPermission;
                         }
                     }
                 }
             }
             catch (Exception ex)
             {
-                result = OrigenLocation.fake2;
+                result = OrigenLocation.Fake2;
                 var logRepository = new LogRepository(DbPath);
                 logRepository.SaveLog(LogContext.TrackingService, LogType.Error, "Error in SepareFake2", ex);
             }
@@ -694,7 +694,7 @@ namespace ValvoLor.Droid.Services
                 var lm = _locationManager;
                 if (lm != null)
                 {
-                    result = IsEnabledForAllVersions(lm) && (lm.IsProviderEnabled(LocationManager.GpsProvider) || lm.IsProviderEnabled(LocationManager.NetworkProvider)) && HasLocationPermissions() == LocationPermissions.HasLocationAllTime;
+                    result = IsEnabledForAllVersions(lm) && (lm.IsProviderEnabled(LocationManager.GpsProvider) || lm.IsProviderEnabled(LocationManager.NetworkProvider)) && HasLocationPermissions() == LocationPermissions.Granted;
                 }
             }
             catch (Exception ex)
@@ -707,7 +707,7 @@ namespace ValvoLor.Droid.Services
         }
         public LocationPermissions HasLocationPermissions()
         {
-            LocationPermissions locationState = LocationPermissions.NoLocationPermission;
+            LocationPermissions locationState = LocationPermissions.Denied;
             try
             {
                 bool realGPSPermision = ContextCompat.CheckSelfPermission(_androidContext, Android.Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted;
@@ -715,20 +715,20 @@ namespace ValvoLor.Droid.Services
                 bool backgroundPermision = Build.VERSION.SdkInt >= BuildVersionCodes.Q ? ContextCompat.CheckSelfPermission(_androidContext, Android.Manifest.Permission.AccessBackgroundLocation) == Android.Content.PM.Permission.Granted : true;
                 if (realGPSPermision && litePermision && backgroundPermision)
                 {
-                    locationState = LocationPermissions.HasLocationAllTime;
+                    locationState = LocationPermissions.Granted;
                 }
                 else if (realGPSPermision && litePermision && !backgroundPermision)
                 {
-                    locationState = LocationPermissions.HasLocationInUse;
+                    locationState = LocationPermissions.OnlyInUse;
                 }
                 else
                 {
-                    locationState = LocationPermissions.NoLocationPermission;
+                    locationState = LocationPermissions.Denied;
                 }
             }
             catch (Exception ex)
             {
-                locationState = LocationPermissions.NoLocationPermission;
+                locationState = LocationPermissions.Denied;
                 var logRepository = new LogRepository(DbPath);
                 logRepository.SaveLog(LogContext.TrackingService, LogType.Error, "Error in HasLocationPermissions", ex);
             }
@@ -809,7 +809,7 @@ namespace ValvoLor.Droid.Services
                         Precision = location.Accuracy,
                         PrecisonVelocidad = HasSpeedAccuracy(location) ? (double?)location.SpeedAccuracyMetersPerSecond : null,
                         Velocidad = location.HasSpeed ? location.Speed : 0,
-                        Provider = location.Provider == LocationManager.GpsProvider ? OrigenLocation.Gps : OrigenLocation.Wifi,
+                        Provider = location.Provider == LocationManager.GpsProvider ? OrigenLocation.GPS : OrigenLocation.GSM,
                         VelocidadLastLocation = _LastLocation != null ? _LastLocation.Speed : 0,
                         LastLocationIsNull = _LastLocation == null
                     };
@@ -941,33 +941,33 @@ namespace ValvoLor.Droid.Services
                         notificationIntent.PutExtra(NotificationIntentsIds.ViewID.ToString(), 1001);
                         notificationIntent.PutExtra(NotificationIntentsIds.NotificationAction.ToString(), (int)NotificationActions.View);
 
-                        PendingIntent pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, (int)NotificationIntentsIds.PendingIntent, notificationIntent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Mutable);
+                        PendingIntent pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, (int)NotificationIntentsIds.TrackingServiceIntent, notificationIntent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Mutable);
 
                         Notification.Builder builder = new Notification.Builder(Android.App.Application.Context).SetContentTitle(Translations.app_name).SetContentText(Translations.gps_notification).SetSmallIcon(2131165333).SetContentIntent(pendingIntent).SetOngoing(true).SetVisibility(NotificationVisibility.Secret).SetCategory(Notification.CategoryService);
                         if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                         {
                             NotificationManager notNotification = (NotificationManager)GetSystemService(NotificationService);
-                            NotificationChannel chan = new NotificationChannel(NotificationChannelsIds.ReadingService.ToString(), "BelteRia Location Service", NotificationImportance.Low);
+                            NotificationChannel chan = new NotificationChannel(NotificationChannelsIds.TrackingServiceChannel.ToString(), "BelteRia Location Service", NotificationImportance.Low);
                             chan.SetShowBadge(false);
                             notNotification.CreateNotificationChannel(chan);
 
-                            builder.SetChannelId(NotificationChannelsIds.ReadingService.ToString());
+                            builder.SetChannelId(NotificationChannelsIds.TrackingServiceChannel.ToString());
                         }
                         Notification notif = builder.Build();
                         notif.Flags = notif.Flags | NotificationFlags.OngoingEvent | NotificationFlags.NoClear;
                         MainThread.BeginInvokeOnMainThread(() =>
                         {
                             EnshureNoMoveLocationsThreadRunning(true);
-                            StartForeground(1001, notif);
+                            StartForeground((int)NotificationIds.TrackingServiceNotification, notif);
                         });
                         var logRepository = new LogRepository(DbPath);
                         logRepository.SaveLog(LogContext.TrackingService, LogType.Log, "Foreground service started");
                         TrackingServiceOptimiced._ServiceStarted = ServiceState.Started;
-                        if (HasLocationPermissions() == LocationPermissions.HasLocationAllTime && new DeviceSettingsRepository(DbPath).IsGpsEnabled() && MainMenuPage.pageBinding?.Tracking != null && MainMenuPage.pageBinding.Tracking.Visible)
+                        if (HasLocationPermissions() == LocationPermissions.Granted && new DeviceSettingsRepository(DbPath).IsGpsEnabled() && MainMenuPage.pageBinding?.Tracking != null && MainMenuPage.pageBinding.Tracking.Visible)
                         {
                             MainMenuPage.pageBinding.Tracking.Visible = false;
                         }
-                        else if (HasLocationPermissions() == LocationPermissions.HasLocationInUse)
+                        else if (HasLocationPermissions() == LocationPermissions.OnlyInUse)
                         {
                             SendLocation(LocationUtils.GetFakeOnlyInUse());
                             if (MainMenuPage.pageBinding?.Tracking != null && MainMenuPage.pageBinding.Tracking.Visible == false)
@@ -979,22 +979,22 @@ namespace ValvoLor.Droid.Services
                     else
                     {
                         var hasLocationPermissions = HasLocationPermissions();
-                        string reason = hasLocationPermissions == LocationPermissions.NoLocationPermission ?
+                        string reason = hasLocationPermissions == LocationPermissions.Denied ?
                             "No location permissions" :
-                            hasLocationPermissions == LocationPermissions.HasLocationInUse ?
+                            hasLocationPermissions == LocationPermissions.OnlyInUse ?
                                 "Location permissions only when app is in use" :
                                 "Tracking disabled for device";
                         var logRepository = new LogRepository(DbPath);
                         logRepository.SaveLog(LogContext.TrackingService, LogType.Warning, "Error in OnStartCommand", $"Imposible to start readers ex: {reason}");
-                        if (hasLocationPermissions != LocationPermissions.HasLocationAllTime)
+                        if (hasLocationPermissions != LocationPermissions.Granted)
                         {
-                            if (_ServiceStarted != ServiceState.StartNoLocationInUse)
+                            if (_ServiceStarted != ServiceState.FailAtStart)
                             {
-                                if (hasLocationPermissions == LocationPermissions.HasLocationInUse)
+                                if (hasLocationPermissions == LocationPermissions.OnlyInUse)
                                 {
                                     SendLocation(LocationUtils.GetFakeOnlyInUse());
                                 }
-                                else if (hasLocationPermissions == LocationPermissions.NoLocationPermission)
+                                else if (hasLocationPermissions == LocationPermissions.Denied)
                                 {
                                     SendLocation(LocationUtils.GetFakeAppNoLocationPermission());
                                 }
@@ -1008,7 +1008,7 @@ namespace ValvoLor.Droid.Services
                                 MainMenuPage.pageBinding.Tracking.Visible = true;
                             }
                         }
-                        _ServiceStarted = ServiceState.StartNoLocationInUse;
+                        _ServiceStarted = ServiceState.FailAtStart;
                     }
                 })).Start();
             }
@@ -1066,13 +1066,13 @@ namespace ValvoLor.Droid.Services
                     if (location == null)
                     {
                         _LastKnownLocation = new Android.Locations.Location("fake1");
-                        TrackingServiceOptimiced.NotifyHandler(new LocationHandlerModel(LocationHandlerEnum.FakeLooper, LocationUtils.GetFake1()));
+                        TrackingServiceOptimiced.NotifyHandler(new LocationHandlerModel(LocationHandlerEnum.FakeLooperSendLocation, LocationUtils.GetFake1()));
                     }
                     else if (location.Provider != LocationManager.PassiveProvider)
                     {
-                        LocationRecived(location.Provider == LocationManager.GpsProvider ? OrigenLocation.Gps : OrigenLocation.Wifi);
+                        LocationRecived(location.Provider == LocationManager.GpsProvider ? OrigenLocation.GPS : OrigenLocation.GSM);
                         _LastKnownLocation = location;
-                        TrackingServiceOptimiced.NotifyHandler(new LocationHandlerModel(LocationHandlerEnum.LocationChanged, location));
+                        TrackingServiceOptimiced.NotifyHandler(new LocationHandlerModel(LocationHandlerEnum.LocationRecived, location));
                     }
                 }
                 catch (Exception ex)
@@ -1104,7 +1104,7 @@ namespace ValvoLor.Droid.Services
             {
                 try
                 {
-                    if (provider == OrigenLocation.Gps)
+                    if (provider == OrigenLocation.GPS)
                     {
                         _LastLocationGpsTime = DateTime.UtcNow;
                     }
@@ -1112,9 +1112,9 @@ namespace ValvoLor.Droid.Services
                     {
                         _LastLocationGsmTime = DateTime.UtcNow;
                     }
-                    if (TrackingService.LastLocationDatesHandler != null)
+                    if (ValvoLor.Services.TrackingService.LastLocationDatesHandler != null)
                     {
-                        TrackingService.LastLocationDatesHandler.Invoke(this, new LastLocationsDates(_LastLocationGsmTime, _LastLocationGpsTime));
+                        ValvoLor.Services.TrackingService.LastLocationDatesHandler.Invoke(this, new LastLocationsDates(_LastLocationGsmTime, _LastLocationGpsTime));
                     }
                 }
                 catch (Exception ex)

@@ -14,5 +14,8 @@ namespace MobileApi.Comun.BindingModels
             Languaje = languaje;
             Code = code;
         }
+
+        /// <summary>The pickers show an item by its text.</summary>
+        public override string ToString() => Languaje;
     }
 }

@@ -24,6 +24,11 @@ namespace MobileApi.WS.Enums
         /// <summary>
         /// CMR.
         /// </summary>
-        CMR
+        CMR,
+
+        /// <summary>
+        /// Picture taken with the camera (the crash log upload is sent under it).
+        /// </summary>
+        ImageCamera
     }
 }

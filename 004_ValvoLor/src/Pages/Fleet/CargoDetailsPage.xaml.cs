@@ -66,6 +66,7 @@ namespace ValvoLor.Pages.Fleet
             loadingLayout.IsVisible = true;
             var result = await GetCargoModel();
             pageBinding = new CargoDetailsPageBinding(SelectedCargo, Trip, SelectionMode, result);
+            ProductsBinding(result);
             BindingContext = pageBinding;
             sendedPkr.SetValues(pageBinding.StartSendedPalets, pageBinding.MaxSendedPalets, pageBinding.MinSendedPalets);
             recivedPkr.SetValues(pageBinding.StartRecivedPalets, pageBinding.MaxRecivedPalets, pageBinding.MinRecivedPalets);
@@ -81,6 +82,7 @@ namespace ValvoLor.Pages.Fleet
             loadingLayout.IsVisible = true;
             var result = await GetCargoModel();
             pageBinding = new CargoDetailsPageBinding(SelectedCargo, IncidenceType, result);
+            ProductsBinding(result);
             BindingContext = pageBinding;
             sendedPkr.SetValues(pageBinding.StartSendedPalets, pageBinding.MaxSendedPalets, pageBinding.MinSendedPalets);
             recivedPkr.SetValues(pageBinding.StartRecivedPalets, pageBinding.MaxRecivedPalets, pageBinding.MinRecivedPalets);
@@ -88,6 +90,22 @@ namespace ValvoLor.Pages.Fleet
             loadedLayout.IsVisible = true;
             loadingLayout.IsVisible = false;
             IncidencesBinding();
+        }
+
+        void ProductsBinding(CargoModel cargo)
+        {
+            LoadDataTemplate();
+            temperatureTableRepeater.ItemTemplate = _TemlateList;
+            VolumeTableRepeater.ItemTemplate = new DataTemplate(CreateVolumeCell);
+            UnitsTableRepeater.ItemTemplate = new DataTemplate(CreateUnitsCell);
+            AdrTableRepeater.ItemTemplate = new DataTemplate(CreateAdrCell);
+
+            var products = cargo?.Products?.Select(x => new CargoProductsListViewModel(x)).ToList() ?? new List<CargoProductsListViewModel>();
+            foreach (var repeater in new[] { leftTableRepeater, comentTableRepeater, merchandiseTypeTableRepeater, heightTableRepeater, WidthtTableRepeater,
+                LengthTableRepeater, WeightTableRepeater, VolumeTableRepeater, UnitsTableRepeater, AdrTableRepeater, temperatureTableRepeater })
+            {
+                repeater.ItemsSource = products;
+            }
         }
 
         async void IncidencesBinding()

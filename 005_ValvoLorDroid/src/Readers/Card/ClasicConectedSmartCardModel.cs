@@ -92,7 +92,7 @@ namespace ValvoLor.Droid.Readers.Card
             {
                 return _Manager != null &&
                         _Reader != null &&
-                        _PermissionState == AndroidReaderPermissionState.Connected &&
+                        _PermissionState == AndroidReaderPermissionState.Granted &&
                         _UsbDevice != null;
             }
         }
@@ -114,7 +114,7 @@ namespace ValvoLor.Droid.Readers.Card
         #region Constructors
 
         public ClasicConectedSmartCardModel() {
-            _PermissionState = AndroidReaderPermissionState.WaitingPermission;
+            _PermissionState = AndroidReaderPermissionState.NotAsked;
         }
         #endregion Constructors
 
@@ -160,7 +160,7 @@ namespace ValvoLor.Droid.Readers.Card
                 PendingIntent mPermissionIntent = PendingIntent.GetBroadcast(Application.Context, 0, intent, PendingIntentFlags.Mutable);
                 IntentFilter filter = new IntentFilter();
                 filter.AddAction(ACTION_USB_PERMISSION);
-                filter.AddAction(UsbManager.ActionUsbAccessoryDetached);
+                filter.AddAction(UsbManager.ActionUsbDeviceDetached);
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
                     Application.Context.RegisterReceiver(_ReaderDelegate, filter);

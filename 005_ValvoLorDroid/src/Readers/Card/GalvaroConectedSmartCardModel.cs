@@ -119,7 +119,7 @@ namespace ValvoLor.Droid.Readers.Card
         #region Constructors
 
         public GalvaroConectedSmartCardModel() {
-            _PermissionState = AndroidReaderPermissionState.WaitingPermission;
+            _PermissionState = AndroidReaderPermissionState.NotAsked;
         }
         #endregion Constructors
 
@@ -137,11 +137,11 @@ namespace ValvoLor.Droid.Readers.Card
                 _SmartCard = new Com.Veldevex.Libs.SCard();
                 var perm = _SmartCard.USBRequestPermission(Android.App.Application.Context);
 
-                if (perm == Com.Veldevex.Libs.SCard.SCardStatusSuccess)
+                if (perm == Com.Veldevex.Libs.WinDefs.ScardSSuccess)
                 {
                     perm = _SmartCard.SCardEstablishContext(Android.App.Application.Context);
 
-                    if(perm == Com.Veldevex.Libs.SCard.SCardStatusSuccess)
+                    if(perm == Com.Veldevex.Libs.WinDefs.ScardSSuccess)
                     {
                         Com.Qualanex.Gurelorribexlib.SCardWraper scw = new Com.Qualanex.Gurelorribexlib.SCardWraper();
                         var readers = scw.ListReaders(Android.App.Application.Context, _SmartCard);
@@ -217,13 +217,13 @@ namespace ValvoLor.Droid.Readers.Card
             var perm = 0L;
             try
             {
-                var preferredProtocols = Com.Veldevex.Libs.SCard.ScardProtocolT1 | Com.Veldevex.Libs.SCard.ScardProtocolT0;
+                var preferredProtocols = (int)(Com.Veldevex.Libs.WinDefs.ScardProtocolT1 | Com.Veldevex.Libs.WinDefs.ScardProtocolT0);
                 perm = _SmartCard.SCardConnect(_ReaderName, 1, preferredProtocols);
-                if (perm != Com.Veldevex.Libs.SCard.SCardStatusSuccess)
+                if (perm != Com.Veldevex.Libs.WinDefs.ScardSSuccess)
                 {
                     perm = _SmartCard.SCardReconnect(1, preferredProtocols, 0);
                 }
-                result = perm == Com.Veldevex.Libs.SCard.SCardStatusSuccess;
+                result = perm == Com.Veldevex.Libs.WinDefs.ScardSSuccess;
             }
             catch (Exception ex)
             {

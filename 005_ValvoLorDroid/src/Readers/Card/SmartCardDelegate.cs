@@ -60,7 +60,7 @@ namespace ValvoLor.Droid.Readers.Card
                 if (ClasicConectedSmartCardModel.ACTION_USB_PERMISSION.Equals(action))
                 {
                     bool permission = intent.GetBooleanExtra(UsbManager.ExtraPermissionGranted, false);
-                    AndroidReaderPermissionState state = permission ? AndroidReaderPermissionState.Connected : AndroidReaderPermissionState.Rejected;
+                    AndroidReaderPermissionState state = permission ? AndroidReaderPermissionState.Granted : AndroidReaderPermissionState.Denied;
                     UsbDevice dev = intent.GetParcelableExtra(Android.Hardware.Usb.UsbManager.ExtraDevice) as UsbDevice;
 
                     if (dev != null && _Instance != null)
@@ -70,7 +70,7 @@ namespace ValvoLor.Droid.Readers.Card
 
                     }
                 }
-                else if (UsbManager.ActionUsbAccessoryDetached.Equals(action)) {
+                else if (UsbManager.ActionUsbDeviceDetached.Equals(action)) {
                     if (_Instance != null)
                     {
                         var device = _Instance._Manager.DeviceList.Select(x => x.Value).FirstOrDefault(x => _Instance._Reader.IsSupported(x));

@@ -13,8 +13,8 @@ namespace ValvoLor.Droid.Readers.Tacho
             get
             {
                 return (Device.Name != null && Device.Name.Contains("DIGIBLUE"))
-                 ? global::ValvoLor.Readers.Tacho.TachoReaderType.DigiblueSmartBT
-                 : global::ValvoLor.Readers.Tacho.TachoReaderType.DigiblueOneDriver;
+                 ? global::ValvoLor.Readers.Tacho.TachoReaderType.Digiblue
+                 : global::ValvoLor.Readers.Tacho.TachoReaderType.BluetoothKey;
             }
         }
 

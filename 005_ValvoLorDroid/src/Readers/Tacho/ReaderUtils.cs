@@ -5,17 +5,13 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Linq;
 using System.IO;
-using static ValvoLor.ServiceClasses.CastHelper;
 using System.Threading;
-using Java.Net;
 using MobileApi.Comun;
 using Android.Runtime;
 using MobileApi.Traducciones;
 using Xamarin.Forms;
-using ValvoLor.Models;
 using System.Text;
 using Android.OS;
-using ValvoLor.Configuration;
 using ValvoLor.Readers.Tacho;
 using MobileApi.SqLite.Repository;
 using ValvoLor.Readers;
@@ -119,7 +115,8 @@ namespace ValvoLor.Droid.Readers.Tacho
                     catch (Exception ex)
                     {
                         new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in Run", ex);
-                        ConnectionLost();
+                        if (!_ReadingState.Canceled)
+                            ConnectionLost();
                         break;
                     }
                 }
@@ -191,7 +188,7 @@ namespace ValvoLor.Droid.Readers.Tacho
             {
                 try
                 {
-                    if (_ReadingState.CurrentTrtp == TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2V2)
+                    if (_ReadingState.CurrentTrtp == TrtpCodes_G2V2.ACTIVITIES)
                     {
                         _OutStream.Flush();
                     }
@@ -289,7 +286,7 @@ namespace ValvoLor.Droid.Readers.Tacho
 
                     Task.Delay(1000).Wait();
 
-                    if (_ConnectedDevice.BluetothType == TachoReaderType.Digiblu)
+                    if (_ConnectedDevice.BluetothType == TachoReaderType.Digiblue)
                     {
                         SetDigiblu();
                     }
@@ -301,7 +298,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                     Task.Delay(1000).Wait();
                     Connect();
 
-                    var trtps = GetTrtps(_ReadingState.DownloadRange.IsG2, _ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.CardOnly);
+                    var trtps = GetTrtps(_ReadingState.DownloadRange.IsG2, _ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.Card);
 
                     foreach (var trtp in trtps)
                     {
@@ -324,10 +321,10 @@ namespace ValvoLor.Droid.Readers.Tacho
                             case 0x10:
                             case 0x34:
                                 break;
-                            case TachoReadingCodes.TRTP_VEHICLE_OVERVIEW:
+                            case TrtpCodes.OVERVIEW:
                                 GetOverview();
                                 break;
-                            case TachoReadingCodes.TRTP_VEHICLE_ACTIVITIES:
+                            case TrtpCodes.ACTIVITIES:
                                 GetOverview();
                                 GetActivities();
                                 break;
@@ -341,40 +338,40 @@ namespace ValvoLor.Droid.Readers.Tacho
                             case 0x15:
                             case 0x16:
                                 GetOverview();
-                                GetTrtp(trtp, ReadingActivityEnum.SendDataRetrivalCmd);
+                                GetTrtp(trtp, ReadingActivityEnum.TrtpDownload);
                                 break;
-                            case TachoReadingCodes.TRTP_CARD_DRIVER_OVERVIEW:
-                                GetTrtp(trtp, ReadingActivityEnum.SendDataRetrivalCmd);
+                            case TrtpCodes.CARD_DOWNLOAD:
+                                GetTrtp(trtp, ReadingActivityEnum.TrtpDownload);
                                 break;
-                            case TachoReadingCodes.TRTP_VEHICLE_OVERVIEW_G2:
-                                GetTrtp(trtp, ReadingActivityEnum.SendDataRetrivalCmd);
+                            case TrtpCodes_G2.OVERVIEW:
+                                GetTrtp(trtp, ReadingActivityEnum.TrtpDownload);
                                 break;
-                            case TachoReadingCodes.TRTP_VEHICLE_RESERVED_37:
-                                GetTrtp(trtp, ReadingActivityEnum.SendDataRetrivalCmd);
+                            case TrtpCodes_G2.TECHNICAL_DATA:
+                                GetTrtp(trtp, ReadingActivityEnum.TrtpDownload);
                                 GetOverview_G2();
                                 break;
-                            case TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2:
+                            case TrtpCodes_G2.ACTIVITIES:
                                 GetOverview_G2();
                                 GetActivities_G2();
                                 break;
                             case 0x23:
                             case 0x24:
                             case 0x26:
-                                GetTrtp(trtp, ReadingActivityEnum.SendDataRetrivalCmd);
+                                GetTrtp(trtp, ReadingActivityEnum.TrtpDownload);
                                 break;
                             case 0x31:
-                                GetTrtp(trtp, ReadingActivityEnum.SendDataRetrivalCmd);
+                                GetTrtp(trtp, ReadingActivityEnum.TrtpDownload);
                                 break;
-                            case TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2V2:
+                            case TrtpCodes_G2V2.ACTIVITIES:
                                 GetOverview_G2V2();
                                 GetActivities_G2V2();
                                 break;
                             case 0x33:
-                                GetTrtp(trtp, ReadingActivityEnum.SendDataRetrivalCmd);
+                                GetTrtp(trtp, ReadingActivityEnum.TrtpDownload);
                                 break;
                             case 0x35:
                                 GetOverview_G2V2();
-                                GetTrtp(trtp, ReadingActivityEnum.SendDataRetrivalCmd);
+                                GetTrtp(trtp, ReadingActivityEnum.TrtpDownload);
                                 break;
                         }
                     }
@@ -409,6 +406,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                 new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in Read", e);
             }
 
+            _ReadingState.Canceled = true;
             if (_ReadingThread != null)
                 _ReadingThread.Cancel();
 
@@ -418,17 +416,17 @@ namespace ValvoLor.Droid.Readers.Tacho
         private void GetOverview()
         {
             if (_VehicleOverviewData == null)
-                GetTrtp(TachoReadingCodes.TRTP_VEHICLE_OVERVIEW, ReadingActivityEnum.SendDataRetrivalCmdOverview);
+                GetTrtp(TrtpCodes.OVERVIEW, ReadingActivityEnum.Overview);
         }
         private void GetOverview_G2()
         {
             if (_VehicleOverviewData == null)
-                GetTrtp(TachoReadingCodes.TRTP_VEHICLE_OVERVIEW_G2, ReadingActivityEnum.SendDataRetrivalCmdOverview);
+                GetTrtp(TrtpCodes_G2.OVERVIEW, ReadingActivityEnum.Overview);
         }
         private void GetOverview_G2V2()
         {
             if (_VehicleOverviewData == null)
-                GetTrtp(0x31, ReadingActivityEnum.SendDataRetrivalCmdOverview);
+                GetTrtp(0x31, ReadingActivityEnum.Overview);
         }
 
         private int wait;
@@ -443,17 +441,17 @@ namespace ValvoLor.Droid.Readers.Tacho
 
                     Write(DigiBlueCodes.ENTER_CMD_MODE);
                     Task.Delay(2000).Wait();
-                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.SendCMDMode;
+                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.Digiblu_test;
                     Write(DigiBlueCodes.TEST);
                     Task.Delay(2000).Wait();
                     Monitor.Wait(_ReadingState.SyncToken, wait);
 
-                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.SendSetVUSettings;
+                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.Digiblu_set_vu;
                     Write(DigiBlueCodes.SET_VU_SETTINGS);
                     Task.Delay(2000).Wait();
                     Monitor.Wait(_ReadingState.SyncToken, wait);
 
-                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.SendExitCmdMode;
+                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.Digiblu_exit_cmd_mode;
                     Write(DigiBlueCodes.EXIT_CMD_MODE);
                     Task.Delay(2000).Wait();
                     Monitor.Wait(_ReadingState.SyncToken, wait);
@@ -476,10 +474,11 @@ namespace ValvoLor.Droid.Readers.Tacho
                 {
                     _ReadingState.DigibluComunication = true;
 
-                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.SendCMDMode;
+                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.Digiblu_test;
                     Write(BluetoothKeyCodes.ENTER_CMD_MODE);
+                    Monitor.Wait(_ReadingState.SyncToken, wait);
 
-                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.SendExitCmdMode;
+                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.Digiblu_exit_cmd_mode;
                     Write(BluetoothKeyCodes.EXIT_CMD_MODE);
                     Monitor.Wait(_ReadingState.SyncToken, wait);
 
@@ -502,22 +501,22 @@ namespace ValvoLor.Droid.Readers.Tacho
 
         private void GetActivities()
         {
-            _ReadingState.CurrentTrtp = TachoReadingCodes.TRTP_VEHICLE_ACTIVITIES;
+            _ReadingState.CurrentTrtp = TrtpCodes.ACTIVITIES;
 
             var begin = DateTime.Now;
             var end = DateTime.Now;
 
-            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.Unknown)
+            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.All)
             {
                 begin = _VehicleOverviewData.MinActivityDownloadableDate;
                 end = _VehicleOverviewData.MaxActivityDownloadableDate;
             }
-            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.Customize)
+            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.SelectedDates)
             {
                 begin = _ReadingState.DownloadRange.From.Value;
                 end = _ReadingState.DownloadRange.To.Value;
             }
-            else if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.Last28Days)
+            else if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.SinceLastDownload)
             {
                 begin = _VehicleOverviewData.LastActivityDownloadDate;
                 end = DateTime.Now;
@@ -531,32 +530,32 @@ namespace ValvoLor.Droid.Readers.Tacho
                 NotifyProgress(String.Format(Translations.reading_activity_day_f, date.ToString("dd/MM/yyyy")));
 
                 CustomBuffer downloadRange = new CustomBuffer();
-                downloadRange.Write(TachoReadingCodes.TRTP_VEHICLE_ACTIVITIES);
+                downloadRange.Write(TrtpCodes.ACTIVITIES);
                 downloadRange.Write(BytesOperationUtils.GetDateNative(date));
 
                 var download = downloadRange.GetBytes();
 
-                Read(download, ReadingActivityEnum.SendDataRetrivalCmd);
+                Read(download, ReadingActivityEnum.TrtpDownload);
             }
         }
         private void GetActivities_G2()
         {
-            _ReadingState.CurrentTrtp = TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2;
+            _ReadingState.CurrentTrtp = TrtpCodes_G2.ACTIVITIES;
 
             var begin = DateTime.Now;
             var end = DateTime.Now;
 
-            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.Unknown)
+            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.All)
             {
                 begin = _VehicleOverviewData.MinActivityDownloadableDate;
                 end = _VehicleOverviewData.MaxActivityDownloadableDate;
             }
-            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.Customize)
+            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.SelectedDates)
             {
                 begin = _ReadingState.DownloadRange.From.Value;
                 end = _ReadingState.DownloadRange.To.Value;
             }
-            else if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.Last28Days)
+            else if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.SinceLastDownload)
             {
                 begin = _VehicleOverviewData.LastActivityDownloadDate;
                 end = DateTime.Now;
@@ -570,32 +569,32 @@ namespace ValvoLor.Droid.Readers.Tacho
                 NotifyProgress(String.Format(Translations.reading_activity_day_f, date.ToString("dd/MM/yyyy")));
 
                 CustomBuffer downloadRange = new CustomBuffer();
-                downloadRange.Write(TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2);
+                downloadRange.Write(TrtpCodes_G2.ACTIVITIES);
                 downloadRange.Write(BytesOperationUtils.GetDateNative(date));
 
                 var download = downloadRange.GetBytes();
 
-                Read(download, ReadingActivityEnum.SendDataRetrivalCmd);
+                Read(download, ReadingActivityEnum.TrtpDownload);
             }
         }
         private void GetActivities_G2V2()
         {
-            _ReadingState.CurrentTrtp = TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2V2;
+            _ReadingState.CurrentTrtp = TrtpCodes_G2V2.ACTIVITIES;
 
             var begin = DateTime.Now;
             var end = DateTime.Now;
 
-            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.Unknown)
+            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.All)
             {
                 begin = _VehicleOverviewData.MinActivityDownloadableDate;
                 end = _VehicleOverviewData.MaxActivityDownloadableDate;
             }
-            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.Customize)
+            if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.SelectedDates)
             {
                 begin = _ReadingState.DownloadRange.From.Value;
                 end = _ReadingState.DownloadRange.To.Value;
             }
-            else if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.Last28Days)
+            else if (_ReadingState.DownloadRange.Range == ActivitiesDownloadRangeEnum.SinceLastDownload)
             {
                 begin = _VehicleOverviewData.LastActivityDownloadDate;
                 end = DateTime.Now;
@@ -609,12 +608,12 @@ namespace ValvoLor.Droid.Readers.Tacho
                 NotifyProgress(String.Format(Translations.reading_activity_day_f, date.ToString("dd/MM/yyyy")));
 
                 CustomBuffer downloadRange = new CustomBuffer();
-                downloadRange.Write(TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2V2);
+                downloadRange.Write(TrtpCodes_G2V2.ACTIVITIES);
                 downloadRange.Write(BytesOperationUtils.GetDateNative(date));
 
                 var download = downloadRange.GetBytes();
 
-                Read(download, ReadingActivityEnum.SendDataRetrivalCmd);
+                Read(download, ReadingActivityEnum.TrtpDownload);
             }
         }
 
@@ -626,35 +625,35 @@ namespace ValvoLor.Droid.Readers.Tacho
                 {
                     RequestDownload();
 
-                    if (_ReadingState.CurrentTrtp != TachoReadingCodes.TRTP_VEHICLE_ACTIVITIES
-                        && _ReadingState.CurrentTrtp != TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2
-                        && _ReadingState.CurrentTrtp != TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2V2)
+                    if (_ReadingState.CurrentTrtp != TrtpCodes.ACTIVITIES
+                        && _ReadingState.CurrentTrtp != TrtpCodes_G2.ACTIVITIES
+                        && _ReadingState.CurrentTrtp != TrtpCodes_G2V2.ACTIVITIES)
                     {
                         NotifyProgress(String.Format(Translations.reading_data_f, GetNameOfCurrentTrtp()));
                     }
                     
                     _ReadingState.CurrentReadingActivity = activity;
-                    var command = GenerateCommand(TachoSIDS.SEND_DATA_RETRIVAL, data);
+                    var command = GenerateCommand(Sids.TransferDataRequest, data);
                     Write(command);
                     Monitor.Wait(_ReadingState.SyncToken, wait);
                     int hola = 1;
                     while (_ReadingState.SequenceCounter != 1)
                     {
-                        _ReadingState.CurrentReadingActivity = ReadingActivityEnum.SendDataRetrivalCmdContinue;
+                        _ReadingState.CurrentReadingActivity = ReadingActivityEnum.Acknowledge;
 
                         byte[] seqSend = new byte[]
                         {
-                            (byte)(0x40 | TachoSIDS.SEND_DATA_RETRIVAL),
+                            (byte)(0x40 | Sids.TransferDataRequest),
                             (byte)(_ReadingState.SequenceCounter >> 8),
                             (byte)(_ReadingState.SequenceCounter & 0xFF)
                         };
-                        command = GenerateCommand(TachoSIDS.SEND_DATA_RETRIVAL_CONTINUE, seqSend);
+                        command = GenerateCommand(Sids.AcknowledgeSubMessage, seqSend);
                         Write(command);
                         Monitor.Wait(_ReadingState.SyncToken, wait);
 
-                        if (_ReadingState.CurrentTrtp != TachoReadingCodes.TRTP_VEHICLE_ACTIVITIES
-                        && _ReadingState.CurrentTrtp != TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2
-                        && _ReadingState.CurrentTrtp != TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2V2)
+                        if (_ReadingState.CurrentTrtp != TrtpCodes.ACTIVITIES
+                        && _ReadingState.CurrentTrtp != TrtpCodes_G2.ACTIVITIES
+                        && _ReadingState.CurrentTrtp != TrtpCodes_G2V2.ACTIVITIES)
                         {
                             NotifyProgress(String.Format(Translations.reading_data_f, GetNameOfCurrentTrtp()) + SpeedFedBack(hola));
                         }
@@ -693,9 +692,9 @@ namespace ValvoLor.Droid.Readers.Tacho
             {
                 lock (_ReadingState.SyncToken)
                 {
-                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.SendDataRetrivalRequestDownload;
+                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.Request_download;
 
-                    var command = GenerateCommand(TachoSIDS.REQUEST_DOWNLOAD, TachoReadingCodes.DOWNLOAD_REQUES_TEMPLATE);
+                    var command = GenerateCommand(Sids.RequestUpload, TachoReadingCodes.DOWNLOAD_REQUES_TEMPLATE);
 
                     Write(command);
                     Monitor.Wait(_ReadingState.SyncToken, wait);
@@ -721,9 +720,9 @@ namespace ValvoLor.Droid.Readers.Tacho
             {
                 lock (_ReadingState.SyncToken)
                 {
-                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.SendDataRetrivalExit;
+                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.Request_download_exit;
 
-                    var command = GenerateCommand(TachoSIDS.PROCESS_END);
+                    var command = GenerateCommand(Sids.RequestTransferExit);
                     Write(command);
                     Monitor.Wait(_ReadingState.SyncToken, wait);
 
@@ -749,14 +748,14 @@ namespace ValvoLor.Droid.Readers.Tacho
             {
                 lock (_ReadingState.SyncToken)
                 {
-                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.SendStartComProcedures;
+                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.Tacho_starting_packet;
                     Task.Delay(100).Wait();
                     Write(TachoReadingCodes.START_COM_PACKET);
                     Monitor.Wait(_ReadingState.SyncToken, wait);
 
-                    var command = GenerateCommand(TachoSIDS.START_DIAGNOSTIC_SESSION, new byte[] { TachoReadingCodes.START_DIAGNOSTIC_SESSION_EXT });
+                    var command = GenerateCommand(Sids.StartDiagnosticSessionRequest, new byte[] { TachoReadingCodes.START_DIAGNOSTIC_SESSION_EXT });
 
-                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.SendStartDiagSession;
+                    _ReadingState.CurrentReadingActivity = ReadingActivityEnum.Tacho_diagnostic_command;
                     Task.Delay(100).Wait();
                     Write(command);
                     Monitor.Wait(_ReadingState.SyncToken, wait);
@@ -819,7 +818,7 @@ namespace ValvoLor.Droid.Readers.Tacho
         private void NotifyProgress(string message)
         {
             if (TachoReaderService.TachoHandler != null)
-                TachoReaderService.TachoHandler(this, new TachoHandlerModel(TachoHandlerType.Progress, message));
+                TachoReaderService.TachoHandler(this, new TachoHandlerModel(TachoHandlerType.SendProgress, message));
         }
 
         public static string GetNameOfCurrentTrtp()
@@ -847,9 +846,9 @@ namespace ValvoLor.Droid.Readers.Tacho
         {
             switch (_ReadingState.CurrentReadingActivity)
             {
-                case ReadingActivityEnum.SendCMDMode:
+                case ReadingActivityEnum.Digiblu_test:
 
-                    if (_ConnectedDevice.BluetothType == TachoReaderType.Digiblu)
+                    if (_ConnectedDevice.BluetothType == TachoReaderType.Digiblue)
                     {
 
                         if (!BytesOperationUtils.CompareByteArrays(data, DigiBlueCodes.OK_MESSAGE))
@@ -870,16 +869,16 @@ namespace ValvoLor.Droid.Readers.Tacho
 
                     break;
 
-                case ReadingActivityEnum.SendSetVUSettings:
+                case ReadingActivityEnum.Digiblu_set_vu:
                     if (!BytesOperationUtils.CompareByteArrays(data, DigiBlueCodes.OK_MESSAGE))
                     {
                         CancelReading(Translations.error_configuring_digiblu);
                     }
                     break;
 
-                case ReadingActivityEnum.SendExitCmdMode:
+                case ReadingActivityEnum.Digiblu_exit_cmd_mode:
 
-                    if (_ConnectedDevice.BluetothType == TachoReaderType.Digiblu)
+                    if (_ConnectedDevice.BluetothType == TachoReaderType.Digiblue)
                     {
 
                         if (!BytesOperationUtils.CompareByteArrays(data, DigiBlueCodes.OK_MESSAGE))
@@ -898,32 +897,32 @@ namespace ValvoLor.Droid.Readers.Tacho
                     }
                     break;
 
-                case ReadingActivityEnum.SendStartComProcedures:
-                    if (!VerifyHeder(data, 0x40 | TachoSIDS.START_COMUNICATION, new byte[] { 0xEA, 0x8F }))
+                case ReadingActivityEnum.Tacho_starting_packet:
+                    if (!VerifyHeder(data, 0x40 | Sids.StartCommunicationRequest, new byte[] { 0xEA, 0x8F }))
                     {
                         CancelReading(Translations.error_configuring_tacho);
                     }
                     break;
 
-                case ReadingActivityEnum.SendStartDiagSession:
-                    if (!VerifyHeder(data, 0x40 | TachoSIDS.START_DIAGNOSTIC_SESSION, new byte[] { 0x81 }))
+                case ReadingActivityEnum.Tacho_diagnostic_command:
+                    if (!VerifyHeder(data, 0x40 | Sids.StartDiagnosticSessionRequest, new byte[] { 0x81 }))
                     {
                         CancelReading(Translations.error_tacho_diagnostic);
                     }
                     break;
 
-                case ReadingActivityEnum.SendDataRetrivalRequestDownload:
-                    if (!VerifyHeder(data, 0x40 | TachoSIDS.REQUEST_DOWNLOAD, new byte[] { 0x00, 0xFF }))
+                case ReadingActivityEnum.Request_download:
+                    if (!VerifyHeder(data, 0x40 | Sids.RequestUpload, new byte[] { 0x00, 0xFF }))
                     {
                         CancelReading("Download request failed.");
                     }
                     break;
 
-                case ReadingActivityEnum.SendDataRetrivalCmdOverview:
-                case ReadingActivityEnum.SendDataRetrivalCmdContinue:
-                case ReadingActivityEnum.SendDataRetrivalCmd:
+                case ReadingActivityEnum.Overview:
+                case ReadingActivityEnum.Acknowledge:
+                case ReadingActivityEnum.TrtpDownload:
 
-                    if (_ReadingState.CurrentTrtp == TachoReadingCodes.TRTP_VEHICLE_ACTIVITIES || _ReadingState.CurrentTrtp == TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2)
+                    if (_ReadingState.CurrentTrtp == TrtpCodes.ACTIVITIES || _ReadingState.CurrentTrtp == TrtpCodes_G2.ACTIVITIES || _ReadingState.CurrentTrtp == TrtpCodes_G2V2.ACTIVITIES)
                     {
                         if (data[2] == TachoReadingCodes.TACHO_NODE_RETURN_CODE_NOT_AVAILABLE
                             || data[2] == TachoReadingCodes.TACHO_NODE_RETURN_CODE_OTPOR)
@@ -938,7 +937,7 @@ namespace ValvoLor.Droid.Readers.Tacho
 
                     if (_ReadingState.SequenceCounter == 1)
                     {
-                        if (!VerifyHeder(data, 0x40 | TachoSIDS.SEND_DATA_RETRIVAL, new byte[] { _ReadingState.CurrentTrtp }))
+                        if (!VerifyHeder(data, 0x40 | Sids.TransferDataRequest, new byte[] { _ReadingState.CurrentTrtp }))
                         {
                             CancelReading(String.Format(Translations.error_reading_tacho_f, GetNameOfCurrentTrtp()));
                         }
@@ -949,7 +948,7 @@ namespace ValvoLor.Droid.Readers.Tacho
 
                     if (data.Length == 255)
                     {
-                        if (!VerifyHeder(data, 0x40 | TachoSIDS.SEND_DATA_RETRIVAL, new byte[] {
+                        if (!VerifyHeder(data, 0x40 | Sids.TransferDataRequest, new byte[] {
                             _ReadingState.CurrentTrtp,
                             (byte)(_ReadingState.SequenceCounter >> 8),
                             (byte)(_ReadingState.SequenceCounter  & 0xFF)
@@ -966,7 +965,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                     else if (_ReadingState.SequenceCounter == 1) {
                         _ReadingState.TempTachoBuffer.Write(data, 2, data.Length - 2);
 
-                        if (_ReadingState.CurrentTrtp == TachoReadingCodes.TRTP_CARD_DRIVER_OVERVIEW)
+                        if (_ReadingState.CurrentTrtp == TrtpCodes.CARD_DOWNLOAD)
                         {
                             _ReadingState.CardBuffer.Write(_ReadingState.TempTachoBuffer.GetBytes());
                         }else
@@ -978,7 +977,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                     }
                     else
                     {
-                        if (!VerifyHeder(data, 0x40 | TachoSIDS.SEND_DATA_RETRIVAL, new byte[] {
+                        if (!VerifyHeder(data, 0x40 | Sids.TransferDataRequest, new byte[] {
                             _ReadingState.CurrentTrtp,
                             (byte)(_ReadingState.SequenceCounter >> 8),
                             (byte)(_ReadingState.SequenceCounter  & 0xFF)
@@ -990,7 +989,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                         {
                             _ReadingState.TempTachoBuffer.Write(data, 4, data.Length - 4);
 
-                            if (_ReadingState.CurrentTrtp == TachoReadingCodes.TRTP_CARD_DRIVER_OVERVIEW)
+                            if (_ReadingState.CurrentTrtp == TrtpCodes.CARD_DOWNLOAD)
                             {
                                 _ReadingState.CardBuffer.Write(_ReadingState.TempTachoBuffer.GetBytes());
                             }
@@ -1046,21 +1045,21 @@ namespace ValvoLor.Droid.Readers.Tacho
         }
         private static void CheckForExtraData(byte[] data)
         {
-            if (_ReadingState.CurrentTrtp == TachoReadingCodes.TRTP_VEHICLE_OVERVIEW)
+            if (_ReadingState.CurrentTrtp == TrtpCodes.OVERVIEW)
             {
                 _VehicleOverviewData = new RawDataParser().ReadVehicleOverviewData(data);
             }
-            else if (_ReadingState.CurrentTrtp == TachoReadingCodes.TRTP_CARD_DRIVER_OVERVIEW)
+            else if (_ReadingState.CurrentTrtp == TrtpCodes.CARD_DOWNLOAD)
             {
                 _CardOvierViewData = new RawDataParser().ReadCardOverViewData(data);
             }
 
             //G2
-            else if (_ReadingState.CurrentTrtp == TachoReadingCodes.TRTP_VEHICLE_OVERVIEW_G2)
+            else if (_ReadingState.CurrentTrtp == TrtpCodes_G2.OVERVIEW)
             {
                 _VehicleOverviewData = new RawDataParser().ReadVehicleOverviewData_G2(data);
             }
-            else if (_ReadingState.CurrentTrtp == TachoReadingCodes.TRTP_VEHICLE_RESERVED_37)
+            else if (_ReadingState.CurrentTrtp == TrtpCodes_G2.TECHNICAL_DATA)
             {
                 _VehicleOverviewData = new RawDataParser().ReadNationNumeric_G2(_VehicleOverviewData, data);
             }
@@ -1090,6 +1089,8 @@ namespace ValvoLor.Droid.Readers.Tacho
             _ReadingState.ConnectionLost = true;
             _ReadingThread.Cancel();
             _Result = new TachoReadingResult();
+            if (TachoReaderService.TachoHandler != null)
+                TachoReaderService.TachoHandler(null, new TachoHandlerModel(TachoHandlerType.ConnectionLost));
         }
 
         private byte[] GetTrtps(TachoType isG2, bool isOnlyCardDownload)
@@ -1100,7 +1101,7 @@ namespace ValvoLor.Droid.Readers.Tacho
             {
                 trtps = new List<byte>
                 {
-                    TachoReadingCodes.TRTP_CARD_DRIVER_OVERVIEW
+                    TrtpCodes.CARD_DOWNLOAD
                 }.ToArray();
             }
             else
@@ -1110,21 +1111,21 @@ namespace ValvoLor.Droid.Readers.Tacho
                     case TachoType.G1:
                         trtps = new List<byte>
                         {
-                            TachoReadingCodes.TRTP_VEHICLE_OVERVIEW,
+                            TrtpCodes.OVERVIEW,
                             0x05,
                             0x03,
                             0x04,
-                            TachoReadingCodes.TRTP_VEHICLE_ACTIVITIES
+                            TrtpCodes.ACTIVITIES
                         }.ToArray();
                         break;
                     case TachoType.G2:
                         trtps = new List<byte>
                         {
-                            TachoReadingCodes.TRTP_VEHICLE_OVERVIEW_G2,
-                            TachoReadingCodes.TRTP_VEHICLE_RESERVED_37,
+                            TrtpCodes_G2.OVERVIEW,
+                            TrtpCodes_G2.TECHNICAL_DATA,
                             0x23,
                             0x24,
-                            TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2
+                            TrtpCodes_G2.ACTIVITIES
                         }.ToArray();
                         break;
                     case TachoType.G2V2:
@@ -1134,7 +1135,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                             0x33,
                             0x35,
                             0x24,
-                            TachoReadingCodes.TRTP_VEHICLE_ACTIVITES_G2V2
+                            TrtpCodes_G2V2.ACTIVITIES
                         }.ToArray();
                         break;
                 }

@@ -21,13 +21,13 @@ namespace ValvoLor.Droid.Readers.Tacho
             //notify device found
             if (BluetoothDevice.ActionFound.Equals(action))
             {
-                NotifyHandler(new TachoHandlerModel(TachoHandlerType.BT_DEVICE_FOUND, device));
+                NotifyHandler(new TachoHandlerModel(TachoHandlerType.DeviceDiscovered, device));
              
             }
             //notify scan finished
             else if (BluetoothAdapter.ActionDiscoveryFinished.Equals(action))
             {
-                NotifyHandler(new TachoHandlerModel(TachoHandlerType.BT_SCAN_FINISHED));
+                NotifyHandler(new TachoHandlerModel(TachoHandlerType.SearchFinished));
             }
             //notify Bonded state
             else if (BluetoothDevice.ActionBondStateChanged.Equals(action) && device != null)
@@ -37,11 +37,11 @@ namespace ValvoLor.Droid.Readers.Tacho
 
                 if (bondState == (int)Android.Bluetooth.Bond.Bonded && oldBondState == (int)Android.Bluetooth.Bond.Bonding)
                 {
-                    NotifyHandler(new TachoHandlerModel(TachoHandlerType.BT_DEVICE_BONDED, device));
+                    NotifyHandler(new TachoHandlerModel(TachoHandlerType.DeviceBond, device));
                 }
                 else if (bondState == (int)Android.Bluetooth.Bond.None)
                 {
-                    NotifyHandler(new TachoHandlerModel(TachoHandlerType.BT_DEVICE_BONDED, device)); //inace je moguce prekinuto vezivanje ili postavljeno da se zutri ne salje bond request
+                    NotifyHandler(new TachoHandlerModel(TachoHandlerType.DeviceUnbond, device)); //inace je moguce prekinuto vezivanje ili postavljeno da se zutri ne salje bond request
                 }
 
 

@@ -225,7 +225,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                     catch (Exception e)
                     {
                         LogRepository service = new LogRepository(DbPath);
-                        service.SaveLog(LogContext.TachoReader, LogType.Information, "Imposible to connect socket", e.Message);
+                        service.SaveLog(LogContext.TachoReader, LogType.Info, "Imposible to connect socket", e.Message);
                         CloseAllConecctions(ref socket);
                     }
                 }
@@ -314,7 +314,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                 var type = e.HandlerType;
                 switch (type)
                 {
-                    case TachoHandlerType.NewDeviceFound:
+                    case TachoHandlerType.DeviceDiscovered:
                         {
                             BluetoothDevice device = (BluetoothDevice)e.HandlerObject;
                             if (device != null && device.Name != null && device.Address != null)
@@ -326,7 +326,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                                         _AvailableDevices.Select(
                                             x => new CustomBluetoothDevice(x.Address, x.Name,
                                                 _PairedDevices.Any(z => x.Address == z.Address))).ToList();
-                                    NotifyHandler(new TachoHandlerModel(TachoHandlerType.NewDeviceFound, devicesToReturn));
+                                    NotifyHandler(new TachoHandlerModel(TachoHandlerType.DeviceDiscovered, devicesToReturn));
                                 }
                             }
                             break;
@@ -336,7 +336,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                             NotifyHandler(new TachoHandlerModel(TachoHandlerType.SearchFinished));
                             break;
                         }
-                    case TachoHandlerType.NewDeviceBound:
+                    case TachoHandlerType.DeviceBond:
                         {
                             BluetoothDevice device = (BluetoothDevice)e.HandlerObject;
                             if (device != null)
@@ -345,12 +345,12 @@ namespace ValvoLor.Droid.Readers.Tacho
                                 var devices = _AvailableDevices.Select(
                                     x => new CustomBluetoothDevice(x.Address, x.Name,
                                         _PairedDevices.Any(z => x.Address == z.Address))).ToList();
-                                NotifyHandler(new TachoHandlerModel(TachoHandlerType.NewDeviceBound, devices));
+                                NotifyHandler(new TachoHandlerModel(TachoHandlerType.DeviceBond, devices));
 
                             }
                             break;
                         }
-                    case TachoHandlerType.DeviceUnBound:
+                    case TachoHandlerType.DeviceUnbond:
                         {
                             BluetoothDevice device = (BluetoothDevice)e.HandlerObject;
                             if (device != null && _PairedDevices.Any((x) => x.Address == device.Address))
@@ -359,7 +359,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                                 var devices = _AvailableDevices.Select(
                                    x => new CustomBluetoothDevice(x.Address, x.Name,
                                        _PairedDevices.Any(z => x.Address == z.Address))).ToList();
-                                NotifyHandler(new TachoHandlerModel(TachoHandlerType.DeviceUnBound, devices));
+                                NotifyHandler(new TachoHandlerModel(TachoHandlerType.DeviceUnbond, devices));
 
                             }
                             break;
