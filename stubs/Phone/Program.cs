@@ -20,6 +20,7 @@ namespace Phone
 
             int code;
             using (var phone = new PhoneHost(Console.Out)) {
+                PhoneHost.DeviceCommands["bt"] = VehicleUnit.VehicleUnitStandIn.Command;
                 phone.Start(typeof(ValvoLor.Droid.MainActivity));
                 while (phone.Crash == null && phone.Execute(Console.ReadLine())) { }
                 code = phone.Crash == null ? 0 : 1;
