@@ -27,14 +27,32 @@ public static partial class ServiceApi
         return x => true;
     }
 
-    static TripModel TripOf(Trip t, IEnumerable<CargoModel> cargos) => new TripModel
+    static TripModel TripOf(Customer customer, Trip t, IEnumerable<CargoModel> cargos) => new TripModel
     {
         ID_DB = t.ID_DB, ID_Client = t.ID_Client, Begin = t.Begin, End = t.End, PublicObservation = t.PublicObservation,
         TravelCircuitId = t.TravelCircuitId, Distance = t.Cargos.Sum(x => x.Distance),
-        Cargos = cargos.Select(x => (CargoListItemModel)JObject.FromObject(x).ToObject<CargoListItemModel>()).ToList(),
-        Trayectos = new List<TrayectoListItemModel>(),
+        Cargos = cargos.Select(ListItem).ToList(),
+        Trayectos = new List<TrayectoListItemModel> { LegOf(customer, t) },
         RouteUrlForGoogleMaps = RouteUrl(t.Cargos)
     };
+
+    /// <summary>The trip as one leg: its driver, vehicle and last destination, with all its cargos.</summary>
+    static TrayectoListItemModel LegOf(Customer customer, Trip t) => new TrayectoListItemModel
+    {
+        IdTrayecto = t.ID_DB, CustomerIdTrayecto = t.ID_Client, FechaInicio = t.Begin, FechaFin = t.End,
+        Destination = t.Cargos.LastOrDefault()?.Destination?.Name ?? "",
+        IdDriver = t.DriverId == -1 ? null : t.DriverId, DriverSunameName = customer.Drivers.FirstOrDefault(d => d.ID == t.DriverId)?.Name,
+        IdVehicle = t.VehicleId == -1 ? null : t.VehicleId, VehicleLabel = customer.Vehicles.FirstOrDefault(v => v.ID == t.VehicleId)?.Label,
+        Cargos = t.Cargos.Select(x => new CalgoShortModel { Id = x.ID_DB, CustomerId = x.ID_Client, isCollected = x.State != CargoState.None, isDeliverd = x.State == CargoState.Unloaded }).ToList()
+    };
+
+    /// <summary>A cargo as the lists show it, with its own route (the cargo page's maps button).</summary>
+    static CargoListItemModel ListItem(CargoModel x)
+    {
+        var item = JObject.FromObject(x).ToObject<CargoListItemModel>();
+        item.RouteUrlForGoogleMaps = RouteUrl(new[] { x });
+        return item;
+    }
 
     static string RouteUrl(IEnumerable<CargoModel> cargos)
     {
@@ -48,7 +66,7 @@ public static partial class ServiceApi
         var filter = CargoFilter(EnumName<TripSelectionMode>(c.Json["Mode"]));
         var trips = MyTrips(c).Select(t => (t, cargos: t.Cargos.Where(filter).ToList()))
             .Where(x => x.cargos.Count > 0 || x.t.Cargos.Count == 0)
-            .OrderBy(x => x.t.Begin).Select(x => TripOf(x.t, x.cargos)).ToList();
+            .OrderBy(x => x.t.Begin).Select(x => TripOf(c.Customer, x.t, x.cargos)).ToList();
         return new AvaliableTripsListModel { Success = true, Trips = trips };
     }
 
@@ -56,7 +74,7 @@ public static partial class ServiceApi
     {
         var filter = CargoFilter(EnumName<CargoLoadingDestination>(c.Json["Mode"]));
         var cargos = MyTrips(c).SelectMany(t => t.Cargos).Where(filter)
-            .Select(x => JObject.FromObject(x).ToObject<CargoListItemModel>()).ToList();
+            .Select(ListItem).ToList();
         return new AvailableCargosListModel { Success = true, Cargos = cargos };
     }
 

@@ -49,7 +49,7 @@ namespace Phone
         public Exception Crash { get; private set; }
 
         /// <summary>How long a command's effects may take to settle before the screen is shown.</summary>
-        public TimeSpan SettleLimit { get; set; } = TimeSpan.FromSeconds(5);
+        static readonly TimeSpan SettleLimit = TimeSpan.FromSeconds(5);
 
         /// <summary>The activity in front (null: the home screen is shown).</summary>
         public Activity Activity => AndroidHost.CurrentActivity;
@@ -374,11 +374,18 @@ namespace Phone
             output.Flush();
         }
 
-        /// <summary>The phone goes away: the activity in front finishes first, so a next phone starts the app afresh.</summary>
+        /// <summary>The phone is switched off: the activity in front finishes, its popups go with its window and the
+        /// notification shade empties, so a next phone starts the app afresh.</summary>
         public void Dispose()
         {
-            try { Quit(); }
+            try {
+                Quit();
+                loop.Invoke(() => {
+                    while (PopupNavigation.Instance.PopupStack.Count > 0) PopupNavigation.Instance.PopAsync(false);
+                });
+            }
             catch (TimeoutException) { }
+            foreach (var shown in NotificationManager.Shared.Active) NotificationManager.Shared.Cancel(shown.Id);
             AndroidHost.Post = a => a();
             AndroidHost.ToastShown -= OnToast;
             AndroidHost.ActivityStarted -= OnActivityStarted;

@@ -2,7 +2,6 @@
 // visible element (labels, buttons, image buttons, entries and editors, pickers, switches, check boxes, list and
 // collection rows, tappable areas), and acts on a numbered element as a finger would (Tap, Type, Pick).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -12,11 +11,10 @@ using Xamarin.Forms.Internals;
 
 namespace Phone
 {
-    /// <summary>One numbered element of the screen; Row is set when it stands in a list or collection row.</summary>
+    /// <summary>One numbered element of the screen; the row members are set when it stands in a list or collection row.</summary>
     public sealed class ScreenItem
     {
         public Element Element { get; init; }
-        public string Text { get; init; }
         public ListView List { get; init; }
         public Cell Cell { get; init; }
         public int RowIndex { get; init; }
@@ -86,7 +84,7 @@ namespace Phone
         }
 
         void Add(Element element, string line, ScreenItem row) => Add(line, new ScreenItem {
-            Element = element, Text = line, List = row?.List, Cell = row?.Cell, RowIndex = row?.RowIndex ?? -1,
+            Element = element, List = row?.List, Cell = row?.Cell, RowIndex = row?.RowIndex ?? -1,
             Items = row?.Items, RowItem = row?.RowItem, RowRoot = row?.RowRoot,
         });
 

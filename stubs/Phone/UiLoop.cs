@@ -38,12 +38,10 @@ namespace Phone
 
         public override void Post(SendOrPostCallback d, object state) => Post(() => d(state));
 
-        public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
-
         public override SynchronizationContext CreateCopy() => this;
 
         /// <summary>How long the UI thread may stay busy before the app counts as not responding (Android's ANR).</summary>
-        public TimeSpan AnrLimit { get; set; } = TimeSpan.FromSeconds(20);
+        static readonly TimeSpan AnrLimit = TimeSpan.FromSeconds(20);
 
         /// <summary>Runs the work on the UI thread and waits for it; its exception comes back to the caller.</summary>
         public T Invoke<T>(Func<T> work)

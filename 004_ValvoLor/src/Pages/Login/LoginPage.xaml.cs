@@ -212,6 +212,7 @@ namespace ValvoLor.Pages.Login
                     {
                         deviceInfo.DeviceSN = result.SerialNumber;
                         deviceInfo.IdDevice = int.Parse(result.SerialNumber);
+                        deviceInfo.DeviceAlias = result.Alias;
                         deviceInfo.DeviceVersion = new SharedActionsService().GetSystemVersion(false);
 
                         new DeviceRepository(DbPath).SetDeviceInfo(deviceInfo);
