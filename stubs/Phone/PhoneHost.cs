@@ -43,6 +43,7 @@ namespace Phone
         Page shownPage;
         Screen screen;
         string nextPhoto;
+        readonly List<(double Latitude, double Longitude, Address Where)> places = new List<(double, double, Address)>();
         bool formsReady;
 
         /// <summary>The app has stopped (an exception nothing handled).</summary>
@@ -312,11 +313,13 @@ namespace Phone
                 case "wait" when w.Length == 2: Thread.Sleep(TimeSpan.FromSeconds(double.Parse(w[1], CultureInfo.InvariantCulture))); return null;
                 case "card" when w.Length >= 3 && w[1] == "insert": VirtualUsbBus.InsertCard(Rest(2)); return null;
                 case "card" when w.Length == 2 && w[1] == "remove": VirtualUsbBus.RemoveCard(); return null;
-                case "gps" when w.Length == 4:
-                    LocationManager.Shared.Report(new Location(LocationManager.GpsProvider) {
+                case "gps" when w.Length == 4 || w.Length >= 6:
+                    var fix = new Location(LocationManager.GpsProvider) {
                         Latitude = double.Parse(w[1], CultureInfo.InvariantCulture), Longitude = double.Parse(w[2], CultureInfo.InvariantCulture),
                         Speed = (float)(double.Parse(w[3], CultureInfo.InvariantCulture) / 3.6), Accuracy = 5,
-                    });
+                    };
+                    if (w.Length >= 6) Place(fix.Latitude, fix.Longitude, w[4], Rest(5));
+                    LocationManager.Shared.Report(fix);
                     return null;
                 case "notify" when w.Length == 3 && w[1] == "tap":
                     var shade = NotificationManager.Shared.Active;
@@ -332,6 +335,10 @@ namespace Phone
                     if (!File.Exists(path)) return "no such file: " + path;
                     nextPhoto = path;
                     return "the next picture taken or picked is " + path;
+                case "boot" when w.Length == 1:
+                    SwitchOff();
+                    AndroidHost.SendBroadcast(new Intent(Intent.ActionBootCompleted));
+                    return null;
                 case "help": return Help;
             }
             if (DeviceCommands.TryGetValue(w[0], out var device)) return device(w.Skip(1).ToArray());
@@ -339,7 +346,16 @@ namespace Phone
         }
 
         const string Help = "commands: tap N | type N TEXT | pick N I | answer TEXT | back | open | wait SECONDS | quit | card insert PATH | card remove | " +
-                            "gps LAT LON KMH | net on|off | notify tap N | photo PATH" + " (and: bt ... once the vehicle unit is plugged in)";
+                            "gps LAT LON KMH [CC COUNTRY] | net on|off | notify tap N | photo PATH | boot" + " (and: bt ... once the vehicle unit is plugged in)";
+
+        /// <summary>"gps LAT LON KMH CC COUNTRY": the geocoder answers that country here and at the places nearest to here.</summary>
+        void Place(double latitude, double longitude, string code, string country)
+        {
+            lock (places) places.Add((latitude, longitude, new Address { CountryCode = code, CountryName = country }));
+            Geocoder.Resolver = (lat, lon, max) => {
+                lock (places) return new List<Address> { places.OrderBy(p => Math.Pow(p.Latitude - lat, 2) + Math.Pow(p.Longitude - lon, 2)).First().Where };
+            };
+        }
 
         string OnScreen(string number, Func<ScreenItem, string> act)
         {
@@ -375,8 +391,8 @@ namespace Phone
         }
 
         /// <summary>The phone is switched off: the activity in front finishes, its popups go with its window and the
-        /// notification shade empties, so a next phone starts the app afresh.</summary>
-        public void Dispose()
+        /// notification shade empties, so a next start (a next phone, or "boot") starts the app afresh.</summary>
+        void SwitchOff()
         {
             try {
                 Quit();
@@ -386,6 +402,11 @@ namespace Phone
             }
             catch (TimeoutException) { }
             foreach (var shown in NotificationManager.Shared.Active) NotificationManager.Shared.Cancel(shown.Id);
+        }
+
+        public void Dispose()
+        {
+            SwitchOff();
             AndroidHost.Post = a => a();
             AndroidHost.ToastShown -= OnToast;
             AndroidHost.ActivityStarted -= OnActivityStarted;

@@ -96,25 +96,7 @@ namespace ValvoLor.Droid.Services
                 var device = new LocationsRepository(DbPath).GetLocationInfo();
                 if (device != null)
                 {
-                    var optimicedLocation = new OptimicedLocationModel
-                    {
-                        Accuracy = location.Precision,
-                        Altitude = location.Altitud,
-                        AppVersion = device.AppVersion,
-                        SpeedAccuracy = location.PrecisonVelocidad,
-                        DistanceSinceLast = location.Distancia,
-                        IdDevice = device.IdDevice,
-                        IdDriver = device.IdDriver,
-                        IdTrailer = device.IdTrailer,
-                        IdVehicle = device.IdVehicle,
-                        Latitude = location.Latitud,
-                        LocationTimeUTC = location.Hora,
-                        Longitude = location.Longitud,
-                        ProviderName = location.Provider.ToString(),
-                        Speed = location.Velocidad,
-                        State = device.State,
-                        DriverSlot = device.DriverSlot
-                    };
+                    var optimicedLocation = LocationModel(location, device);
                     var response = await new MobileApi.WS.MobileApi(DbPath).SaveLocation(optimicedLocation);
                     if (response != null && response.Success)
                     {

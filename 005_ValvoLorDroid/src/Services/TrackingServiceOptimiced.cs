@@ -551,25 +551,7 @@ namespace ValvoLor.Droid.Services
                     var device = new LocationsRepository(DbPath).GetLocationInfo();
                     if (device != null)
                     {
-                        optimicedLocation = new OptimicedLocationModel
-                        {
-                            Accuracy = location.Precision,
-                            Altitude = location.Altitud,
-                            AppVersion = device.AppVersion,
-                            SpeedAccuracy = location.PrecisonVelocidad,
-                            DistanceSinceLast = location.Distancia,
-                            IdDevice = device.IdDevice,
-                            IdDriver = device.IdDriver,
-                            IdTrailer = device.IdTrailer,
-                            IdVehicle = device.IdVehicle,
-                            Latitude = location.Latitud,
-                            LocationTimeUTC = location.Hora,
-                            Longitude = location.Longitud,
-                            ProviderName = location.Provider.ToString(),
-                            Speed = location.Velocidad,
-                            State = device.State,
-                            DriverSlot = device.DriverSlot
-                        };
+                        optimicedLocation = LocationModel(location, device);
                     }
                 }
             }
@@ -580,6 +562,29 @@ namespace ValvoLor.Droid.Services
                 logRepository.SaveLog(LogContext.TrackingService, LogType.Error, "Error in GetLocationWithNullForService", ex);
             }
             return optimicedLocation;
+        }
+
+        private static OptimicedLocationModel LocationModel(CustomLocation location, MobileApi.SqLite.Tables.GetLocationModel device)
+        {
+            return new OptimicedLocationModel
+            {
+                Accuracy = location.Precision,
+                Altitude = location.Altitud,
+                AppVersion = device.AppVersion,
+                SpeedAccuracy = location.PrecisonVelocidad,
+                DistanceSinceLast = location.Distancia,
+                IdDevice = device.IdDevice,
+                IdDriver = device.IdDriver,
+                IdTrailer = device.IdTrailer,
+                IdVehicle = device.IdVehicle,
+                Latitude = location.Latitud,
+                LocationTimeUTC = location.Hora,
+                Longitude = location.Longitud,
+                ProviderName = location.Provider.ToString(),
+                Speed = location.Velocidad,
+                State = device.State,
+                DriverSlot = device.DriverSlot
+            };
         }
 
         public CustomLocation ChangeProviderToLocation(CustomLocation location)

@@ -115,7 +115,7 @@ namespace ValvoLor.Pages.Login
                 else
                 {
                     new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, LogType.Warning, $"User NOT loged with card {cardLogin}");
-                    SendToHandler(new DriverCardResult());
+                    SendToHandler(new DriverCardResult() { HolderName = cardLogin != null && cardLogin.Succes ? cardLogin.HolderName : string.Empty });
                 }
             }
             catch (Exception ex)

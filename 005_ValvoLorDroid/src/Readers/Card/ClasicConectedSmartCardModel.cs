@@ -155,7 +155,7 @@ namespace ValvoLor.Droid.Readers.Card
         private void ConnectAndRead() {
             try
             {
-                _ReaderDelegate = new SmartCardDelegate(this);
+                var readerDelegate = _ReaderDelegate = new SmartCardDelegate(this);
                 Intent intent = new Intent(ACTION_USB_PERMISSION);
                 PendingIntent mPermissionIntent = PendingIntent.GetBroadcast(Application.Context, 0, intent, PendingIntentFlags.Mutable);
                 IntentFilter filter = new IntentFilter();
@@ -163,7 +163,7 @@ namespace ValvoLor.Droid.Readers.Card
                 filter.AddAction(UsbManager.ActionUsbDeviceDetached);
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    Application.Context.RegisterReceiver(_ReaderDelegate, filter);
+                    Application.Context.RegisterReceiver(readerDelegate, filter);
 
                     if (_UsbDevice != null)
                     {

@@ -1,0 +1,106 @@
+// Positions and POIs through the phone: SendPoiPage sends a POI at the last position (AddPOI); without network it is
+// kept and SystemDetailsPage's row sends it; a position in another country notifies the country change.
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using FleetServer;
+using MobileApi.SqLite.Repository;
+using Phone;
+using ValvoLor.Droid;
+using Xunit;
+using static ValvoLor.Tests.ChatTests;
+
+namespace ValvoLor.Tests;
+
+[Collection("Phone")]
+public class SendPoiTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
+{
+    readonly FleetServerFixture _server;
+    readonly StringWriter _output = new StringWriter();
+    PhoneHost _phone;
+
+    public SendPoiTests(FleetServerFixture server) => _server = server;
+
+    public async Task InitializeAsync()
+    {
+        LoginTests.AllowLocation();
+        await LogIn("poi-test-");
+        _phone = new PhoneHost(_output);
+        _phone.Start(typeof(MainActivity));
+    }
+
+    public Task DisposeAsync()
+    {
+        _phone?.Dispose();
+        Android.Locations.Geocoder.Resolver = null;
+        return Task.CompletedTask;
+    }
+
+    FleetStore Store => FleetServerHost.StoreOf(_server.App);
+    static string Db => new ValvoLor.Droid.Services.DBPathService().GetDataBasePath();
+    string Serial => new MobileApi.Comun.CommonRepository(Db).GetSerialNumber();
+
+    string Tap(string screen, string text, Func<string, bool> next)
+    {
+        Assert.True(_phone.Execute("tap " + Element(screen, text)));
+        return WaitFor(_phone, next);
+    }
+
+    /// <summary>The main menu -> SendPoiMenuPage -> SendPoiPage: the comment typed and saved at the last position.</summary>
+    void SavePoi(string comment)
+    {
+        var menu = DocumentsTests.MainMenu(_phone, "Enviar foto al POI");
+        _phone.Execute("gps 41.6488 -0.8891 0");
+        var poiMenu = Tap(menu, "Enviar foto al POI", s => s.Contains("SendPoiMenuPage"));
+        var page = Tap(poiMenu, "Add POI", s => s.Contains("SendPoiPage") && s.Contains("Guardar POI"));
+        _phone.Execute("type " + Element(page, "editor:") + " " + comment);
+        _output.GetStringBuilder().Clear();
+        Tap(page, "Guardar POI", s => _output.ToString().Contains("toast:"));
+    }
+
+    [Fact]
+    public void Poi_SavedAtTheLastPosition_GoesToTheServerWithItsComment()
+    {
+        SavePoi("Loading dock closed");
+
+        Assert.Contains("toast: El POI se ha guardado con éxito", _output.ToString());
+        var poi = Store.Locations.Last(l => l.DeviceSerial == Serial && l.IsPoi).Data;
+        Assert.Equal("Loading dock closed", poi.Value<string>("Description"));
+        Assert.Equal(41.6488, poi.Value<double>("Latitude"), 4);
+        Assert.Equal(11, poi.Value<int>("IdDriver"));
+    }
+
+    [Fact]
+    public void Poi_WithoutNetwork_IsKeptAndSystemDetailsSendsIt()
+    {
+        _phone.Execute("net off");
+        SavePoi("Fuel station full");
+        Assert.Contains("toast: El POI se ha listado entre mis POIs.", _output.ToString());
+        Assert.Single(new LocationsRepository(Db).GetOfflinePois());
+        _phone.Execute("net on");
+
+        var menu = DocumentsTests.MainMenu(_phone, "GARCIA LOPEZ, JUAN");
+        var config = Tap(menu, "(image no_one)", s => s.Contains("ConfigPopUp"));
+        var info = Tap(config, "(image info)", s => s.Contains("ShowDeviceInfo") && !s.Contains("popup"));
+        for (int i = 0; i < 10; i++) _phone.Execute("tap " + Element(info, "Número de dispositivo"));
+        var details = WaitFor(_phone, s => s.Contains("SystemDetailsPage") && s.Contains("Send pending offline locations"));
+        Tap(details, "Send pending offline locations", s => _output.ToString().Contains("toast: Se han guardado localizaciones sin conexión"));
+
+        Assert.Contains(Store.Locations, l => l.DeviceSerial == Serial && l.IsPoi && l.Data.Value<string>("Description") == "Fuel station full");
+        Assert.Empty(new LocationsRepository(Db).GetOfflinePois());
+    }
+
+    [Fact]
+    public void Position_InAnotherCountry_NotifiesTheCountryChange()
+    {
+        DocumentsTests.MainMenu(_phone, "GARCIA LOPEZ, JUAN");
+        _phone.Execute("gps 42.43 1.70 80 ES España");
+
+        _phone.Execute("gps 42.47 1.95 80 FR France");
+        var screen = WaitFor(_phone, s => s.Contains("Cambiar de conductor / usuario"));
+
+        Assert.Contains("Cambiar de conductor / usuario", screen);
+        Assert.Contains("(France)", new FenveToRepository(Db).GetCountryChangeTaskNotificationDescription());
+    }
+}
