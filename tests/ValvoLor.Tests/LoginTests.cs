@@ -238,6 +238,30 @@ public class LoginTests : IClassFixture<FleetServerFixture>, IDisposable
             .Any(l => l.Data.Value<int>("State") == (int)MobileApi.WS.Enums.State.JourneyStart)));
     }
 
+    [Fact]
+    public async Task OfficeSwitchesTheChatOff_TheRenewedTokenBringsItAndTheMainMenuDropsItsButton()
+    {
+        AllowLocation();
+        await LogIn("login-settings-");
+        Start();
+        var screen = DocumentsTests.MainMenu(_phone, "CHAT");
+        _phone.Execute("gps 40.4168 -3.7038 0");
+        var features = Store.Customers[0].Features;
+
+        features.ChatEnabled = false;
+        ThisDevice.Token = "expired"; // the app's next call, the new state's position, is refused and it renews its token
+        try
+        {
+            screen = Tap(screen, "tap: Disposición", s => s.Contains("ChangeStatePopUp"));
+            _phone.Execute("tap " + Element(screen, "Inicio jornada laboral"));
+            screen = WaitFor(_phone, s => s.Contains("MainMenuPage") && !s.Contains("popup") && !s.Contains("CHAT"));
+
+            Assert.DoesNotContain("CHAT", screen);
+            Assert.False(new DeviceSettingsRepository(Db).GetDeviceSettings().ChatEnabled);
+        }
+        finally { features.ChatEnabled = true; }
+    }
+
     string LogOutOrSelectDriverPage()
     {
         var screen = DocumentsTests.MainMenu(_phone, "GARCIA LOPEZ, JUAN");
