@@ -93,6 +93,21 @@ public class DocumentsTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
     }
 
     [Fact]
+    public void SendMail_ToAnAddress_TheServerMailsTheDocument()
+    {
+        var mails = Store.Mails.Count;
+        var page = Tap(DriverDocuments(), "Driving licence", s => s.Contains("Mandar por correo"));
+        var popup = Tap(page, "Mandar por correo", s => s.Contains("SendMailPopUp"));
+
+        _phone.Execute("type " + Element(popup, "entry:") + " juan@example.test");
+        _phone.Execute("tap " + Element(popup, "tap: Mandar por correo"));
+
+        Assert.True(LoginTests.WaitUntil(() => Store.Mails.Count > mails));
+        Assert.Equal("juan@example.test", Store.Mails.Last().To);
+        Assert.Contains(".pdf", File.ReadAllText(Store.Mails.Last().Path));
+    }
+
+    [Fact]
     public void TachoReport_PageLeftWhileWaiting_NotifiesAndTheTapOpensTheReportAmongTheDriversDocuments()
     {
         var menu = MainMenu(_phone, "TachoApp");

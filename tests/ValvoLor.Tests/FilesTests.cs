@@ -112,4 +112,22 @@ public class FilesTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
         Assert.Equal(count + 1, checks.Count);
         Assert.Equal(("Coquelles", 11, 21), (checks.Last().PlaceOfControl, checks.Last().IdDriver, checks.Last().IdVehicle));
     }
+
+    [Fact]
+    public void ClandestineChecks_TheChosenOneMailed_GoesOutWithItsDocument()
+    {
+        var mails = Store.Mails.Count;
+        var menu = Tap(MainMenu("Clandestinos"), "Clandestinos", s => s.Contains("ClandestinosMenuPage"));
+        var list = Tap(menu, "Checklist", s => s.Contains("ClandestinosCheckListPage") && s.Contains("check: [ ]"));
+        _phone.Execute("tap " + Element(list, "check: [ ]"));
+        var popup = Tap(list, "Mandar por correo", s => s.Contains("SendMailPopUp"));
+
+        _phone.Execute("type " + Element(popup, "entry:") + " police@example.test");
+        _phone.Execute("tap " + Element(popup, "tap: Mandar por correo"));
+
+        Assert.True(LoginTests.WaitUntil(() => Store.Mails.Count > mails));
+        var mail = Store.Mails.Last();
+        Assert.Equal("police@example.test", mail.To);
+        Assert.StartsWith("Clandestine entrant checks", mail.Subject);
+    }
 }
