@@ -47,11 +47,20 @@ public class SendPoiTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
         return WaitFor(_phone, next);
     }
 
+    /// <summary>The phone at a place: the fix is given again until the tracking service, listening once it has started,
+    /// has sent it to the server.</summary>
+    void At(string place, double latitude) => Assert.True(LoginTests.WaitUntil(() =>
+    {
+        _phone.Execute("gps " + place);
+        return LoginTests.WaitUntil(() => Store.Locations.Any(l => l.DeviceSerial == Serial && !l.IsPoi && l.Data.Value<double>("Latitude") == latitude), 3);
+    }, 40));
+
     /// <summary>The main menu -> SendPoiMenuPage -> SendPoiPage: the comment typed and saved at the last position.</summary>
-    void SavePoi(string comment)
+    void SavePoi(string comment, bool offline = false)
     {
         var menu = DocumentsTests.MainMenu(_phone, "Enviar foto al POI");
-        _phone.Execute("gps 41.6488 -0.8891 0");
+        At("41.6488 -0.8891 0", 41.6488);
+        if (offline) _phone.Execute("net off");
         var poiMenu = Tap(menu, "Enviar foto al POI", s => s.Contains("SendPoiMenuPage"));
         var page = Tap(poiMenu, "Add POI", s => s.Contains("SendPoiPage") && s.Contains("Guardar POI"));
         _phone.Execute("type " + Element(page, "editor:") + " " + comment);
@@ -74,8 +83,7 @@ public class SendPoiTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
     [Fact]
     public void Poi_WithoutNetwork_IsKeptAndSystemDetailsSendsIt()
     {
-        _phone.Execute("net off");
-        SavePoi("Fuel station full");
+        SavePoi("Fuel station full", offline: true);
         Assert.Contains("toast: El POI se ha listado entre mis POIs.", _output.ToString());
         Assert.Single(new LocationsRepository(Db).GetOfflinePois());
         _phone.Execute("net on");
@@ -95,12 +103,12 @@ public class SendPoiTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
     public void Position_InAnotherCountry_NotifiesTheCountryChange()
     {
         DocumentsTests.MainMenu(_phone, "GARCIA LOPEZ, JUAN");
-        _phone.Execute("gps 42.43 1.70 80 ES España");
+        At("42.43 1.70 80 ES España", 42.43);
 
         _phone.Execute("gps 42.47 1.95 80 FR France");
-        var screen = WaitFor(_phone, s => s.Contains("Cambiar de conductor / usuario"));
+        var screen = WaitFor(_phone, s => s.Contains("Cambiar de conductor / usuario") && s.Contains("(France)"));
 
-        Assert.Contains("Cambiar de conductor / usuario", screen);
-        Assert.Contains("(France)", new FenveToRepository(Db).GetCountryChangeTaskNotificationDescription());
+        Assert.Contains("(France)", screen);
+        Assert.True(new FenveToRepository(Db).HasCountryChangeNotification());
     }
 }
