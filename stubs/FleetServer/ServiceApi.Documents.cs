@@ -44,8 +44,8 @@ public static partial class ServiceApi
         return Pdf.FromLines(d.DisplayNameMain ?? d.FileName, lines);
     }
 
-    static double SizeKb(FleetStore store, Customer cust, Document d, Driver driver) =>
-        Math.Round(DocumentBytes(store, cust, d, driver).Length / 1024.0, 1);
+    static double SizeMb(FleetStore store, Customer cust, Document d, Driver driver) =>
+        Math.Round(DocumentBytes(store, cust, d, driver).Length / (1024.0 * 1024.0), 3);
 
     static DocumentationFileToDownloadPreviewModel Preview(ApiCall c, Document d, List<ExistingDocumentationFileModel> existing)
     {
@@ -58,7 +58,7 @@ public static partial class ServiceApi
         {
             ID = d.ID, DriverFileId = (int)d.ID, TypeID = d.TypeID, FileName = d.FileName, DisplayNameMain = d.DisplayNameMain,
             DisplayNameExtra = d.DisplayNameExtra, FileDate = d.FileDate, Generate = d.Generate, DocumentState = state,
-            ReadedAndAccepted = d.ReadedAndAccepted, Size = SizeKb(c.Store, c.Customer, d, c.Driver)
+            ReadedAndAccepted = d.ReadedAndAccepted, Size = SizeMb(c.Store, c.Customer, d, c.Driver)
         };
     }
 
@@ -131,7 +131,7 @@ public static partial class ServiceApi
     static FileToDownloadPreviewModel PostingPreview(ApiCall c, Document d, FileToDownloadPreviewModel into)
     {
         into.ID = d.ID; into.FileName = d.FileName; into.DisplayNameMain = d.DisplayNameMain; into.DisplayNameExtra = d.DisplayNameExtra;
-        into.Generate = d.Generate; into.Size = SizeKb(c.Store, c.Customer, d, c.Driver);
+        into.Generate = d.Generate; into.Size = SizeMb(c.Store, c.Customer, d, c.Driver);
         return into;
     }
 

@@ -294,6 +294,7 @@ namespace Phone
             switch (item.Element) {
                 case InputView input when input.IsEnabled && !input.IsReadOnly:
                     input.Text = value.Length > input.MaxLength ? value.Substring(0, input.MaxLength) : value;
+                    (input as Entry)?.SendCompleted(); // the keyboard's done key ends the typing
                     return null;
                 case EntryCell cell: cell.Text = value; return null;
                 case InputView _: return "it takes no typing";

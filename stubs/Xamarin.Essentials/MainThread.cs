@@ -1,5 +1,6 @@
-// Stand-in for Xamarin.Essentials.MainThread: the work goes to Xamarin.Forms' Device.BeginInvokeOnMainThread,
-// so it runs on the one UI loop that the host sets in Device.PlatformServices.
+// Stand-in for Xamarin.Essentials.MainThread: as the package does, the work runs at once when the caller is on the main
+// thread, else it goes to Xamarin.Forms' Device.BeginInvokeOnMainThread, the one UI loop that the host sets in
+// Device.PlatformServices.
 using System;
 
 namespace Xamarin.Essentials
@@ -8,7 +9,8 @@ namespace Xamarin.Essentials
     {
         public static void BeginInvokeOnMainThread(Action action)
         {
-            Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
+            if (Xamarin.Forms.Device.IsInvokeRequired) Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
+            else action();
         }
     }
 }

@@ -74,6 +74,7 @@ public class ChatTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
         do screen = phone.ShowScreen();
         while (!seen(screen) && phone.Crash == null && clock.Elapsed < TimeSpan.FromSeconds(seconds));
         Assert.Null(phone.Crash);
+        Assert.True(seen(screen), $"not seen within {seconds} s on:\n{screen}");
         return screen;
     }
 

@@ -163,17 +163,25 @@ public class FleetTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
     }
 
     [Fact]
-    public void TripIncidence_WithoutNetwork_KeepsThePhotoPending()
+    public void TripIncidence_WithoutNetwork_KeepsThePhotoPendingAndThePendingFilesSendItWithItsComment()
     {
         var uploader = UploaderWithPhoto();
         var db = new ValvoLor.Droid.Services.DBPathService().GetDataBasePath();
         int pending = new SavedFilesRepository(db).GetSavedFilesCount();
-        _phone.Execute("type " + Element(uploader, "editor") + " No signal here");
+        var comment = "No signal here " + Guid.NewGuid().ToString("N").Substring(0, 6);
+        _phone.Execute("type " + Element(uploader, "editor") + " " + comment);
 
         _phone.Execute("net off");
         Tap(_phone.ShowScreen(), "tap: Enviar");
 
         Assert.True(WaitUntil(() => new SavedFilesRepository(db).GetSavedFilesCount() == pending + 1, 20));
         WaitFor(_phone, s => s.Contains("TripIncidencePage"));
+        _phone.Execute("net on");
+        _phone.Execute("back");
+        _phone.Execute("back");
+        Tap(DocumentsTests.MainMenu(_phone, "(image send)"), "(image send)");
+        Tap(WaitFor(_phone, s => s.Contains("PendingFilesPage") && s.Contains("Enviar")), "Enviar");
+
+        Assert.True(WaitUntil(() => { lock (Store.Lock) return Store.Customers.SelectMany(c => c.Trips).Single(t => t.ID_Client == 501).Incidences.Any(i => i.Description == comment); }));
     }
 }

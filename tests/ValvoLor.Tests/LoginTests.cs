@@ -183,8 +183,8 @@ public class LoginTests : IClassFixture<FleetServerFixture>, IDisposable
         for (int attempt = 1; attempt <= 5; attempt++)
         {
             Assert.DoesNotContain(new LogRepository(Db).GetLogList(), l => l.Description.StartsWith("Max (5) fail login"));
-            TryLogin(screen, "wrong");
-            Assert.True(WaitUntil(() => _output.ToString().Contains("toast: Usuario o contraseña incorrectas")));
+            TryLogin(screen, "wrong"); // the output is emptied before each attempt's tap: the toast seen is this attempt's
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(_output.ToString(), "toast: Usuario o contraseña incorrectas"));
         }
 
         Assert.True(WaitUntil(() => new LogRepository(Db).GetLogList().Any(l => l.Description.StartsWith("Max (5) fail login"))));

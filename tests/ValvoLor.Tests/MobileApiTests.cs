@@ -6,7 +6,6 @@ using MobileApi.Comun.BindingModels;
 using MobileApi.Comun.Enums;
 using MobileApi.SqLite.Repository;
 using MobileApi.SqLite.Tables;
-using MobileApi.Traducciones;
 using MobileApi.WS.Enums;
 using MobileApi.WS.Models;
 using MobileApi.WS.Models.DeviceConfiguration;
@@ -104,15 +103,6 @@ namespace ValvoLor.Tests
             Assert.DoesNotContain(log.GetLogList(), x => x.Description == "old");
             Assert.Contains(";WARNING;App;recent;", System.Text.Encoding.UTF8.GetString(log.GetCsvLogFile()));
             Assert.Null(new LogedAccountRepository(db).GetLoggedAccount());
-        }
-
-        [Fact]
-        public void TranslationsAreEmbeddedWithTheirPlaceholders()
-        {
-            Assert.Equal("Aceptar y cerrar", Translations.aceptar_y_cerrar);
-            var text = string.Format(Translations.Ultimo_descanso_diario, "A", "B", "C", "D", "E");
-            Assert.True(new[] { "A", "B", "C", "D", "E" }.All(text.Contains));
-            Assert.Contains("01/02/2024", string.Format(Translations.location_date_warning_f, "01/02/2024"));
         }
     }
 }

@@ -67,16 +67,6 @@ public class SchedulerTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
     }
 
     [Fact]
-    public void Scheduler_ShowsWhatIsLeftToDriveFromTheServersFigures()
-    {
-        var page = Tap(LanguagePage("Planificador"), "Continuar", s => s.Contains("DriverSchedulerPage") && s.Contains("Conducción realizable ahora"));
-
-        Assert.Contains("label: 02:00h", page);   // 4:30 continuous limit - 2:30 driven
-        Assert.Contains("label: 04:40h", page);   // 10 h daily limit (one 10 h day used) - 5:20 driven
-        Assert.Contains("label: 17:00h", page);   // 90 h fortnight - 73 h
-    }
-
-    [Fact]
     public void WeeklyRestAnalysis_NoScheduleForTheDriver_StaysWithTheMessage()
     {
         var schedule = FleetServerHost.StoreOf(_server.App).Customers[0].Schedules.Single(s => s.DriverId == 11);

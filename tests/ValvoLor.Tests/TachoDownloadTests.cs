@@ -109,6 +109,24 @@ public class TachoDownloadTests : IClassFixture<FleetServerFixture>
     }
 
     [Fact]
+    public async Task LastDays_TypedIntoTheRangePopup_DownloadsThoseDays()
+    {
+        await LogIn("tacho-test-");
+        PhoneHost.DeviceCommands["bt"] = VehicleUnitStandIn.Command;
+        using var phone = StartPhone();
+        var range = ToRangePage(phone);
+
+        phone.Execute("tap " + Element(range, "Seleccione dias atrás"));
+        var popup = WaitFor(phone, s => s.Contains("popup"));
+        phone.Execute("type " + Element(popup, "entry") + " 3");
+        phone.Execute("tap " + Element(popup, "Continuar"));
+        WaitFor(phone, s => s.Contains("Los siguientes ficheros"), 90);
+
+        var today = DateTime.Now.Date;
+        Assert.Contains(FleetServerHost.StoreOf(_server.App).Uploads, u => u.FileName == $"M_BVL4711_{today.AddDays(-3):yyyy-MM-dd}_{today:yyyy-MM-dd}.DDD");
+    }
+
+    [Fact]
     public async Task Download_WithoutNetwork_StaysAmongThePendingFiles()
     {
         await LogIn("tacho-test-");

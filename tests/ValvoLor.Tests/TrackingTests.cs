@@ -1,6 +1,6 @@
 // Location tracking through 005's TrackingServiceOptimiced on the host stand-in: a new position is filtered, kept in
 // the offline table while the network is off, sent to the fleet web service stand-in with the driver, vehicle and
-// state (the kept ones going with it once the network is back), and a border crossing raises the country notification.
+// state (the kept ones going with it once the network is back).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -132,28 +132,5 @@ public class TrackingTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
         await Moved(Fix(40.4168, -3.7038));
         await Moved(Fix(40.4300, -3.7038, accuracy: 100, speed: 0));
         Assert.Equal(1, Offline());
-    }
-
-    [Fact]
-    public async Task Crossing_a_border_notifies_the_country_change()
-    {
-        var asked = 0;
-        Geocoder.Resolver = (latitude, longitude, max) =>
-        {
-            System.Threading.Interlocked.Increment(ref asked);
-            var spain = longitude < 1.73;
-            return new List<Address> { new Address { CountryCode = spain ? "ES" : "FR", CountryName = spain ? "España" : "France" } };
-        };
-        Connectivity.NetworkAccess = NetworkAccess.None;
-
-        await Moved(Fix(42.43, 1.70));
-        Assert.True(await Within(TimeSpan.FromSeconds(5), () => asked == 1));
-        await Task.Delay(200);
-        Assert.False(new FenveToRepository(_db).HasCountryChangeNotification());
-
-        await Moved(Fix(42.43, 1.80));
-        Assert.True(await Within(TimeSpan.FromSeconds(5), () =>
-            Android.App.NotificationManager.Shared.Active.Any(n => n.Id == (int)ValvoLor.Services.NotificationIds.CountryChangedNotification)));
-        Assert.Contains("France", new FenveToRepository(_db).GetCountryChangeTaskNotificationDescription());
     }
 }

@@ -205,7 +205,7 @@ namespace ValvoLor.Droid.Migration
                             cnn.Close();
                         }
                        
-                        if (accountFlag && devicesFlag && settingsFlag)
+                        if (accountFlag && devicesFlag )
                         {
                             new LogRepository(DbPath).SaveLog(_context, LogType.Info, "All data restored from old version");
                             File.Delete(GetOldDbPath());

@@ -54,12 +54,13 @@ namespace ValvoLor.Droid.Services
         {
             try
             {
+                MainThread.BeginInvokeOnMainThread(() =>
                 {
                     System.IO.Directory.CreateDirectory(TcDocumentsPath);
                     System.IO.Directory.CreateDirectory(DriverDocumentsPath);
                     System.IO.Directory.CreateDirectory(PostedDriverDocumentsPath);
                     System.IO.Directory.CreateDirectory(RasterizerDocumentsPath);
-                }
+                });
                 DeleteOldFolders();
             }
             catch (Exception ex)

@@ -384,7 +384,8 @@ namespace ValvoLor.Pages.Fleet
                     FileContent = x.File,
                     FileName = x.Name,
                     FileType = (SavedFileType)pageBinding.Type,
-                    ParameterId = pageBinding.Id
+                    ParameterId = pageBinding.Id,
+                    Comment = txtComment.Text.Trim()
                 }).ToList());
                 if (result)
                 {
