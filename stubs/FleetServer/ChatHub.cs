@@ -2,8 +2,9 @@
 // The SignalR 2 server packages need .NET Framework, so this speaks the part of the SignalR 2 protocol that
 // Microsoft.AspNet.SignalR.Client 2.4.2 uses with the long-polling transport: negotiate, connect, start,
 // poll/reconnect, send (hub invocations {"H","M","A","I"} answered {"I"}), abort and ping; server-to-client
-// messages go out as {"C","M":[{"H","M","A"}]}. The client's "model" header (ChatUserModel JSON) names the
-// driver and carries the device's token. The office writes and reads with plain HTTP under /office/chat.
+// messages go out as {"C","M":[{"H","M","A"}]}. The client's "model" header (ChatUserModel JSON) carries the
+// device's token, which names the connection's device: a message or read mark for a driver goes to the connections
+// of the device the driver is on when it is pushed. The office writes and reads with plain HTTP under /office/chat.
 using System.Collections.Concurrent;
 using System.Globalization;
 using MobileApi.WS.Models.Chat.HubModels;
@@ -22,7 +23,7 @@ public static class ChatHub
         public string Id;
         public string Token;
         public int Numcli;
-        public int DriverId;
+        public Device Device;
         public long Cursor;
         public DateTime LastSeenUtc = DateTime.UtcNow;
         public readonly List<JObject> Pending = new List<JObject>();
@@ -60,7 +61,7 @@ public static class ChatHub
                 if (user == null) return Results.Unauthorized();
                 if (!HubNamed(q["connectionData"])) return Results.BadRequest("Unknown hub");
                 Prune();
-                var conn = new Connection { Id = Guid.NewGuid().ToString(), Token = Guid.NewGuid().ToString("N"), Numcli = user.Value.Numcli, DriverId = user.Value.DriverId };
+                var conn = new Connection { Id = Guid.NewGuid().ToString(), Token = Guid.NewGuid().ToString("N"), Numcli = user.Value.Numcli, Device = user.Value.Device };
                 Connections[conn.Token] = conn;
                 return Json(new JObject
                 {
@@ -114,8 +115,8 @@ public static class ChatHub
         catch (JsonException) { return false; }
     }
 
-    /// <summary>The driver the client's "model" header names, if its token is a logged-in device's.</summary>
-    static (int Numcli, int DriverId)? UserOf(HttpContext http, FleetStore store)
+    /// <summary>The logged-in device whose token the client's "model" header carries.</summary>
+    static (int Numcli, Device Device)? UserOf(HttpContext http, FleetStore store)
     {
         ChatUserModel user;
         try { user = JsonConvert.DeserializeObject<ChatUserModel>(http.Request.Headers["model"].ToString()); }
@@ -125,8 +126,7 @@ public static class ChatHub
         {
             var dev = store.Customers.SelectMany(x => x.Devices).FirstOrDefault(d => d.Token == user.Token);
             if (dev == null) return null;
-            var cust = store.CustomerOf(dev);
-            return (cust.Numcli, user.DriverID > 0 && cust.Drivers.Any(d => d.ID == user.DriverID) ? user.DriverID : dev.DriverId);
+            return (store.CustomerOf(dev).Numcli, dev);
         }
     }
 
@@ -169,7 +169,7 @@ public static class ChatHub
                 var m = args.FirstOrDefault()?.ToObject<ChatMessageFromMobileModel>() ?? throw new ArgumentException("No message");
                 if (string.IsNullOrWhiteSpace(m.Message) && (m.Foto == null || m.Foto.Length == 0)) throw new ArgumentException("Empty message");
                 int driver;
-                lock (store.Lock) driver = store.Customers.First(x => x.Numcli == c.Numcli).Drivers.Any(d => d.ID == m.DriverID) ? m.DriverID : c.DriverId;
+                lock (store.Lock) driver = store.Customers.First(x => x.Numcli == c.Numcli).Drivers.Any(d => d.ID == m.DriverID) ? m.DriverID : c.Device.DriverId;
                 if (driver <= 0) throw new ArgumentException("No driver");
                 AddDriverMessage(store, c.Numcli, driver, m.Message ?? "", m.Foto);
                 return new JObject { ["I"] = id };
@@ -178,7 +178,7 @@ public static class ChatHub
             {
                 var m = args.FirstOrDefault()?.ToObject<ChatMarkMessagesListAsReadByDriverModel>() ?? throw new ArgumentException("No list");
                 var ids = (m.Messages ?? new List<ChatMarkMessageAsReadModel>()).Select(x => x.ID).ToHashSet();
-                int driver = m.DriverID > 0 ? m.DriverID : c.DriverId;
+                int driver = m.DriverID > 0 ? m.DriverID : c.Device.DriverId;
                 lock (store.Lock)
                     foreach (var e in store.Chat.Where(e => e.Numcli == c.Numcli && e.DriverId == driver && e.FromOffice && ids.Contains(e.ID)))
                         e.Read = true;
@@ -199,11 +199,11 @@ public static class ChatHub
                 Connections.TryRemove(kv.Key, out _);
     }
 
-    /// <summary>Sends a client method call to every connection of the driver.</summary>
+    /// <summary>Sends a client method call to every connection of the device the driver is on now.</summary>
     static void Push(int numcli, int driverId, string method, params JToken[] args)
     {
         var msg = new JObject { ["H"] = HubName, ["M"] = method, ["A"] = new JArray(args) };
-        foreach (var c in Connections.Values.Where(x => x.Numcli == numcli && x.DriverId == driverId))
+        foreach (var c in Connections.Values.Where(x => x.Numcli == numcli && x.Device.DriverId == driverId))
             lock (c.Pending)
             {
                 c.Pending.Add((JObject)msg.DeepClone());

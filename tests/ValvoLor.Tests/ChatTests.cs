@@ -54,11 +54,21 @@ public class ChatTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
         Assert.True(new LogedAccountRepository(db).SaveConfiguration(config.DeviceConfig));
     }
 
-    public async Task InitializeAsync()
+    /// <summary>Logs in as the user does: LoginPage, a vehicle without trailer, then driver 11 (the chat's owner).</summary>
+    public Task InitializeAsync()
     {
-        await LogIn("chat-test-");
+        // the office frees every device: driver 11 left on one would be missing from the driver list
+        foreach (var device in Store.Customers.SelectMany(c => c.Devices)) device.DriverId = device.VehicleId = device.TrailerId = -1;
+        PhoneHost.SetHome(Path.Combine(Path.GetTempPath(), "chat-test-" + Guid.NewGuid().ToString("N")));
+        Connectivity.NetworkAccess = NetworkAccess.Internet;
         _phone = new PhoneHost(_output);
         _phone.Start(typeof(MainActivity));
+        var screen = LoginTests.TryLogin(_phone, _output, LoginTests.LoginPage(_phone), "demo");
+        // as with a user who takes a while to choose, the app's chat connection opens before the driver is chosen
+        Assert.True(WaitUntil(() => ValvoLor.Droid.Services.ChatServiceOptimized.GetInstance().IsSignalREnabled()));
+        screen = LoginTests.Pick(_phone, screen, "unknown_vehicle", "5678-FGH", "SelectDriverPage");
+        LoginTests.Pick(_phone, screen, "unknown_driver", "GARCIA LOPEZ, JUAN", "MainMenuPage");
+        return Task.CompletedTask;
     }
 
     public Task DisposeAsync()
@@ -128,7 +138,7 @@ public class ChatTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
         var chat = WaitFor(_phone, s => s.Contains("row: Office / " + text));
 
         Assert.Contains("row: Office / " + text, chat);
-        Assert.DoesNotContain("notifications:", chat);
+        Assert.DoesNotMatch(@"\(\d+\) [^\n]*" + Regex.Escape(text), chat); // none of its own (the tracking shows one once logged in)
         Assert.True(WaitUntil(() => Entry(text).Read));
     }
 

@@ -55,33 +55,38 @@ public class LoginTests : IClassFixture<FleetServerFixture>, IDisposable
         Start();
     }
 
-    string Tap(string screen, string text, Func<string, bool> then)
+    string Tap(string screen, string text, Func<string, bool> then) => Tap(_phone, screen, text, then);
+    string LoginPage() => LoginPage(_phone);
+    string TryLogin(string screen, string password) => TryLogin(_phone, _output, screen, password);
+    string Pick(string screen, string picker, string row, string nextPage) => Pick(_phone, screen, picker, row, nextPage);
+
+    static string Tap(PhoneHost phone, string screen, string text, Func<string, bool> then)
     {
-        _phone.Execute("tap " + Element(screen, text));
-        return WaitFor(_phone, then);
+        phone.Execute("tap " + Element(screen, text));
+        return WaitFor(phone, then);
     }
 
-    string LoginPage()
+    internal static string LoginPage(PhoneHost phone)
     {
-        var screen = WaitFor(_phone, s => s.Contains("LoginPage") && (s.Contains("(CIF)") || s.Contains("tap: OK")));
-        if (screen.Contains("popup PopUpView")) screen = Tap(screen, "tap: OK", s => !s.Contains("popup"));
+        var screen = WaitFor(phone, s => s.Contains("LoginPage") && (s.Contains("(CIF)") || s.Contains("tap: OK")));
+        if (screen.Contains("popup PopUpView")) screen = Tap(phone, screen, "tap: OK", s => !s.Contains("popup"));
         return screen;
     }
 
-    string TryLogin(string screen, string password)
+    internal static string TryLogin(PhoneHost phone, StringWriter output, string screen, string password)
     {
-        _phone.Execute("type " + Element(screen, "(CIF)") + " B00000001");
-        _phone.Execute("type " + Element(screen, "(Usuario)") + " demo");
-        _phone.Execute("type " + Element(screen, "(Contraseña)") + " " + password);
-        _output.GetStringBuilder().Clear();
-        return Tap(screen, "Continuar", s => !s.Contains("LoginPage") || _output.ToString().Contains("toast:"));
+        phone.Execute("type " + Element(screen, "(CIF)") + " B00000001");
+        phone.Execute("type " + Element(screen, "(Usuario)") + " demo");
+        phone.Execute("type " + Element(screen, "(Contraseña)") + " " + password);
+        output.GetStringBuilder().Clear();
+        return Tap(phone, screen, "Continuar", s => !s.Contains("LoginPage") || output.ToString().Contains("toast:"));
     }
 
-    string Pick(string screen, string picker, string row, string nextPage)
+    internal static string Pick(PhoneHost phone, string screen, string picker, string row, string nextPage)
     {
-        screen = Tap(screen, "tap: " + picker, s => s.Contains("row: " + row));
-        screen = Tap(screen, "row: " + row, s => s.Contains("tap: " + row) && !s.Contains("popup"));
-        return Tap(screen, "(image right_line)", s => s.Contains(nextPage));
+        screen = Tap(phone, screen, "tap: " + picker, s => s.Contains("row: " + row));
+        screen = Tap(phone, screen, "row: " + row, s => s.Contains("tap: " + row) && !s.Contains("popup"));
+        return Tap(phone, screen, "(image right_line)", s => s.Contains(nextPage));
     }
 
     [Fact]
