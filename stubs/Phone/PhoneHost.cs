@@ -170,7 +170,8 @@ namespace Phone
             if (e.PropertyName == nameof(Application.MainPage)) ShowPage(app.MainPage);
         }
 
-        /// <summary>The window shows a new page: the old one disappears, the new one gets its renderers, appears and is laid out.</summary>
+        /// <summary>The window shows a new page: the old one disappears and its platform goes off, the new one gets its renderers,
+        /// appears and is laid out.</summary>
         void ShowPage(Page page)
         {
             if (page == shownPage) return;
@@ -178,16 +179,21 @@ namespace Phone
             shownPage = page;
             if (old != null) {
                 old.DescendantAdded -= OnDescendantAdded;
+                old.DescendantRemoved -= OnDescendantRemoved;
                 old.SendDisappearing();
+                Unrender(old);
             }
             if (page == null) return;
             page.DescendantAdded += OnDescendantAdded;
+            page.DescendantRemoved += OnDescendantRemoved;
             Render(page);
             page.SendAppearing();
             LayOut(page);
         }
 
         void OnDescendantAdded(object sender, ElementEventArgs e) => Render(e.Element);
+
+        void OnDescendantRemoved(object sender, ElementEventArgs e) => Unrender(e.Element);
 
         /// <summary>What a renderer does for each element: the platform is on, and an app renderer exported for it is made and given it.</summary>
         void Render(Element element)
@@ -210,6 +216,14 @@ namespace Phone
             foreach (var child in ((IElementController)element).LogicalChildren.ToList()) Render(child);
         }
 
+        /// <summary>What the disposal of a renderer does when its element leaves the screen: the platform is off for it and
+        /// for all under it, so Forms lays none of them out any more (shown again, Render turns it on).</summary>
+        void Unrender(Element element)
+        {
+            if (element is VisualElement v) v.IsPlatformEnabled = false;
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList()) Unrender(child);
+        }
+
         void LayOut(Page page)
         {
             if (laidOut.Add(page) || page.Width <= 0)
@@ -226,7 +240,10 @@ namespace Phone
                     Render(p);
                     LayOut(p);
                 }
-                laidOut.RemoveWhere(p => p != shownPage && !stack.Contains(p));
+                foreach (var gone in laidOut.Where(p => p != shownPage && !stack.Contains(p)).ToList()) {
+                    laidOut.Remove(gone);
+                    Unrender(gone);
+                }
                 popup = stack.LastOrDefault();
                 if (shownPage != null) Render(shownPage);
                 screen = Activity == null ? Screen.Read(null, null, itemViews, "home screen (the app is not in front; open starts it)")

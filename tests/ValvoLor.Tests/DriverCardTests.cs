@@ -46,6 +46,12 @@ public class DriverCardTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
         _phone.Execute("tap " + Element(menu, "Tacógrafo UE"));
         var eu = WaitFor(_phone, s => s.Contains("Leyendo tarjeta conductor"));
         _phone.Execute("tap " + Element(eu, "Leyendo tarjeta conductor"));
+        return ContinueToTheReading();
+    }
+
+    /// <summary>From the reader's and the card's pages (Continuar) to the end of the card reading: the page's closing text.</summary>
+    string ContinueToTheReading()
+    {
         string screen;
         do
         {
@@ -65,6 +71,20 @@ public class DriverCardTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
         Assert.Matches(@"^C_P000000011223303_P_\d{8}_\d{4}\.DDD$", upload.FileName);
         Assert.Equal(11, upload.DriverId);
         Assert.Contains("Los siguientes ficheros han sido añadido", screen);
+    }
+
+    [Fact]
+    public void CardRead_AgainAfterLeavingTheReadingPage_GoesUpToo()
+    {
+        ReadTheCard();
+        _phone.Execute("back");
+        _phone.Execute("wait 30");
+        var uploads = FleetServerHost.StoreOf(_server.App).Uploads.Count(u => u.Kind == "driver-card");
+
+        var screen = ContinueToTheReading();
+
+        Assert.Contains("Los siguientes ficheros han sido añadido", screen);
+        Assert.Equal(uploads + 1, FleetServerHost.StoreOf(_server.App).Uploads.Count(u => u.Kind == "driver-card"));
     }
 
     [Fact]
