@@ -230,7 +230,7 @@ namespace ValvoLor.Droid
             bool result;
             try
             {
-                result = ContextCompat.CheckSelfPermission(_Instance, permission) == Android.Content.PM.Permission.Granted;
+                result = !_Instance.ShouldShowRequestPermissionRationale(permission);
 
             }
             catch (Exception e)

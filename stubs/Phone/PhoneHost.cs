@@ -4,7 +4,8 @@
 // and popup layout, alerts and action sheets) and the user in front of it: commands read one a line, each followed by
 // the screen as text. Device commands go to the device stand-ins: the USB card reader (VirtualUsbBus), the GPS
 // (LocationManager.Shared), the network switch (Essentials' Connectivity), the camera/gallery (the picture handlers of
-// Plugin.Media and Essentials' MediaPicker) and the notification shade (NotificationManager.Shared).
+// Plugin.Media and Essentials' MediaPicker) and the notification shade (NotificationManager.Shared). The system's app
+// details settings screen, when the app opens it, lists the permissions of the app's manifest not granted yet.
 using System;
 using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
@@ -45,6 +46,11 @@ namespace Phone
         string nextPhoto;
         readonly List<(double Latitude, double Longitude, Address Where)> places = new List<(double, double, Address)>();
         bool formsReady;
+        /// <summary>The app details settings screen is in front: the permissions it offers (null: not shown).</summary>
+        string[] settingsRows;
+        static readonly Lazy<string[]> manifestPermissions = new Lazy<string[]>(() =>
+            System.Xml.Linq.XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Descendants("uses-permission")
+                .Select(e => (string)e.Attribute(System.Xml.Linq.XName.Get("name", "http://schemas.android.com/apk/res/android"))).ToArray());
 
         /// <summary>The app has stopped (an exception nothing handled).</summary>
         public Exception Crash { get; private set; }
@@ -89,10 +95,15 @@ namespace Phone
             lock (events) events.Add("toast: " + text);
         }
 
-        /// <summary>What the app opens outside itself (a document viewer, the settings...).</summary>
+        /// <summary>What the app opens outside itself (a document viewer, the settings...). Its app details settings screen
+        /// comes in front: the app's activity pauses and stops.</summary>
         void OnActivityStarted(Intent intent)
         {
-            if (intent.ComponentType == null) lock (events) events.Add($"opened: {intent.Action} {intent.Data} {intent.Type}".TrimEnd());
+            if (intent.Action == Android.Provider.Settings.ActionApplicationDetailsSettings && Activity != null) {
+                settingsRows = new string[0];
+                loop.Post(() => { Activity.PerformPause(); Activity.PerformStop(); });
+            }
+            else if (intent.ComponentType == null) lock (events) events.Add($"opened: {intent.Action} {intent.Data} {intent.Type}".TrimEnd());
         }
 
         /// <summary>Sets the phone's home: the folder of the app's files. Its database lives in SpecialFolder.Personal, which .NET
@@ -232,6 +243,12 @@ namespace Phone
                 screen = Activity == null ? Screen.Read(null, null, itemViews, "home screen (the app is not in front; open starts it)")
                     : Screen.Read(shownPage, popup, itemViews, "(the app shows no page yet)");
                 var text = screen.Text;
+                if (settingsRows != null) {
+                    settingsRows = manifestPermissions.Value
+                        .Where(p => Android.App.Application.Context.CheckCallingOrSelfPermission(p) != Android.Content.PM.Permission.Granted).ToArray();
+                    text = $"== app details settings: {AndroidHost.PackageName} (tap N allows; back returns to the app) ==\n"
+                        + string.Join("", settingsRows.Select((p, i) => $"[{i + 1}] tap: allow {p}\n"));
+                }
                 lock (dialogs) {
                     dialogs.RemoveAll(d => d.Answered);
                     foreach (var d in dialogs) text += d.Text + "\n  answers: " + string.Join(" | ", d.Answers) + "\n";
@@ -300,6 +317,14 @@ namespace Phone
             if (w.Length == 0) return null;
             string Rest(int from) => string.Join(' ', line.Split(' ', from + 1, StringSplitOptions.RemoveEmptyEntries).Skip(from));
             switch (w[0]) {
+                case "tap" when settingsRows != null && w.Length == 2:
+                    if (!int.TryParse(w[1], out int row) || row < 1 || row > settingsRows.Length) return $"no element {w[1]} on the screen";
+                    AndroidHost.Grant(settingsRows[row - 1]);
+                    return null;
+                case "back" when settingsRows != null:
+                    settingsRows = null;
+                    loop.Invoke(() => Activity?.PerformRestart());
+                    return null;
                 case "tap" or "type" or "pick" when OpenDialog() is Dialog open: return "answer the question first: " + string.Join(" | ", open.Answers);
                 case "back" when OpenDialog() is Dialog open:
                     loop.Invoke(() => open.Answer(open.Cancel));
@@ -346,7 +371,8 @@ namespace Phone
         }
 
         const string Help = "commands: tap N | type N TEXT | pick N I | answer TEXT | back | open | wait SECONDS | quit | card insert PATH | card remove | " +
-                            "gps LAT LON KMH [CC COUNTRY] | net on|off | notify tap N | photo PATH | boot" + " (and: bt ... once the vehicle unit is plugged in)";
+                            "gps LAT LON KMH [CC COUNTRY] | net on|off | notify tap N | photo PATH | boot" + " (and: bt ... once the vehicle unit is plugged in;" +
+                            " on the app details settings screen: tap N allows a permission, back returns to the app)";
 
         /// <summary>"gps LAT LON KMH CC COUNTRY": the geocoder answers that country here and at the places nearest to here.</summary>
         void Place(double latitude, double longitude, string code, string country)

@@ -222,8 +222,8 @@ public class LoginTests : IClassFixture<FleetServerFixture>, IDisposable
     [Fact]
     public async Task ChangeState_FromTheHeader_SavesItAndSendsItWithThePosition()
     {
-        AllowLocation();
         await LogIn("login-state-");
+        AllowLocation();
         Start();
         var screen = WaitFor(_phone, s => s.Contains("MainMenuPage") && s.Contains("tap: Disposición"));
         screen = Tap(screen, "tap: Disposición", s => s.Contains("ChangeStatePopUp"));
@@ -241,8 +241,8 @@ public class LoginTests : IClassFixture<FleetServerFixture>, IDisposable
     [Fact]
     public async Task OfficeSwitchesTheChatOff_TheRenewedTokenBringsItAndTheMainMenuDropsItsButton()
     {
-        AllowLocation();
         await LogIn("login-settings-");
+        AllowLocation();
         Start();
         var screen = DocumentsTests.MainMenu(_phone, "CHAT");
         _phone.Execute("gps 40.4168 -3.7038 0");
@@ -302,16 +302,11 @@ public class LoginTests : IClassFixture<FleetServerFixture>, IDisposable
         Assert.Null(new LogedAccountRepository(Db).GetLoggedAccount());
     }
 
-    /// <summary>A first start whose permissions popup gets OK: the location permissions stay granted on the phone.</summary>
+    /// <summary>The user has allowed the app's location (while in use) in the phone's settings: the phone's home keeps it.</summary>
     internal static void AllowLocation()
     {
-        PhoneHost.SetHome(Path.Combine(Path.GetTempPath(), "permissions-" + Guid.NewGuid().ToString("N")));
-        using var phone = new PhoneHost(new StringWriter());
-        phone.Start(typeof(MainActivity));
-        var screen = WaitFor(phone, s => s.Contains("LoginPage") && (s.Contains("(CIF)") || s.Contains("tap: OK")));
-        if (!screen.Contains("popup PopUpView")) return;
-        phone.Execute("tap " + Element(screen, "tap: OK"));
-        WaitFor(phone, s => !s.Contains("popup"));
+        Android.AndroidHost.Grant(Android.Manifest.Permission.AccessFineLocation);
+        Android.AndroidHost.Grant(Android.Manifest.Permission.AccessCoarseLocation);
     }
 
     internal static bool WaitUntil(Func<bool> done, int seconds = 20)

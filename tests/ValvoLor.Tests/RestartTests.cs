@@ -1,7 +1,8 @@
 // The phone restarted, the app crashing and the old app's database, through the phone: after the boot broadcast
 // RestartReciver relaunches the app (or, without the overlay permission, posts its notification, whose tap starts the
 // app: App(NotificationIds)); an uncaught exception is logged and the CSV log uploaded; on a start with nobody logged
-// in AndroidMigration carries the old app's tables (stubs/OldDatabase) into the new ones.
+// in AndroidMigration carries the old app's tables (stubs/OldDatabase) into the new ones; the permissions allowed on
+// the app's settings screen hold at the next start.
 using System;
 using System.IO;
 using System.Linq;
@@ -76,6 +77,30 @@ public class RestartTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
 
         WaitFor(_phone, s => s.Contains("CustomLogedPage > MainMenuPage") && s.Contains("GARCIA LOPEZ, JUAN"));
         Assert.True(WaitUntil(RestartLocationSent));
+    }
+
+    [Fact]
+    public void Permissions_AllowedOnTheAppsSettingsScreen_HoldAtTheNextStart()
+    {
+        var menu = DocumentsTests.MainMenu(_phone, "GARCIA LOPEZ, JUAN");
+        _phone.Execute("tap " + Element(menu, "(image gps)"));
+        foreach (var permission in new[] { "FINE", "COARSE", "BACKGROUND" })
+            _phone.Execute("tap " + Element(WaitFor(_phone, s => s.Contains("app details settings")), $"allow android.permission.ACCESS_{permission}_LOCATION"));
+        _phone.Execute("back");
+        _phone.Dispose();
+
+        // a new phone process: it knows no more of the app's permissions than its home folder kept
+        var home = AndroidHost.DataDirectory;
+        PhoneHost.SetHome(Path.Combine(home, "another-phone"));
+        PhoneHost.SetHome(home);
+        _phone = new PhoneHost(_output);
+        _phone.Start(typeof(MainActivity));
+        DocumentsTests.MainMenu(_phone, "GARCIA LOPEZ, JUAN");
+
+        Assert.True(WaitUntil(() => {
+            _phone.Execute("gps 41.6488 -0.8891 60");
+            return WaitUntil(() => Store.Locations.Any(l => l.DeviceSerial == Serial && l.Data.Value<string>("ProviderName") == "GPS"), 3);
+        }, 40));
     }
 
     [Fact]

@@ -24,8 +24,8 @@ public class SendPoiTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        LoginTests.AllowLocation();
         await LogIn("poi-test-");
+        LoginTests.AllowLocation();
         _phone = new PhoneHost(_output);
         _phone.Start(typeof(MainActivity));
     }

@@ -68,7 +68,7 @@ namespace Android.App
             AndroidHost.Post(() => OnRequestPermissionsResult(requestCode, permissions, results));
         }
 
-        /// <summary>The rationale is due once the user has said no to a permission.</summary>
+        /// <summary>The rationale is due once the user has said no to a permission that may still be asked.</summary>
         public bool ShouldShowRequestPermissionRationale(string permission) => AndroidHost.WasRefused(permission);
 
         /// <summary>Starts the activity; no result comes back (the app handles none).</summary>

@@ -5,7 +5,8 @@
 //   AndroidHost.ActivityStarted      every Intent given to StartActivity (documents to open, settings screens...)
 //   AndroidHost.AnswerPermission     the user's answer to a runtime permission dialog (default: allow)
 //   AndroidHost.ToastShown           every toast / snackbar text
-//   AndroidHost.DataDirectory        where the app's files live
+//   AndroidHost.DataDirectory        where the app's files live (and its permissions, kept as Android keeps an
+//                                    installed app's: read back when it is set)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,10 +24,18 @@ namespace Android
         static readonly Dictionary<Type, App.Service> services = new Dictionary<Type, App.Service>();
         static readonly HashSet<string> granted = new HashSet<string>();
         static readonly HashSet<string> refused = new HashSet<string>();
+        static readonly HashSet<string> neverAsk = new HashSet<string>();
+        static string dataDirectory;
         static int startId;
 
+        static AndroidHost() => DataDirectory = Path.Combine(Path.GetTempPath(), "valvolor-phone");
+
         public static string PackageName { get; set; } = "com.valvolor.droid";
-        public static string DataDirectory { get; set; } = Path.Combine(Path.GetTempPath(), "valvolor-phone");
+        public static string DataDirectory
+        {
+            get => dataDirectory;
+            set { dataDirectory = value; LoadPermissions(); }
+        }
         public static Action<Action> Post { get; set; } = a => a();
         public static event Action<Intent> ActivityStarted;
         public static Func<string, bool> AnswerPermission { get; set; } = permission => true;
@@ -43,24 +52,60 @@ namespace Android
             lock (gate) return granted.Contains(permission);
         }
 
-        /// <summary>Shows the permission dialog for each permission not yet granted and records the answers.</summary>
+        /// <summary>Shows the permission dialog for each permission not yet granted and records the answers (kept in the
+        /// data folder); one refused twice is not asked again (Android 11's "don't ask again").</summary>
         internal static bool[] RequestPermissions(string[] permissions)
         {
             var answers = new bool[permissions.Length];
             for (int n = 0; n < permissions.Length; n++) {
-                bool ok = IsGranted(permissions[n]) || AnswerPermission(permissions[n]);
+                bool never;
+                lock (gate) never = neverAsk.Contains(permissions[n]);
+                bool ok = IsGranted(permissions[n]) || !never && AnswerPermission(permissions[n]);
                 lock (gate) {
                     if (ok) { granted.Add(permissions[n]); refused.Remove(permissions[n]); }
-                    else refused.Add(permissions[n]);
+                    else if (!refused.Add(permissions[n])) neverAsk.Add(permissions[n]);
                 }
                 answers[n] = ok;
             }
+            SavePermissions();
             return answers;
+        }
+
+        /// <summary>The user allows a permission on the app's settings screen.</summary>
+        public static void Grant(string permission)
+        {
+            lock (gate) { granted.Add(permission); refused.Remove(permission); neverAsk.Remove(permission); }
+            SavePermissions();
         }
 
         internal static bool WasRefused(string permission)
         {
-            lock (gate) return refused.Contains(permission);
+            lock (gate) return refused.Contains(permission) && !neverAsk.Contains(permission);
+        }
+
+        static string PermissionsFile => Path.Combine(DataDirectory, "permissions.txt");
+
+        /// <summary>permissions.txt: one line each, "PERMISSION granted|refused|never".</summary>
+        static void LoadPermissions()
+        {
+            lock (gate) {
+                granted.Clear(); refused.Clear(); neverAsk.Clear();
+                if (!File.Exists(PermissionsFile)) return;
+                foreach (var line in File.ReadAllLines(PermissionsFile).Select(l => l.Split(' '))) {
+                    if (line[1] == "granted") granted.Add(line[0]);
+                    else refused.Add(line[0]);
+                    if (line[1] == "never") neverAsk.Add(line[0]);
+                }
+            }
+        }
+
+        static void SavePermissions()
+        {
+            lock (gate) {
+                Directory.CreateDirectory(DataDirectory);
+                File.WriteAllLines(PermissionsFile, granted.Select(p => p + " granted")
+                    .Concat(refused.Select(p => p + (neverAsk.Contains(p) ? " never" : " refused"))));
+            }
         }
 
         internal static void Toast(string text) => ToastShown?.Invoke(text);
