@@ -302,11 +302,20 @@ public class LoginTests : IClassFixture<FleetServerFixture>, IDisposable
         Assert.Null(new LogedAccountRepository(Db).GetLoggedAccount());
     }
 
-    /// <summary>The user has allowed the app's location (while in use) in the phone's settings: the phone's home keeps it.</summary>
+    /// <summary>A first start whose permissions popup gets OK: the location permissions it grants go to the phone's
+    /// home (permissions.txt), where the test has logged in.</summary>
     internal static void AllowLocation()
     {
-        Android.AndroidHost.Grant(Android.Manifest.Permission.AccessFineLocation);
-        Android.AndroidHost.Grant(Android.Manifest.Permission.AccessCoarseLocation);
+        var home = Android.AndroidHost.DataDirectory;
+        PhoneHost.SetHome(Path.Combine(Path.GetTempPath(), "permissions-" + Guid.NewGuid().ToString("N")));
+        using (var phone = new PhoneHost(new StringWriter())) {
+            phone.Start(typeof(MainActivity));
+            var screen = WaitFor(phone, s => s.Contains("LoginPage") && s.Contains("tap: OK"));
+            phone.Execute("tap " + Element(screen, "tap: OK"));
+            WaitFor(phone, s => !s.Contains("popup"));
+        }
+        File.Copy(Path.Combine(Android.AndroidHost.DataDirectory, "permissions.txt"), Path.Combine(home, "permissions.txt"), true);
+        PhoneHost.SetHome(home);
     }
 
     internal static bool WaitUntil(Func<bool> done, int seconds = 20)
