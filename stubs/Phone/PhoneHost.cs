@@ -205,7 +205,7 @@ namespace Phone
                         lock (events) events.Add($"!! {type.Name} failed on {element.GetType().Name}: {(e.InnerException ?? e).Message}");
                     }
                 }
-                rendered.Add(element, renderer ?? new object());
+                rendered.Add(element, renderer ?? new DefaultRenderer((Context)Activity ?? Android.App.Application.Context, element));
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList()) Render(child);
         }
@@ -307,6 +307,7 @@ namespace Phone
                 case "tap" when w.Length == 2: return OnScreen(w[1], Screen.Tap);
                 case "type" when w.Length >= 2: return OnScreen(w[1], item => Screen.Type(item, w.Length > 2 ? Rest(2) : ""));
                 case "pick" when w.Length == 3: return OnScreen(w[1], item => Screen.Pick(item, int.Parse(w[2])));
+                case "drag" when w.Length == 6: return OnScreen(w[1], item => Drag(item.Element, w.Skip(2).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray()));
                 case "answer" when w.Length >= 2: return Answer(Rest(1));
                 case "back": loop.Invoke(() => Activity?.OnBackPressed()); return null;
                 case "open": Open(); return null;
@@ -345,7 +346,7 @@ namespace Phone
             return "unknown command; " + Help;
         }
 
-        const string Help = "commands: tap N | type N TEXT | pick N I | answer TEXT | back | open | wait SECONDS | quit | card insert PATH | card remove | " +
+        const string Help = "commands: tap N | type N TEXT | pick N I | drag N X1 Y1 X2 Y2 | answer TEXT | back | open | wait SECONDS | quit | card insert PATH | card remove | " +
                             "gps LAT LON KMH [CC COUNTRY] | net on|off | notify tap N | photo PATH | boot" + " (and: bt ... once the vehicle unit is plugged in)";
 
         /// <summary>"gps LAT LON KMH CC COUNTRY": the geocoder answers that country here and at the places nearest to here.</summary>
@@ -362,6 +363,23 @@ namespace Phone
             if (!int.TryParse(number, out int n) || screen == null || n < 1 || n > screen.Items.Count) return $"no element {number} on the screen";
             var item = screen.Items[n - 1];
             return loop.Invoke(() => act(item));
+        }
+
+        /// <summary>"drag N X1 Y1 X2 Y2": a finger pressed on the element's native view at the first point (dp from its top
+        /// left), moved to the second in steps and lifted there; the view gets them as motion events, in its pixels.</summary>
+        string Drag(Element element, float[] at)
+        {
+            if (!rendered.TryGetValue(element, out var native) || !(native is Android.Views.View view)) return "nothing there takes a touch";
+            float density = view.Resources.DisplayMetrics.Density;
+            long down = Environment.TickCount64;
+            const int moves = 5;
+            for (int i = 0; i <= moves + 1; i++) {
+                float t = Math.Min(1f, (float)i / moves);
+                var action = i == 0 ? Android.Views.MotionEventActions.Down : i <= moves ? Android.Views.MotionEventActions.Move : Android.Views.MotionEventActions.Up;
+                var touch = Android.Views.MotionEvent.Obtain(down, down + 16 * i, action, density * (at[0] + t * (at[2] - at[0])), density * (at[1] + t * (at[3] - at[1])), 0);
+                if (!view.DispatchTouchEvent(touch)) return "nothing there takes a touch";
+            }
+            return null;
         }
 
         Dialog OpenDialog()
@@ -415,6 +433,13 @@ namespace Phone
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             loop.Dispose();
+        }
+
+        /// <summary>Forms' renderer of an element the app exports none for: a native view group that its platform effects attach to.</summary>
+        sealed class DefaultRenderer : Android.Views.ViewGroup, IEffectControlProvider
+        {
+            public DefaultRenderer(Context context, Element element) : base(context) { element.EffectControlProvider = this; }
+            public void RegisterEffect(Effect effect) => (effect as PlatformEffect)?.SetContainer(this);
         }
 
         sealed class Dialog

@@ -1,6 +1,7 @@
 // Stand-in for the phone's display and touch screen: reads what a Forms page shows as text lines, numbering each
 // visible element (labels, buttons, image buttons, entries and editors, pickers, switches, check boxes, list and
-// collection rows, tappable areas), and acts on a numbered element as a finger would (Tap, Type, Pick).
+// collection rows, tappable areas, views that take touches through an effect), and acts on a numbered element as a
+// finger would (Tap, Type, Pick; a drag is the phone's, on the element's native view).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -186,6 +187,7 @@ namespace Phone
                 case ProgressBar pb: return $"progress: {pb.Progress:P0}";
                 case WebView w: return "web: " + (w.Source is UrlWebViewSource u ? u.Url : w.Source is HtmlWebViewSource ? "(html)" : "");
                 case Image i: return HasTap(i) ? "tap: " + ImageName(i.Source, i) : null;
+                case View tv when tv.Effects.Count > 0: return $"touch: {tv.GetType().Name} ({tv.Width:0} x {tv.Height:0} dp)";
                 default: return null;
             }
         }

@@ -1,5 +1,6 @@
 // Pictures and files through the phone: a document photo that could not go up waits among the pending files and
-// goes up from there; a fuel-card ticket photo, cropped; a new clandestine-entrant check.
+// goes up from there; a fuel-card ticket photo, cropped (whole, or to a rectangle a corner was dragged in); a new
+// clandestine-entrant check.
 using System;
 using System.IO;
 using System.Linq;
@@ -94,6 +95,24 @@ public class FilesTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
 
         Assert.DoesNotContain("Peage A62", after);
         Assert.Contains(Store.Uploads, u => u.Kind == "fuel-ticket" && u.FileName.Contains("Invoice_60003"));
+    }
+
+    [Fact]
+    public void FuelCardTicket_CornerDraggedInward_OnlyTheRectangleLeftGoesUp()
+    {
+        var movements = Tap(MainMenu("Tarjeta"), "Tarjeta", s => s.Contains("ZalsalorMovementsPage") && s.Contains("Aire de Toulouse"));
+        _phone.Execute("photo " + _picture);
+        var crop = Tap(movements, "Aire de Toulouse", s => s.Contains("touch: PhotoCropperCanvasView"));
+        // the 64 x 48 photo is drawn whole and centred on the canvas; its upper left corner goes 16 x 12 photo pixels in
+        var canvas = System.Text.RegularExpressions.Regex.Match(crop, @"touch: PhotoCropperCanvasView \((\d+) x (\d+) dp\)");
+        double width = double.Parse(canvas.Groups[1].Value), height = double.Parse(canvas.Groups[2].Value);
+        double scale = Math.Min(width / 64, height / 48), left = (width - 64 * scale) / 2, top = (height - 48 * scale) / 2;
+        _phone.Execute(FormattableString.Invariant($"drag {Element(crop, "touch:")} {left:0.##} {top:0.##} {left + 16 * scale:0.##} {top + 12 * scale:0.##}"));
+        crop = Tap(_phone.ShowScreen(), "Guardar", s => !s.Contains("slider"));
+        Tap(crop, "Guardar", s => s.Contains("ZalsalorMovementsPage") && !s.Contains("Aire de Toulouse"));
+
+        using var sent = SKBitmap.Decode(Store.Uploads.Last(u => u.Kind == "fuel-ticket" && u.FileName.Contains("Invoice_60002")).Path);
+        Assert.Equal((48, 36), (sent.Width, sent.Height));
     }
 
     [Fact]

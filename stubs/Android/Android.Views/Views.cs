@@ -1,6 +1,6 @@
-// Stand-in for Android.Views (View, Window, GravityFlags) and Android.Widget (TextView, EditText, GridLayout, Toast)
-// of Mono.Android: plain views that hold their properties; drawing goes to a Canvas; a toast goes to the phone
-// (AndroidHost.ToastShown).
+// Stand-in for Android.Views (View, ViewGroup, Window, GravityFlags, MotionEvent) and Android.Widget (TextView, EditText,
+// GridLayout, Toast) of Mono.Android: plain views that hold their properties; drawing goes to a Canvas; a touch given
+// to a view (DispatchTouchEvent) goes to its touch listener (Touch); a toast goes to the phone (AndroidHost.ToastShown).
 using System;
 using Android.Content;
 using Android.Graphics;
@@ -31,6 +31,43 @@ namespace Android.Views
         /// <summary>Draws the view (its OnDraw) onto the canvas.</summary>
         public void Draw(Canvas canvas) => OnDraw(canvas);
         protected virtual void OnDraw(Canvas canvas) { }
+
+        public event EventHandler<TouchEventArgs> Touch;
+
+        /// <summary>A touch on the view: its touch listener takes it (false: none listens).</summary>
+        public bool DispatchTouchEvent(MotionEvent e)
+        {
+            Touch?.Invoke(this, new TouchEventArgs(e));
+            return Touch != null;
+        }
+
+        public sealed class TouchEventArgs : EventArgs
+        {
+            public TouchEventArgs(MotionEvent e) { Event = e; }
+            public MotionEvent Event { get; }
+        }
+    }
+
+    [Register("android/view/ViewGroup", DoNotGenerateAcw = true)]
+    public class ViewGroup : View
+    {
+        public ViewGroup(Context context) : base(context) { }
+    }
+
+    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
+
+    /// <summary>One finger's touch at (x, y), in the view's pixels.</summary>
+    [Register("android/view/MotionEvent", DoNotGenerateAcw = true)]
+    public sealed class MotionEvent : Java.Lang.Object
+    {
+        readonly float x, y;
+        MotionEvent(MotionEventActions action, float x, float y) { ActionMasked = action; this.x = x; this.y = y; }
+        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
+        public MotionEventActions ActionMasked { get; }
+        public int ActionIndex => 0;
+        public int GetPointerId(int pointerIndex) => 0;
+        public float GetX(int pointerIndex) => x;
+        public float GetY(int pointerIndex) => y;
     }
 
     [Register("android/view/Window", DoNotGenerateAcw = true)]

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms.Platform.Android (Forms.Init/SetFlags, ExportRendererAttribute, FormsAppCompatActivity,
-// renderer base classes, ElementChangedEventArgs, ColorExtensions) over the real Xamarin.Forms core. What Forms needs
+// renderer base classes, ElementChangedEventArgs, ColorExtensions, PlatformEffect, Context.FromPixels) over the real Xamarin.Forms core. What Forms needs
 // from a platform (Device.PlatformServices, the renderer registrar, showing pages) is the phone stand-in's part:
 // it sets Forms.Initializing (run by Forms.Init) and listens to FormsAppCompatActivity.ApplicationLoaded. The activity's
 // lifecycle drives the Forms Application's start, sleep and resume, as the real FormsAppCompatActivity does.
@@ -81,6 +81,14 @@ namespace Xamarin.Forms.Platform.Android
         public static global::Android.Graphics.Color ToAndroid(this Color self) =>
             new global::Android.Graphics.Color((int)(self.R * 255), (int)(self.G * 255), (int)(self.B * 255), (int)(self.A * 255));
     }
+
+    public static class ContextExtensions
+    {
+        public static double FromPixels(this Context self, double pixels) => pixels / self.Resources.DisplayMetrics.Density;
+    }
+
+    /// <summary>An app's effect on Android: Container is the element's native view (Control its inner control, if any).</summary>
+    public abstract class PlatformEffect : PlatformEffect<ViewGroup, global::Android.Views.View> { }
 
     public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
     {
