@@ -451,8 +451,8 @@ namespace Phone
             output.Flush();
         }
 
-        /// <summary>The phone is switched off: the activity in front finishes, its popups go with its window and the
-        /// notification shade empties, so a next start (a next phone, or "boot") starts the app afresh.</summary>
+        /// <summary>The phone is switched off: the activity in front finishes, its popups go with its window, its services
+        /// stop and the notification shade empties, so a next start (a next phone, or "boot") starts the app afresh.</summary>
         void SwitchOff()
         {
             try {
@@ -460,6 +460,8 @@ namespace Phone
                 loop.Invoke(() => {
                     while (PopupNavigation.Instance.PopupStack.Count > 0) PopupNavigation.Instance.PopAsync(false);
                 });
+                AndroidHost.StopServices();
+                loop.Invoke(() => { });
             }
             catch (TimeoutException) { }
             foreach (var shown in NotificationManager.Shared.Active) NotificationManager.Shared.Cancel(shown.Id);

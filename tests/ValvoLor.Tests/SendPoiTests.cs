@@ -88,9 +88,9 @@ public class SendPoiTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
         Assert.Single(new LocationsRepository(Db).GetOfflinePois());
         _phone.Execute("net on");
 
-        var menu = DocumentsTests.MainMenu(_phone, "GARCIA LOPEZ, JUAN");
+        var menu = WaitFor(_phone, s => s.Contains("SendPoiMenuPage") && !s.Contains("popup")); // the header's driver opens the config
         var config = Tap(menu, "(image no_one)", s => s.Contains("ConfigPopUp"));
-        var info = Tap(config, "(image info)", s => s.Contains("ShowDeviceInfo") && !s.Contains("popup"));
+        var info = Tap(config, "(image info)", s => s.Contains("Número de dispositivo") && !s.Contains("popup"));
         for (int i = 0; i < 10; i++) _phone.Execute("tap " + Element(info, "Número de dispositivo"));
         var details = WaitFor(_phone, s => s.Contains("SystemDetailsPage") && s.Contains("Send pending offline locations"));
         Tap(details, "Send pending offline locations", s => _output.ToString().Contains("toast: Se han guardado localizaciones sin conexión"));

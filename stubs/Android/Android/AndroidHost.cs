@@ -184,6 +184,14 @@ namespace Android
             return true;
         }
 
+        /// <summary>The phone switches off: every running service is destroyed, so a next start creates them afresh.</summary>
+        public static void StopServices()
+        {
+            List<Type> running;
+            lock (gate) running = services.Keys.ToList();
+            foreach (var type in running) StopService(type);
+        }
+
         /// <summary>StartActivity: an explicit intent for an activity class launches it (or brings a single-instance one back
         /// with OnNewIntent); every intent is told to ActivityStarted.</summary>
         internal static void StartActivity(Intent intent)
