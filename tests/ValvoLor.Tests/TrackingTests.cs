@@ -74,6 +74,9 @@ public class TrackingTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
     {
         Connectivity.NetworkAccess = NetworkAccess.Internet;
         Geocoder.Resolver = null;
+        // the service made here is no running service of the host: the next phone's app must find none (as a new process
+        // does), or its GetInstance hands it this one and never starts the tracking
+        typeof(TrackingServiceOptimiced).GetField("_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         return Task.CompletedTask;
     }
 
