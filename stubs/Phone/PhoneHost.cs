@@ -409,13 +409,19 @@ namespace Phone
         }
 
         /// <summary>"drag N X1 Y1 X2 Y2": a finger pressed on the element's native view at the first point (dp from its top
-        /// left), moved to the second in steps and lifted there; the view gets them as motion events, in its pixels.</summary>
+        /// left), moved to the second in steps and lifted there; the view gets them as motion events, in its pixels. On a
+        /// slider, as on Android's SeekBar (0-1000 as Forms sets it), the value follows the finger along the slider's width.</summary>
         string Drag(Element element, float[] at)
         {
+            const int moves = 5;
+            if (element is Slider slider) {
+                for (int i = 0; i <= moves; i++)
+                    slider.Value = slider.Minimum + (slider.Maximum - slider.Minimum) * Math.Round(1000 * Math.Clamp((at[0] + (at[2] - at[0]) * i / moves) / slider.Width, 0, 1)) / 1000;
+                return null;
+            }
             if (!rendered.TryGetValue(element, out var native) || !(native is Android.Views.View view)) return "nothing there takes a touch";
             float density = view.Resources.DisplayMetrics.Density;
             long down = Environment.TickCount64;
-            const int moves = 5;
             for (int i = 0; i <= moves + 1; i++) {
                 float t = Math.Min(1f, (float)i / moves);
                 var action = i == 0 ? Android.Views.MotionEventActions.Down : i <= moves ? Android.Views.MotionEventActions.Move : Android.Views.MotionEventActions.Up;

@@ -181,7 +181,7 @@ namespace Phone
                 case Switch s: return $"switch: [{(s.IsToggled ? "on" : "off")}]" + Off(s);
                 case CheckBox c: return $"check: [{(c.IsChecked ? "x" : " ")}]" + Off(c);
                 case RadioButton r: return $"radio: ({(r.IsChecked ? "o" : " ")}) {r.Content}" + Off(r);
-                case Slider sl: return $"slider: {sl.Value} ({sl.Minimum}-{sl.Maximum})" + Off(sl);
+                case Slider sl: return FormattableString.Invariant($"slider: {sl.Value} ({sl.Minimum}-{sl.Maximum}, {sl.Width:0.##} dp wide)") + Off(sl);
                 case Stepper st: return $"stepper: {st.Value} ({st.Minimum}-{st.Maximum})" + Off(st);
                 case ActivityIndicator a: return a.IsRunning ? "busy..." : null;
                 case ProgressBar pb: return $"progress: {pb.Progress:P0}";

@@ -98,21 +98,25 @@ public class FilesTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
     }
 
     [Fact]
-    public void FuelCardTicket_CornerDraggedInward_OnlyTheRectangleLeftGoesUp()
+    public void FuelCardTicket_TurnedAndCornerDraggedInward_OnlyTheTurnedRectangleLeftGoesUp()
     {
         var movements = Tap(MainMenu("Tarjeta"), "Tarjeta", s => s.Contains("ZalsalorMovementsPage") && s.Contains("Aire de Toulouse"));
         _phone.Execute("photo " + _picture);
         var crop = Tap(movements, "Aire de Toulouse", s => s.Contains("touch: PhotoCropperCanvasView"));
-        // the 64 x 48 photo is drawn whole and centred on the canvas; its upper left corner goes 16 x 12 photo pixels in
+        // the slider (-180 to 180) is dragged from its middle to three quarters of its width: the photo turns 90 degrees
+        var bar = double.Parse(System.Text.RegularExpressions.Regex.Match(crop, @"slider: 0 \(-180-180, ([\d.]+) dp wide\)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+        _phone.Execute(FormattableString.Invariant($"drag {Element(crop, "slider:")} {bar / 2:0.##} 10 {bar * 3 / 4:0.##} 10"));
+        crop = WaitFor(_phone, s => s.Contains("slider: 90 "));
+        // the turned 48 x 64 photo is drawn whole and centred on the canvas; its upper left corner goes 12 x 16 photo pixels in
         var canvas = System.Text.RegularExpressions.Regex.Match(crop, @"touch: PhotoCropperCanvasView \((\d+) x (\d+) dp\)");
         double width = double.Parse(canvas.Groups[1].Value), height = double.Parse(canvas.Groups[2].Value);
-        double scale = Math.Min(width / 64, height / 48), left = (width - 64 * scale) / 2, top = (height - 48 * scale) / 2;
-        _phone.Execute(FormattableString.Invariant($"drag {Element(crop, "touch:")} {left:0.##} {top:0.##} {left + 16 * scale:0.##} {top + 12 * scale:0.##}"));
+        double scale = Math.Min(width / 48, height / 64), left = (width - 48 * scale) / 2, top = (height - 64 * scale) / 2;
+        _phone.Execute(FormattableString.Invariant($"drag {Element(crop, "touch:")} {left:0.##} {top:0.##} {left + 12 * scale:0.##} {top + 16 * scale:0.##}"));
         crop = Tap(_phone.ShowScreen(), "Guardar", s => !s.Contains("slider"));
         Tap(crop, "Guardar", s => s.Contains("ZalsalorMovementsPage") && !s.Contains("Aire de Toulouse"));
 
         using var sent = SKBitmap.Decode(Store.Uploads.Last(u => u.Kind == "fuel-ticket" && u.FileName.Contains("Invoice_60002")).Path);
-        Assert.Equal((48, 36), (sent.Width, sent.Height));
+        Assert.Equal((36, 48), (sent.Width, sent.Height));
     }
 
     [Fact]

@@ -22,17 +22,20 @@ namespace ValvoLor.Tests
             return new PhoneHost(output);
         }
 
-        /// <summary>The screen once it shows the text; the app's permissions popup, shown until the permissions are held, is answered OK.</summary>
+        /// <summary>The screen once it shows the text; the app's permissions popup, shown until the permissions are held, is answered OK; not seen within 30 s, the test fails.</summary>
         static string WaitFor(PhoneHost phone, string text)
         {
             var clock = Stopwatch.StartNew();
             string screen;
+            bool Seen() => screen.Contains(text) && !screen.Contains("| popup");
             do {
                 screen = phone.ShowScreen();
                 var ok = Regex.Match(screen, @"\[(\d+)\] tap: OK");
                 if (screen.Contains("| popup PopUpView") && ok.Success) phone.Execute("tap " + ok.Groups[1].Value);
             }
-            while (!(screen.Contains(text) && !screen.Contains("| popup")) && phone.Crash == null && clock.Elapsed < TimeSpan.FromSeconds(30));
+            while (!Seen() && phone.Crash == null && clock.Elapsed < TimeSpan.FromSeconds(30));
+            Assert.Null(phone.Crash);
+            Assert.True(Seen(), $"{text} not seen within 30 s on:\n{screen}");
             return screen;
         }
 
