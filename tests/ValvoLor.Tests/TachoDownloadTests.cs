@@ -65,8 +65,11 @@ public class TachoDownloadTests : IClassFixture<FleetServerFixture>
         }
     }
 
-    PhoneHost StartPhone()
+    /// <summary>A driver logged in, the phone started with the vehicle unit in Bluetooth range.</summary>
+    async Task<PhoneHost> StartPhone()
     {
+        await LogIn("tacho-test-");
+        PhoneHost.DeviceCommands["bt"] = VehicleUnitStandIn.Command;
         var phone = new PhoneHost(new StringWriter());
         phone.Start(typeof(MainActivity));
         Assert.True(phone.Execute("bt vu " + DataFile));
@@ -91,9 +94,7 @@ public class TachoDownloadTests : IClassFixture<FleetServerFixture>
     [Fact]
     public async Task CompleteDownload_FromTheTachoMenu_GoesUpUnderTheVehicleName()
     {
-        await LogIn("tacho-test-");
-        PhoneHost.DeviceCommands["bt"] = VehicleUnitStandIn.Command;
-        using var phone = StartPhone();
+        using var phone = await StartPhone();
         var range = ToRangePage(phone);
 
         phone.Execute("tap " + Element(range, "Descarga completa"));
@@ -111,9 +112,7 @@ public class TachoDownloadTests : IClassFixture<FleetServerFixture>
     [Fact]
     public async Task LastDays_TypedIntoTheRangePopup_DownloadsThoseDays()
     {
-        await LogIn("tacho-test-");
-        PhoneHost.DeviceCommands["bt"] = VehicleUnitStandIn.Command;
-        using var phone = StartPhone();
+        using var phone = await StartPhone();
         var range = ToRangePage(phone);
 
         phone.Execute("tap " + Element(range, "Seleccione dias atrás"));
@@ -129,9 +128,7 @@ public class TachoDownloadTests : IClassFixture<FleetServerFixture>
     [Fact]
     public async Task Download_WithoutNetwork_StaysAmongThePendingFiles()
     {
-        await LogIn("tacho-test-");
-        PhoneHost.DeviceCommands["bt"] = VehicleUnitStandIn.Command;
-        using var phone = StartPhone();
+        using var phone = await StartPhone();
         var range = ToRangePage(phone);
         phone.Execute("net off");
 
