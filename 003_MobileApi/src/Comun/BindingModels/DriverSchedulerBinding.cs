@@ -36,11 +36,15 @@ namespace MobileApi.Comun.BindingModels
 
             // Tabla 1
 
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo(lang);
+
             Table1Header = Translations.Anlisis_Conducciones;
 
             Table1 = GetTable1(model, lang,applicationCulture);
 
             // Tabla 2
+
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo(lang);
 
             Table2Header = Translations.Analisis_Descansos;
 
