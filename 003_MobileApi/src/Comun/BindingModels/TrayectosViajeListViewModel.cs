@@ -156,7 +156,7 @@ namespace MobileApi.Comun.BindingModels
         {
             var orange = "#ff6600";
             var green = "#00b300";
-            var black = "	#000000";
+            var black = "#000000";
 
             var enrrollList = cargos.Select(x => string.Format("<font color=\"{0}\">{1}</font>", x.State == LoadState.Delivered ? green : x.State == LoadState.Loaded ? orange : black, x.CustomerId)).ToList();
 
@@ -330,7 +330,7 @@ namespace MobileApi.Comun.BindingModels
             int countTrayectos = tripModel.Trayectos.Count();
 
             IdViaje = tripModel.ID_DB;
-            RangosFechas = tripModel.Cargos.FirstOrDefault().Origin.Date.ToString("dd/MM/yyyy HH:mm")+" - "+tripModel.Cargos.LastOrDefault().Destination.Date.ToString("dd/MM/yyyy HH:mm");
+            RangosFechas = !tripModel.Cargos.Any() ? string.Empty : tripModel.Cargos.FirstOrDefault().Origin.Date.ToString("dd/MM/yyyy HH:mm")+" - "+tripModel.Cargos.LastOrDefault().Destination.Date.ToString("dd/MM/yyyy HH:mm");
             IdViajeCliente = tripModel.ID_Client;
             Trayectos = tripModel.Trayectos.Select(x => new TrayectosViajeListViewModel(x, logedAccount, countTrayectos)).ToList();
             Cargas = tripModel.Cargos.Select(x => new CargasViajeListViewModel(x, tripModel.ID_DB,deviceType)).ToList();
