@@ -51,7 +51,7 @@ namespace MobileApi.SqLite.Repository
                                 };
                             })
                             .ToList(), true);
-                        ret = affected > 0 && aff2 > 0;
+                        ret = affected > 0 && aff2 == model.AvaliableStates.Count();
 
                         db.Close();
                     }
@@ -531,7 +531,7 @@ namespace MobileApi.SqLite.Repository
                         var configTrailer = lac.AsignedTrailer;
 
                         //Driving type - Compare labour card
-                        if (!loginDriver.IsUnknown && !configDriver.IsUnknown && loginDriver.ID == configDriver.ID && loginDriver.Slot != configDriver.Slot)
+                        if (loginDriver != null && configDriver != null && !loginDriver.IsUnknown && !configDriver.IsUnknown && loginDriver.ID == configDriver.ID && loginDriver.Slot != configDriver.Slot)
                         {
                             if ((configDriver.Slot == DrivingType.SoloDriving && (byte)loginDriver.Slot == 0) ||
                                 (((byte)configDriver.Slot == 0 && loginDriver.Slot == DrivingType.SoloDriving ||
@@ -559,9 +559,9 @@ namespace MobileApi.SqLite.Repository
                         }
 
                         //Driver, Vehicle or Trailer
-                        if (loginDriver.ID != configDriver.ID ||
-                            (loginDriver.Card == null ? -1 : loginDriver.Card.CardID) != (configDriver.Card == null ? -1 : configDriver.Card.CardID) ||
-                            loginVehicle.ID != configVehicle.ID ||
+                        if ((loginDriver == null ? -1 : loginDriver.ID) != (configDriver == null ? -1 : configDriver.ID) ||
+                            (loginDriver?.Card == null ? -1 : loginDriver.Card.CardID) != (configDriver?.Card == null ? -1 : configDriver.Card.CardID) ||
+                            (loginVehicle == null ? -1 : loginVehicle.ID) != (configVehicle == null ? -1 : configVehicle.ID) ||
                             (loginTrailer == null ? -1 : loginTrailer.ID) != (configTrailer == null ? -1 : configTrailer.ID))
                         {
                             ret.Add(DeviceSettingsChanged.DriverChanged);
