@@ -227,7 +227,7 @@ namespace MobileApi.SqLite.Repository
                 {
                     using (var db = new SQLiteConnection(DbPath))
                     {
-                        FenveTos lastLogtask = db.Table<FenveTos>().OrderByDescending(x => x.ExecutionDate).FirstOrDefault();
+                        FenveTos lastLogtask = db.Table<FenveTos>().Where(x => x.TaskType == FenveToType.LogTask).OrderByDescending(x => x.ExecutionDate).FirstOrDefault();
                         db.Close();
                         if (lastLogtask != null)
                         {
