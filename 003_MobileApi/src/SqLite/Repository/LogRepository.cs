@@ -261,7 +261,7 @@ namespace MobileApi.SqLite.Repository
 			try
 			{
 				List<LogModel> logList = GetLogList();
-				string[] csvLog = new string[] { "Date;Type;Context;Description;Exception" }.Concat(logList.Select(x => string.Format("{0};{1};{2};{3};{4}", x.Date.ToString("dd/MM/yyyy HH:mm:ss"), x.Type.ToString().ToUpper(), x.Context, x.Description, x.Exception ?? string.Empty))).ToArray();
+				string[] csvLog = new string[] { "Date;Type;Context;Description;Exception" }.Concat(logList.Select(x => string.Format("{0};{1};{2};{3};{4}", x.Date.ToString("dd/MM/yyyy HH:mm:ss"), x.Type.ToString().ToUpper(), x.Context, (x.Description ?? string.Empty).Replace(";", "||"), x.Exception ?? string.Empty))).ToArray();
 				string file = string.Join("\r\n", csvLog);
 				logInByte = Encoding.UTF8.GetBytes(file);
 			}
