@@ -62,7 +62,7 @@ namespace MobileApi.SqLite.Repository
 		public bool IsPortugalCompany()
 		{
 			var loginData = GetLoggedAccount();
-			return loginData.ClientCountry.ToLower() == "pt";
+			return loginData != null && (loginData.ClientCountry ?? string.Empty).ToLower() == "pt";
 		}
 
 		/// <summary>
