@@ -98,7 +98,9 @@ namespace MobileApi.WS
 
             try
             {
+                var oldClient = _client;
                 _client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+                oldClient?.Dispose();
 
                 var loginAccountToSend = new LogedAccountRepository(DbPath).GetLoggedAccount();
 
@@ -2215,14 +2217,11 @@ namespace MobileApi.WS
 
                 var tokenHeader = JsonConvert.SerializeObject(new DeviceRepository(DbPath).GetToken());
 
-                _client.DefaultRequestHeaders.Remove("token");
-                _client.DefaultRequestHeaders.Add("token", tokenHeader);
-
                 var result = new HttpResponse();
 
                 if (CommonRepository.HasInternet())
                 {
-                    response = await _client.PostAsync(address, content);
+                    response = await PostWithToken(address, content, tokenHeader);
                     result = new HttpResponse(response.StatusCode);
 
                     if (response.StatusCode == HttpStatusCode.OK)
@@ -2277,14 +2276,11 @@ namespace MobileApi.WS
 
                 var tokenHeader = JsonConvert.SerializeObject(new DeviceRepository(DbPath).GetToken());
 
-                _client.DefaultRequestHeaders.Remove("token");
-                _client.DefaultRequestHeaders.Add("token", tokenHeader);
-
                 var result = new HttpResponse();
 
                 if (CommonRepository.HasInternet())
                 {
-                    response = await _client.PostAsync(address, formData);
+                    response = await PostWithToken(address, formData, tokenHeader);
                     result = new HttpResponse(response.StatusCode);
 
                     if (response.StatusCode == HttpStatusCode.OK)
@@ -2338,14 +2334,11 @@ namespace MobileApi.WS
 
                 var tokenHeader = JsonConvert.SerializeObject(new DeviceRepository(DbPath).GetToken());
 
-                _client.DefaultRequestHeaders.Remove("token");
-                _client.DefaultRequestHeaders.Add("token", tokenHeader);
-
                 var result = new HttpResponse();
 
                 if (CommonRepository.HasInternet())
                 {
-                    response = await _client.PostAsync(address, formData);
+                    response = await PostWithToken(address, formData, tokenHeader);
                     result = new HttpResponse(response.StatusCode);
 
                     if (response.StatusCode == HttpStatusCode.OK)
@@ -2399,14 +2392,11 @@ namespace MobileApi.WS
 
                 var tokenHeader = JsonConvert.SerializeObject(new TokenModel { DeviceID = UnauthoricedDevice, Token = UnauthoricedToken });
 
-                _client.DefaultRequestHeaders.Remove("token");
-                _client.DefaultRequestHeaders.Add("token", tokenHeader);
-
                 var result = new HttpResponse();
 
                 if (CommonRepository.HasInternet())
                 {
-                    response = await _client.PostAsync(address, formData);
+                    response = await PostWithToken(address, formData, tokenHeader);
                     result = new HttpResponse(response.StatusCode);
 
                     if (response.StatusCode == HttpStatusCode.OK)
@@ -2441,14 +2431,11 @@ namespace MobileApi.WS
 
                 var tokenHeader = JsonConvert.SerializeObject(new DeviceRepository(DbPath).GetToken());
 
-                _client.DefaultRequestHeaders.Remove("token");
-                _client.DefaultRequestHeaders.Add("token", tokenHeader);
-
                 var result = new HttpResponse();
 
                 if (CommonRepository.HasInternet())
                 {
-                    response = await _client.PostAsync(address, content);
+                    response = await PostWithToken(address, content, tokenHeader);
                     result = new HttpResponse(response.StatusCode);
 
                     if (response.StatusCode == HttpStatusCode.OK)
@@ -2465,6 +2452,13 @@ namespace MobileApi.WS
             }
 
             return ret;
+        }
+
+        private Task<HttpResponseMessage> PostWithToken(string address, HttpContent content, string tokenHeader)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Post, address) { Content = content };
+            request.Headers.Add("token", tokenHeader);
+            return _client.SendAsync(request);
         }
         #endregion
     }
