@@ -244,9 +244,6 @@ namespace ValvoLor
         public static void SetAppOpened(bool opened)
         {
             AppOpened = opened;
-
-            if(opened)
-                dbController.DbLocker = new object();
         }
     }
 
