@@ -211,12 +211,11 @@ namespace ValvoLor
 
         public static NorleliaView GetActualPage()
         {
-            NorleliaView ret = new NorleliaView();
-            MainThread.BeginInvokeOnMainThread(() =>
+            NorleliaView ret = MainThread.InvokeOnMainThreadAsync(() =>
             {
                 INorleliaPage cmlt = (INorleliaPage)Application.Current.MainPage;
-                ret = cmlt.GetActualPage();
-            });
+                return cmlt.GetActualPage();
+            }).GetAwaiter().GetResult();
 
             return ret;
         }

@@ -2,6 +2,7 @@
 // thread, else it goes to Xamarin.Forms' Device.BeginInvokeOnMainThread, the one UI loop that the host sets in
 // Device.PlatformServices.
 using System;
+using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
 {
@@ -12,5 +13,20 @@ namespace Xamarin.Essentials
             if (Xamarin.Forms.Device.IsInvokeRequired) Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
             else action();
         }
+
+        public static bool IsMainThread => !Xamarin.Forms.Device.IsInvokeRequired;
+
+        public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func)
+        {
+            var done = new TaskCompletionSource<T>();
+            BeginInvokeOnMainThread(() =>
+            {
+                try { done.SetResult(func()); }
+                catch (Exception ex) { done.SetException(ex); }
+            });
+            return done.Task;
+        }
+
+        public static Task InvokeOnMainThreadAsync(Action action) => InvokeOnMainThreadAsync(() => { action(); return true; });
     }
 }
