@@ -141,6 +141,13 @@ namespace ValvoLor.Helpers
         {
             try
             {
+                //Remove previous buttons and their subscriptions
+                for (int ictr = 0; ictr < buttonsGrid.Children.Count(); ictr++)
+                {
+                    buttonsGrid.Children[ictr].PropertyChanged -= BindingPropertyChanged;
+                }
+                buttonsGrid.Children.Clear();
+
                 //Create as rows as _buttons in _buttons list
                 buttonsGrid.RowDefinitions.Clear();
                 for (int ictr = 0; ictr < _Buttons.Count(); ictr++)
