@@ -51,7 +51,7 @@ namespace ValvoLor.Helpers
 				{
 					if (focused)
 						entryGrid.Padding = new Thickness(0, 0, 0, 0);
-					else
+					else if (_orientation == ScreenOrientation.Vertical)
 						entryGrid.Padding = new Thickness(0, 0, 0, 20);
 				}
 			}
@@ -129,6 +129,8 @@ namespace ValvoLor.Helpers
 
 		private async void SendPicture()
         {
+			try
+			{
 			var storeStatus = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
 
 			if (storeStatus != PermissionStatus.Granted)
@@ -144,9 +146,11 @@ namespace ValvoLor.Helpers
 
 			byte[] st;
 
+			using (photo)
 			using (MemoryStream ms = new MemoryStream())
 			{
-				photo.GetStream().CopyTo(ms);
+				using (Stream stream = photo.GetStream())
+					stream.CopyTo(ms);
 				photo.Dispose();
 				st = ms.ToArray();
 			}
@@ -182,6 +186,9 @@ namespace ValvoLor.Helpers
 			};
 
 			CustomNavigation.ShowPopUp(new PopUpView(popUp));
+			}
+			catch (Exception ex)
+			{ new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in SendPicture", ex); }
 		}
 
 		public void SetLastMessageId(int id)
