@@ -65,6 +65,10 @@ namespace ValvoLor.Helpers
         {
             try
             {
+                if (_binding != null)
+                {
+                    _binding.PropertyChanged -= ChangedProperty;
+                }
                 _binding = ParseBinding();
                 if (_binding != null)
                 {
