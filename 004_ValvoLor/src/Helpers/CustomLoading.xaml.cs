@@ -17,6 +17,7 @@ namespace ValvoLor.Helpers
         const LogContext _context = LogContext.CustomLoading;
         private string DbPath;
         private bool Canceled;
+        private bool _animating;
         private CustomLoadingBinding _binding;
 
         public CustomLoading()
@@ -45,11 +46,14 @@ namespace ValvoLor.Helpers
 
         public void Restart()
         {
-            Canceled = true;
+            Canceled = false;
+            LoadManualAnnimation();
         }
 
         public async void LoadManualAnnimation()
         {
+            if (_animating) return;
+            _animating = true;
             try
             {
                 await Task.Run(() =>
@@ -82,6 +86,10 @@ namespace ValvoLor.Helpers
             {
                 var repo = new LogRepository(DbPath);
                 repo.SaveLog(_context, LogType.Error, "Error in LoadManualAnnimation", ex);
+            }
+            finally
+            {
+                _animating = false;
             }
         }
     }
