@@ -385,6 +385,7 @@ namespace ValvoLor.Helpers
                 {
                     if (NavigationStack.Count > 1)
                     {
+                        CustomOnDisapering();
                         var first = NavigationStack.FirstOrDefault();
                         NavigationStack = new List<NorleliaView>();
                         NavigationStack.Add(first);
@@ -434,6 +435,7 @@ namespace ValvoLor.Helpers
         {
             lock (this.PageLocker)
             {
+                CustomOnDisapering();
                 NavigationStack = new List<NorleliaView>();
                 NavigationStack.Add(new Pages.Home.MainMenuPage(null));
                 NavigationStack.Add(page);
