@@ -140,7 +140,7 @@ namespace ValvoLor.Helpers
                             if (_ScreenOrientation == ScreenOrientation.Vertical && !HasToHideInVertical)
                             {
                                 backView.IsVisible = true;
-                                frontView.Padding = new Thickness(0);
+                                frontView.Margin = new Thickness(0);
                             }
 
 
