@@ -58,7 +58,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
                 }
             }
 
-            base.OnSizeAllocated(width, _height);
+            base.OnSizeAllocated(width, _height == -1 ? height : _height);
         }
 
         #region Private methods
@@ -193,7 +193,7 @@ namespace ValvoLor.Helpers.Views.ChatViews
             ChatBubbleBinding bubble = binding.GetLastMessage();
             if (bubble != null)
             {
-                await Task.Delay(150);
+                await Task.Delay(secondsDelay);
 
                 MainThread.BeginInvokeOnMainThread(() => 
                 {
