@@ -104,6 +104,18 @@ namespace ValvoLor.Helpers.Views.ChatViews
 
         private async void SendPicture()
         {
+            try
+            {
+                await SendPictureAsync();
+            }
+            catch (Exception ex)
+            {
+                new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in SendPicture", ex);
+            }
+        }
+
+        private async Task SendPictureAsync()
+        {
             var status = await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.StorageRead>();
             if (status != Xamarin.Essentials.PermissionStatus.Granted)
             {
@@ -117,9 +129,8 @@ namespace ValvoLor.Helpers.Views.ChatViews
                 var result = await Xamarin.Essentials.MediaPicker.PickPhotoAsync();
                 if (result != null)
                 {
-                    var stream = await result.OpenReadAsync();
-
                     byte[] imageBytes;
+                    using (var stream = await result.OpenReadAsync())
                     using (var ms = new System.IO.MemoryStream())
                     {
                         await stream.CopyToAsync(ms);
