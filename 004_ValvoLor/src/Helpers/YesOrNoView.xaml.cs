@@ -43,7 +43,8 @@ namespace ValvoLor.Helpers {
                     chkNo.CheckedChanged += chkNo_CheckedChanged;
                 }
             }
-            catch (Exception) {
+            catch (Exception _ex) {
+                new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, MobileApi.Comun.LogType.Error, "Error in OnBindingContextChanged", _ex);
             }
         }
 
