@@ -45,6 +45,13 @@ namespace ValvoLor.Pages.Chat
         {
             AppHelper.ValidateTokken(_context);
             chatView.SetOnScreen(true);
+            _service.ChangeNotificationEnabled(false);
+            ChatServiceOptimized.ChatMessageRecivedHandler -= MessageRecived;
+            ChatServiceOptimized.ChatMessageRecivedHandler += MessageRecived;
+            ChatServiceOptimized.ReadedMessageHandler -= MarkAsReaded;
+            ChatServiceOptimized.ReadedMessageHandler += MarkAsReaded;
+            ChatHandler -= ChatHandlerRecived;
+            ChatHandler += ChatHandlerRecived;
             base.OnAppearing();
         }
 
