@@ -26,8 +26,6 @@ namespace ValvoLor.Pages.Chat
         {
             this.DbPath = new DBPathService().GetDBPath();
             InitializeComponent();
-            footer.ChatFooterHandler += ChatFooterHandler;
-            conversation.ConversationHandler += ConversationHandler;
         }
 
         public override void OnAppearing()
@@ -41,6 +39,8 @@ namespace ValvoLor.Pages.Chat
             ChatServiceOptimized.ChatMessageRecivedHandler += MessageRecived;
             ChatServiceOptimized.ReadedMessageHandler += MarkAsReaded;
             ChatServiceOptimized.AppOpened += AppOpened;
+            footer.ChatFooterHandler += ChatFooterHandler;
+            conversation.ConversationHandler += ConversationHandler;
             new NotificationService().DeleteNotificationOfChanel(NotificationChannelsIds.ChatChannel);
         }
 
@@ -65,7 +65,6 @@ namespace ValvoLor.Pages.Chat
                 {
                     _service.ChangeNotificationEnabled(false);
                     this.SendToMarkMessagesAsReadedAfterClose();
-                    _service.ChangeNotificationEnabled(true);
                 }
                 else
                 {
