@@ -140,12 +140,13 @@ namespace ValvoLor.Pages.Config
                 {
                     modifiedBitmap = photoCropper.CroppedBitmap;
                     // Obtener los bytes de la imagen modificada
-                    SKData modifiedImageBytes = SKImage.FromBitmap(modifiedBitmap).Encode();
-
+                    using (SKImage modifiedImage = SKImage.FromBitmap(modifiedBitmap))
+                    using (SKData modifiedImageBytes = modifiedImage.Encode())
+                    using (Stream dataStream = modifiedImageBytes.AsStream())
                     using (MemoryStream stream = new MemoryStream())
                     {
                         // Copiar los datos del SKData a un MemoryStream
-                        modifiedImageBytes.AsStream().CopyTo(stream);
+                        dataStream.CopyTo(stream);
                         // Obtener un array de bytes del MemoryStream
                         _ResultSource = stream.ToArray();
                     }
