@@ -44,6 +44,8 @@ namespace ValvoLor.Pages.Config
         public override void OnAppearing()
         {
             AppHelper.ValidateTokken(LogContext.ShowDeviceInfo);
+            TrackingService.LastLocationDatesHandler -= LastLocationDatesChanged;
+            TrackingService.LastLocationDatesHandler += LastLocationDatesChanged;
             NumberOfTaps = NumberOfLogTaps = NumberOfIdentifierTaps = NumberOfGpsTaps = 0;
             loadingLayot.IsVisible = false;
             loadedLayout.IsVisible = true;
