@@ -45,6 +45,9 @@ namespace ValvoLor.Pages.Documentation
         public override void OnAppearing()
         {
             AppHelper.ValidateTokken(_context);
+            Connectivity.ConnectivityChanged -= ConectivityChanged;
+            Connectivity.ConnectivityChanged += ConectivityChanged;
+            HasInternet = CommonRepository.HasInternet();
             // Rereads the logged account on every appearance and hands it to the binding's
             // HasInternet.
             _bindig.HasInternet(new MobileApi.SqLite.Repository.LogedAccountRepository(DbPath).GetLoggedAccount());
