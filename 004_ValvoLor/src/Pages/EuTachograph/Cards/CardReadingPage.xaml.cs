@@ -38,12 +38,13 @@ namespace ValvoLor.Pages.EuTachograph.Cards {
         public async void StartReadingCard() {
             try {
                 IsCanceled = false;
-                SmartCardReadingResponse cardResult = new SmartCardReadingResponse();
+                SmartCardReadingResponse cardResult = null;
                 SmartCardReadingResponse result = await _service.ReadCard();
                 if (result != null) {
                     cardResult = result;
                 }
                 MainThread.BeginInvokeOnMainThread(async () => {
+                    try {
                     if (AppHelper.IsCardDetachedEnabled) {
                         if (!await _service.StartDisconnectedCardHandler()) {
                             AppHelper.AppHelperHandler(new AppHelperHandlerModel(AppHelperHandlerEnum.NoDetachedMode));
@@ -67,9 +68,18 @@ namespace ValvoLor.Pages.EuTachograph.Cards {
                         _binding.FinishText = cardResult != null ? cardResult.ResultMessage : Traducciones.Translations.connection_lost;
                         _binding.Succes = false;
                     }
+                    } catch (Exception ex) {
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in StartReadingCard", ex.ToString());
+                    }
                 });
             } catch (Exception ex) {
                 new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in StartReadingCard", ex.ToString());
+                MainThread.BeginInvokeOnMainThread(() => {
+                    if (IsCanceled == false && _binding != null) {
+                        _binding.FinishText = Traducciones.Translations.connection_lost;
+                        _binding.Succes = false;
+                    }
+                });
             }
         }
 
