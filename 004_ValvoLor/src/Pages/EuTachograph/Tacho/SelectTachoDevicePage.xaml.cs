@@ -43,6 +43,8 @@ namespace ValvoLor.Pages.EuTachograph.Tacho
         {
             base.OnAppearing();
             AppHelper.ValidateTokken(LogContext.SelectTachoDevicePage);
+            TachoReaderService.TachoHandler -= TachoHandler;
+            TachoReaderService.TachoHandler += TachoHandler;
             StartSearch(_HasToSearch);
         }
 
