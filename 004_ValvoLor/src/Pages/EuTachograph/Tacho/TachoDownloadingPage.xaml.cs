@@ -36,7 +36,6 @@ namespace ValvoLor.Pages.EuTachograph.Tacho
             RangeToDownload = rangeToDownload;
             InitializeComponent();
             service = new TachoReaderService();
-            TachoReaderService.TachoHandler += TachoReaderHandler;
         }
 
         public override void OnAppearing()
@@ -54,7 +53,9 @@ namespace ValvoLor.Pages.EuTachograph.Tacho
             try
             {
                 IsCanceled = false;
-                tachoResult = await service.ReadTacho(RangeToDownload) ?? new TachoReadingResult();
+                TachoReaderService.TachoHandler -= TachoReaderHandler;
+                TachoReaderService.TachoHandler += TachoReaderHandler;
+                tachoResult = await service.ReadTacho(RangeToDownload);
                 if (!IsCanceled && tachoResult != null && tachoResult.Succes)
                 {
                     CommonRepository commonRepository = new CommonRepository(DbPath);
@@ -106,6 +107,18 @@ namespace ValvoLor.Pages.EuTachograph.Tacho
             {
                 LogRepository dbRepository = new LogRepository(DbPath);
                 dbRepository.SaveLog(_context, LogType.Exception, "Error in StartReadingTacho", ex.ToString());
+                if (!IsCanceled && _binding != null)
+                {
+                    MainThread.BeginInvokeOnMainThread(() =>
+                    {
+                        _binding.FinishText = Translations.error_message;
+                        _binding.Succes = false;
+                    });
+                }
+            }
+            finally
+            {
+                TachoReaderService.TachoHandler -= TachoReaderHandler;
             }
         }
 
