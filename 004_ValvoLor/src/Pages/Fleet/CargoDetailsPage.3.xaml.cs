@@ -223,10 +223,19 @@ namespace ValvoLor.Pages.Fleet
                 DimensionsListView.HasUnevenRows = false;
 
                 DimensionsListView.ItemsSource = cargo._Merchandise.Dimensions;
-                DimensionsListView.ItemTemplate = HeightDataTemplate;
-                DimensionsListView.ItemTemplate = WidthDataTemplate;
-                DimensionsListView.ItemTemplate = LengthDataTemplate;
-                DimensionsListView.ItemTemplate = WeightDataTemplate;
+                DimensionsListView.ItemTemplate = new DataTemplate(() => new ViewCell
+                {
+                    View = new StackLayout
+                    {
+                        Children =
+                        {
+                            ((ViewCell)HeightDataTemplate.CreateContent()).View,
+                            ((ViewCell)WidthDataTemplate.CreateContent()).View,
+                            ((ViewCell)LengthDataTemplate.CreateContent()).View,
+                            ((ViewCell)WeightDataTemplate.CreateContent()).View
+                        }
+                    }
+                });
                 DimensionsListView.HasUnevenRows = true;
 
                 DimensionsViewContainer.IsVisible = true;
