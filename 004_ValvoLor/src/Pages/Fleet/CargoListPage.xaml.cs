@@ -22,7 +22,7 @@ namespace ValvoLor.Pages.Fleet
     {
         private static string DbPath;
         private const LogContext _context = LogContext.CargoListPage;
-        private static CargoListType _pageType;
+        private CargoListType _pageType;
         List<CargoListItemModel> cargoList;
         LoadsHeaderBinding _binding;
 
@@ -156,6 +156,11 @@ namespace ValvoLor.Pages.Fleet
 
                     bindingList = cargoList.Select(x => new CargasListViewModel(x)).ToList();
 
+                }
+                else
+                {
+                    bindingList = cargoList.Select(x => new CargasListViewModel(x)).ToList();
+                    new NotificationService().ShowToast(model == null ? Translations.no_internet_connection : Translations.error_loading_avaliable_cargos_list, ToastDuration.Short, ToastType.Toast);
                 }
             }
             catch (Exception ex)
