@@ -27,8 +27,8 @@ public partial class FleetImagePreviewPopUp : PopupPage
         try
         {
             lblName.Text = imageSource.Name;
-            var stream = new MemoryStream(imageSource.Content);
-            imgImg.Source = ImageSource.FromStream(() => stream);
+            var content = imageSource.Content;
+            imgImg.Source = ImageSource.FromStream(() => new MemoryStream(content));
         }
         catch(Exception ex)
         {
