@@ -37,7 +37,7 @@ namespace ValvoLor.Pages.Fleet
         /// </summary>
         private void RefreshPage()
         {
-            loadingLayout.IsVisible = false;
+            loadingLayout.IsVisible = true;
             loadedRefreshLayout.IsVisible = false;
         }
 
