@@ -4,6 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace ValvoLor.Pages.Fleet;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
-public class TravelsPage : NorleliaView
+public partial class TravelsPage : NorleliaView
 {
 }
