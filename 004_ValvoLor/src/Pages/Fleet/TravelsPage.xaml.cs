@@ -27,7 +27,7 @@ namespace ValvoLor.Pages.Fleet
     {
         private string DbPath;
         private const LogContext _context = LogContext.TravelsPage;
-        private static TravelsPageType _PageType;
+        private TravelsPageType _PageType;
         private List<TripModel> trips;
         private TravelsHeaderBinding _binding;
 
