@@ -77,6 +77,7 @@ namespace ValvoLor.Pages.Fleet
             {
                 new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in GetTripsWithIncidences", ex);
                 list = new List<AddIncidenceToTrip>();
+                new NotificationService().ShowToast(Translations.error_loading_trip_incidences_list);
             }
             finally
             {
@@ -152,7 +153,8 @@ namespace ValvoLor.Pages.Fleet
             catch (Exception ex)
             {
                 new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in RefreshLayout", ex);
-                list = new List<AddIncidenceToTrip>();
+                list = (tripsListView.ItemsSource as IEnumerable<AddIncidenceToTrip>) ?? new List<AddIncidenceToTrip>();
+                new NotificationService().ShowToast(Translations.error_loading_trip_incidences_list);
             }
             finally
             {
