@@ -190,7 +190,7 @@ namespace ValvoLor.Pages.Home
             catch(Exception ex)
             {
                 var logRepo = new LogRepository(DbPath);
-                logRepo.SaveLog(LogContext.FromIgniteToLogin, LogType.Info, "Error in StartApplication", ex);
+                logRepo.SaveLog(LogContext.FromIgniteToLogin, LogType.Error, "Error in StartApplication", ex);
                 
                 var repo = new CommonRepository(DbPath);
                 repo.DeleteAllTablesData(false);
