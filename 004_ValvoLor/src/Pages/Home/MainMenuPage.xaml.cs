@@ -78,8 +78,11 @@ namespace ValvoLor.Pages.Home
             await Task.Run(() =>
             {
                 AppHelper.ValidateTokken(_context);
-                InitilizeSpeedPannel();
-                ReloadButtons();
+                MainThread.BeginInvokeOnMainThread(() =>
+                {
+                    InitilizeSpeedPannel();
+                    ReloadButtons();
+                });
 
                 LoadUnreadMessages();
                 new SharedActionsService().CheckBatteryOptimization();
@@ -119,6 +122,8 @@ namespace ValvoLor.Pages.Home
             {
                 new Thread(async () =>
                 {
+                    try
+                    {
                     _CardService = new CardReaderService();
                     CommonRepository cRepo = new CommonRepository(DbPath);
 
@@ -145,6 +150,11 @@ namespace ValvoLor.Pages.Home
                     }
 
                     _CardResult = null;
+                    }
+                    catch (Exception ex)
+                    {
+                        new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in ReaderLogin", ex);
+                    }
                 }).Start();
             }
             catch (Exception ex)
