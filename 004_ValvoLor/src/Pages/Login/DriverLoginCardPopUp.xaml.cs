@@ -77,6 +77,11 @@ namespace ValvoLor.Pages.Login
             catch (Exception ex)
             {
                 new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in StartReaderServiceWithoutShowing", ex);
+                Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() =>
+                {
+                    this.loadedLayout.IsVisible = true;
+                    this.loadingLayout.IsVisible = false;
+                });
             }
         }
 
@@ -121,6 +126,7 @@ namespace ValvoLor.Pages.Login
             catch (Exception ex)
             {
                 new MobileApi.SqLite.Repository.LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in GetCardInfo", ex);
+                SendToHandler(new DriverCardResult());
             }
         }
 
