@@ -153,7 +153,7 @@ namespace ValvoLor.Pages.PostedDriver
                     PopUpType = PopUpType.ImiPendingCert,
                     TableItems = new List<TableItemRepeater>()
                     {
-                        new TableItemRepeater(imiNotAvailable.NotAvailableCertificatedata.CertificateIdTitle, imiNotAvailable.NotAvailableCertificatedata.CompanyId.ToString()),
+                        new TableItemRepeater(imiNotAvailable.NotAvailableCertificatedata.CertificateIdTitle, imiNotAvailable.CertificateId.ToString()),
                         new TableItemRepeater(imiNotAvailable.NotAvailableCertificatedata.DriverTitle, imiNotAvailable.NotAvailableCertificatedata.DriverSurnameName),
                         new TableItemRepeater(imiNotAvailable.NotAvailableCertificatedata.CompanyTitle, imiNotAvailable.NotAvailableCertificatedata.CompanyName),
                         new TableItemRepeater(imiNotAvailable.NotAvailableCertificatedata.CertificateRequestDateTitle, imiNotAvailable.NotAvailableCertificatedata.CertificateRequestDate.ToString("dd/MM/yyyy")),
