@@ -75,7 +75,7 @@ namespace ValvoLor.Pages.SendPoi
                     if (image != null)
                     {
                         FileWithName file = null;
-                        var steram = await image.OpenReadAsync();
+                        using (var steram = await image.OpenReadAsync())
                         using (MemoryStream ms = new MemoryStream())
                         {
                             await steram.CopyToAsync(ms);
@@ -129,7 +129,7 @@ namespace ValvoLor.Pages.SendPoi
                     if (image != null)
                     {
                         FileWithName file = null;
-                        var steram = await image.OpenReadAsync();
+                        using (var steram = await image.OpenReadAsync())
                         using (MemoryStream ms = new MemoryStream())
                         {
                             await steram.CopyToAsync(ms);
