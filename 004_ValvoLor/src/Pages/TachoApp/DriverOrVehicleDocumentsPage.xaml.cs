@@ -20,7 +20,7 @@ namespace ValvoLor.Pages.TachoApp
    {
       private static string DbPath;
       public const LogContext _context = LogContext.DownloadFilePage;
-      private static DocumentsPageType PageType;
+      private DocumentsPageType PageType;
       private DriverOrVehicleDocumentsBinding _binding;
       public DriverOrVehicleDocumentsPage(DocumentsPageType pageType)
       {
