@@ -139,6 +139,9 @@ namespace ValvoLor.Pages.TachoApp
             catch (Exception ex)
             {
                 new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in AskForNewS3", ex);
+                new NotificationService().ShowToast(Translations.error_informe, ToastDuration.Short, ToastType.Toast);
+                LoadedLayout.IsVisible = true;
+                loadingLayout.IsVisible = false;
             }
         }
 
