@@ -28,6 +28,7 @@ namespace ValvoLor.Pages.ZalsaLor
         private static string DbPath;
         private MobileApi.Comun.BindingModels.ZalsalorMovementsPageBinding _binding;
         private bool OnScreen = false;
+        private bool _onlineLoaded = false;
 
         //Taps
         private int selectedIdMovement = 0;
@@ -78,12 +79,16 @@ namespace ValvoLor.Pages.ZalsaLor
                     Numcli = commonRepos.GetNumcli()
                 };
                 var movementsResult = firstLoad ? await new MobileApi.WS.MobileApi(DbPath).GetAvaliableMovementsListOfline(getAvaliableModel) : await new MobileApi.WS.MobileApi(DbPath).GetAvaliableMovementsList(getAvaliableModel);
+                if (firstLoad && _onlineLoaded)
+                    return;
                 if (movementsResult != null && movementsResult.Success && OnScreen)
                 {
                     _binding.HeaderText = string.Format(Translations.head_movement_invoice_f, new LogedAccountRepository(DbPath).GetDriver().Card.CardID,
                         movementsResult.CardSaldo,  "");
 
                      movements = movementsResult.AvaliableExpenses.Select(x => new ZalsaLorMovementsItem(x)).ToList();
+                    if (!firstLoad)
+                        _onlineLoaded = true;
                 }
                 else
                 {
@@ -164,8 +169,11 @@ namespace ValvoLor.Pages.ZalsaLor
                     };
                     var sendResult = await new MobileApi.WS.MobileApi(DbPath).SendMovementTicket(info, picture);
 
-                    if (sendResult != null && sendResult.Success && OnScreen)
-                        new NotificationService().ShowToast(Translations.file_send_succesful, ToastDuration.Short, ToastType.Toast);
+                    if (sendResult != null && sendResult.Success)
+                    {
+                        if (OnScreen)
+                            new NotificationService().ShowToast(Translations.file_send_succesful, ToastDuration.Short, ToastType.Toast);
+                    }
                     else
                         new NotificationService().ShowToast(string.Format(Translations.error_sending_file_f2, picture.Name, string.Empty), ToastDuration.Short, ToastType.Toast);
                 }
@@ -177,7 +185,7 @@ namespace ValvoLor.Pages.ZalsaLor
             }
             finally
             {
-                LoadCardMovements(true); //Reload list
+                LoadCardMovements(false); //Reload list
             }
         }
 
@@ -210,7 +218,7 @@ namespace ValvoLor.Pages.ZalsaLor
                     {
                         //Convert To bytes
                         byte[] imageBytes = null;
-                        var _stream = await photo.OpenReadAsync();
+                        using (var _stream = await photo.OpenReadAsync())
                         using (var memoryStream = new System.IO.MemoryStream())
                         {
                             await _stream.CopyToAsync(memoryStream);
