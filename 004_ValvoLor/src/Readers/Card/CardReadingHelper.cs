@@ -167,6 +167,7 @@ namespace ValvoLor.Readers.Card
 					message = MobileApi.Traducciones.Translations.reading_IC;
 					break;
 				case CardNodes.CardValidation:
+				case CardNodes.CardValidationG2:
 					message = MobileApi.Traducciones.Translations.validating_card;
 					break;
 				case CardNodes.CardType:
@@ -228,7 +229,7 @@ namespace ValvoLor.Readers.Card
 					message = String.Format(MobileApi.Traducciones.Translations.error_reading_f_g2, MobileApi.Traducciones.Translations.card_certificate);
 					break;
 				case CardNodes.CardSignCertificateG2:
-					message = String.Format(MobileApi.Traducciones.Translations.error_reading_f_g2, MobileApi.Traducciones.Translations.digital_signature);
+					message = String.Format(MobileApi.Traducciones.Translations.error_reading_f_g2, MobileApi.Traducciones.Translations.card_certificate);
 					break;
 				case CardNodes.CACertG2:
 					message = String.Format(MobileApi.Traducciones.Translations.error_reading_f_g2, MobileApi.Traducciones.Translations.card_certificate);
