@@ -72,7 +72,7 @@ namespace ValvoLor.Readers.Tacho
             }
             catch (Exception)
             {
-                return string.Format("UnknownFileName.{0}", FileExtension.V1B);
+                return string.Format("UnknownFileName.{0}", isG2 ? FileExtension.C1C : FileExtension.C1B);
             }
         }
         private string getDriverFileName_Europe(DriverFileOriginEnum origin)
