@@ -53,6 +53,9 @@ namespace ValvoLor.Readers.Tacho
                     var device = _bluetoothAdapter.BondedDevices
                         .FirstOrDefault(x => x.Address == deviceAdress);
 
+                    if (CurrentBluetoothConnection != null)
+                        CurrentBluetoothConnection.Dispose();
+
                     IBluetoothManagedConnection connection = _bluetoothAdapter.CreateManagedConnection(device);
                     connection.Connect();
 
@@ -98,6 +101,7 @@ namespace ValvoLor.Readers.Tacho
                 if (CurrentBluetoothConnection != null)
                 {
                     CurrentBluetoothConnection.Dispose();
+                    CurrentBluetoothConnection = null;
                 }
             });
         }
@@ -106,6 +110,9 @@ namespace ValvoLor.Readers.Tacho
         {
             if (CurrentBluetoothConnection != null)
             {
+                CurrentBluetoothConnection.OnStateChanged -= CurrentBluetoothConnection_OnStateChanged;
+                CurrentBluetoothConnection.OnRecived -= CurrentBluetoothConnection_OnRecived;
+                CurrentBluetoothConnection.OnError -= CurrentBluetoothConnection_OnError;
                 CurrentBluetoothConnection.OnStateChanged += CurrentBluetoothConnection_OnStateChanged;
                 CurrentBluetoothConnection.OnRecived += CurrentBluetoothConnection_OnRecived;
                 CurrentBluetoothConnection.OnError += CurrentBluetoothConnection_OnError;
@@ -118,15 +125,15 @@ namespace ValvoLor.Readers.Tacho
             });
         }
 
-        private void SetBluetoothKey()
+        private async void SetBluetoothKey()
         {
             try
             {
                 CurrentBluetoothConnection.Transmit(BluetoothKeyCodes.ENTER_CMD_MODE);
-                Task.Delay(TimeSpan.FromSeconds(120)).Wait();
+                await Task.Delay(TimeSpan.FromSeconds(120));
                 CurrentBluetoothConnection.Transmit(BluetoothKeyCodes.EXIT_CMD_MODE);
 
-                Task.Delay(TimeSpan.FromSeconds(120)).Wait();
+                await Task.Delay(TimeSpan.FromSeconds(120));
                 CurrentBluetoothConnection.Transmit(new byte[] { 0x31 });
 
             }
@@ -171,14 +178,14 @@ namespace ValvoLor.Readers.Tacho
                     response[2] != TachoReadingCodes.VU_ADR &&
                     response.Length != 7)
                     {
-                        break;
+                        return null;
                     }
                     break;
                 case FmtHeader.NO_ADR:
                 default:
                     if (response.Length != 4)
                     {
-                        break;
+                        return null;
                     }
                     break;
             }
