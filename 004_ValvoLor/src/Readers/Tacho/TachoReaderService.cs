@@ -1,3 +1,5 @@
+using MobileApi.Comun;
+using MobileApi.SqLite.Repository;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -20,12 +22,26 @@ namespace ValvoLor.Readers.Tacho
 
         public async void PairDevice(string deviceAdress)
         {
-             await DependencyService.Get<ITachoReader>().PairDevice(deviceAdress);
+            try
+            {
+                await DependencyService.Get<ITachoReader>().PairDevice(deviceAdress);
+            }
+            catch (Exception ex)
+            {
+                new LogRepository(AppHelper.DbPath).SaveLog(LogContext.TachoReader, LogType.Error, "Error in PairDevice", ex);
+            }
         }
 
         public async void UnPairDevice(string deviceAdress)
         {
-            await DependencyService.Get<ITachoReader>().UnPairDevice(deviceAdress);
+            try
+            {
+                await DependencyService.Get<ITachoReader>().UnPairDevice(deviceAdress);
+            }
+            catch (Exception ex)
+            {
+                new LogRepository(AppHelper.DbPath).SaveLog(LogContext.TachoReader, LogType.Error, "Error in UnPairDevice", ex);
+            }
         }
 
         public async Task<bool> ConnectDevice(string deviceAdress)
