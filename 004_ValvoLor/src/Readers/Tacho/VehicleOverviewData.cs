@@ -61,7 +61,7 @@ namespace ValvoLor.Readers.Tacho
                         }
                     }
                 }
-                builder.AppendFormat("{0}", FileExtension.TGD);
+                builder.AppendFormat(".{0}", FileExtension.TGD);
                 return FilterFileName(builder.ToString());
             }
             catch (Exception)
@@ -157,7 +157,7 @@ namespace ValvoLor.Readers.Tacho
             }
             catch (Exception)
             {
-                return string.Format("UnknownFileName.%s", FileExtension.DDD);
+                return string.Format("UnknownFileName.{0}", FileExtension.DDD);
             }
         }
         public string GetCardFileName(VehicleFileNameFormatEnum format)
@@ -212,7 +212,7 @@ namespace ValvoLor.Readers.Tacho
             }
             catch (Exception)
             {
-                return string.Format("UnknownFileName.$1$s", FileExtension.V1B);
+                return string.Format("UnknownFileName.{0}", FileExtension.V1B);
             }
         }
         private string getDriverFileName_Europe()
@@ -233,7 +233,7 @@ namespace ValvoLor.Readers.Tacho
             }
             catch (Exception)
             {
-                return string.Format("UnknownFileName.%s", FileExtension.DDD);
+                return string.Format("UnknownFileName.{0}", FileExtension.DDD);
             }
         }
         private static char[] ILLEGAL_CHARACTERS = { '/', '\n', '\r', '\t', '\0', '\f', '`', '*', '\\', '<', '>', '|', '\"', ' ', '\u0001' };
