@@ -240,7 +240,7 @@ namespace ValvoLor.Services
                 model = new ChatMessageFromMobileModel
                 {
                     DevID = commonRepo.GetSerialNumber(),
-                    DriverID = account.AsignedDriver.ID,
+                    DriverID = account.AsignedDriver?.ID ?? -1,
                     Message = message,
                     NumCli = commonRepo.GetNumcli(),
                     Token = account.Token,
