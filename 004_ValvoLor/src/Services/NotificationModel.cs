@@ -68,12 +68,13 @@ namespace ValvoLor.Services
                     try
                     {
                         List<int> list = ChatMessageId.Value.ToString().Select(x => int.Parse(x.ToString())).ToList();
+                        Random random = new Random(ChatMessageId.Value.GetHashCode());
                         if (list.Count < 6)
                         {
-                            for (int i = 0; i < (6 - list.Count); i++)
+                            for (int i = list.Count; i < 6; i++)
                             {
                                 string[] vs = new string[] { "1", "2", "3", "4", "5", "6", "7", "8", "9" };
-                                int index = (new Random()).Next(0, vs.Length - 1);
+                                int index = random.Next(0, vs.Length - 1);
                                 list.Add(int.Parse(vs[index]));
                             }
                         }
@@ -84,7 +85,7 @@ namespace ValvoLor.Services
                         {
                             if (array[i] != 0) break;
                             string[] vs = new string[] { "1", "2", "3", "4", "5", "6", "7", "8", "9" };
-                            int index = (new Random()).Next(0, vs.Length - 1);
+                            int index = random.Next(0, vs.Length - 1);
                             array[i] = int.Parse(vs[index]);
                         }
                         string joined = string.Join("", array.Select(x => x.ToString())).Substring(0, 6).Trim();
