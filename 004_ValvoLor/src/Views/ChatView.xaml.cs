@@ -38,6 +38,7 @@ namespace ValvoLor.Views
         const int _Take = 100;
 
         bool LoadingTopMessages;
+        bool _replacerRunning;
         DeviceType _deviceType;
         static bool IsOnScreen = false;
 
@@ -238,11 +239,11 @@ namespace ValvoLor.Views
             }
         }
 
-        void ChangeMyMesages(List<ChatMessageModel> messages)
+        async void ChangeMyMesages(List<ChatMessageModel> messages)
         {
             try
             {
-                Task.Run(() =>
+                await MainThread.InvokeOnMainThreadAsync(() =>
                 {
                     var invalidMsg = _binding.MessagesList.FirstOrDefault(x => x.IdValid == false);
                     if (invalidMsg != null)
@@ -277,6 +278,9 @@ namespace ValvoLor.Views
 
         async void ReplacerTask()
         {
+            if (_replacerRunning)
+                return;
+            _replacerRunning = true;
             try
             {
                 await Task.Run(async () =>
@@ -304,6 +308,10 @@ namespace ValvoLor.Views
             catch (Exception ex)
             {
                 new LogRepository(DbPath).SaveLog(_context, LogType.Error, "Error in ReplacerTask", ex);
+            }
+            finally
+            {
+                _replacerRunning = false;
             }
         }
 
