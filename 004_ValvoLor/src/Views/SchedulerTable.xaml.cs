@@ -40,7 +40,8 @@ namespace ValvoLor.Views
                 };
 
             }
-            BindingContext = new Viewmodels.SchedulerViewModel();
+            if (!(BindingContext is Viewmodels.SchedulerViewModel))
+                BindingContext = new Viewmodels.SchedulerViewModel();
             base.OnBindingContextChanged();
         }
 
@@ -76,11 +77,11 @@ namespace ValvoLor.Views
         {
             try
             {
-                CangeSizeMainThread(rowIndex, -1);
                 //se pone este rowIndex porque la tabla 1 siempre va a tener el mismo tamaño de rows que la tabla 2 por eso se busca en toda la tabla
-                if (table1Column1.Children.Count >= rowIndex && table1Column2.Children.Count >= rowIndex && table1Column3.Children.Count >= rowIndex &&
-                    table2Column1.Children.Count >= rowIndex && table2Column2.Children.Count >= rowIndex && table2Column3.Children.Count >= rowIndex)
+                if (table1Column1.Children.Count > rowIndex && table1Column2.Children.Count > rowIndex && table1Column3.Children.Count > rowIndex &&
+                    table2Column1.Children.Count > rowIndex && table2Column2.Children.Count > rowIndex && table2Column3.Children.Count > rowIndex)
                 {
+                    CangeSizeMainThread(rowIndex, -1);
                     double height = new[] { table1Column1.Children[rowIndex].Height, table1Column2.Children[rowIndex].Height, table1Column3.Children[rowIndex].Height,
                     table2Column1.Children[rowIndex].Height, table2Column2.Children[rowIndex].Height, table2Column3.Children[rowIndex].Height}.Max();
                     CangeSizeMainThread(rowIndex, height);
