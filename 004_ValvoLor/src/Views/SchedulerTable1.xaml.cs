@@ -63,7 +63,7 @@ namespace ValvoLor.Views
             try
             {
                 CangeSizeMainThread(rowIndex, -1);
-                if (table1Column1.Children.Count >= rowIndex && table1Column2.Children.Count >= rowIndex && table1Column3.Children.Count >= rowIndex)
+                if (table1Column1.Children.Count > rowIndex && table1Column2.Children.Count > rowIndex && table1Column3.Children.Count > rowIndex)
                 {
                     double height = new[] { table1Column1.Children[rowIndex].Height, table1Column2.Children[rowIndex].Height, table1Column3.Children[rowIndex].Height
                     }.Max();
