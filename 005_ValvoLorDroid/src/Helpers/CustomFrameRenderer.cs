@@ -24,7 +24,7 @@ namespace ValvoLor.Droid.Helpers
             base.OnDraw(canvas);
             if (Element == null) return;
             Element.HasShadow = false;
-            var outerRect = new RectF(0, 0, canvas.Width, canvas.Height);
+            var outerRect = new RectF(0, 0, canvas.Width - _strokeDensity, canvas.Height - _strokeDensity);
             var outerPath = new Path();
             float cornerRadius = TypedValue.ApplyDimension(ComplexUnitType.Dip, (float)Element.CornerRadius, Resources.DisplayMetrics);
             outerPath.AddRoundRect(outerRect, cornerRadius, cornerRadius, Path.Direction.Cw);
