@@ -27,6 +27,10 @@ namespace ValvoLor.Droid.Helpers
         protected override void OnElementChanged(ElementChangedEventArgs<PrintableGrid> e)
         {
             base.OnElementChanged(e);
+            if (e.OldElement != null)
+            {
+                e.OldElement.OnDrawBitmap -= NewElement_OnDrawBitmap;
+            }
             if (e.NewElement != null)
             {
                 e.NewElement.OnDrawBitmap += NewElement_OnDrawBitmap;
@@ -56,6 +60,9 @@ namespace ValvoLor.Droid.Helpers
                     Bitmap newReduceBm = Bitmap.CreateScaledBitmap(newBm, resuceWidth, resuceHeith, true);
 
                     Element.ImageRender = SaveBitmapToFile(newReduceBm);
+                    if (newReduceBm != newBm) newReduceBm.Recycle();
+                    if (newBm != originalBitmap) newBm.Recycle();
+                    originalBitmap.Recycle();
 
                 }
             }
@@ -85,6 +92,7 @@ namespace ValvoLor.Droid.Helpers
                 MemoryStream stream = new MemoryStream();
                 editedBitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
                 data = stream.ToArray();
+                editedBitmap.Recycle();
         
             }
             catch (Exception ex)

@@ -54,6 +54,8 @@ namespace Android.Graphics
 
         public Config GetConfig() => Config.Argb8888;
 
+        public void Recycle() => Sk.Dispose();
+
         public static Bitmap CreateBitmap(int width, int height, Config config) =>
             new Bitmap(new SKBitmap(width, height, SKColorType.Rgba8888, SKAlphaType.Premul));
 
