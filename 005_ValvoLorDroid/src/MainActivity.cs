@@ -40,6 +40,7 @@ namespace ValvoLor.Droid
         private static LogContext _context = LogContext.Login;
 
         private static object _App;
+        private static bool _errorHandlersCreated;
         public static string DbPath => new DBPathService().GetDataBasePath();
 
         public static MainActivity _Instance
@@ -102,6 +103,7 @@ namespace ValvoLor.Droid
             new NotificationService().DeleteNotification(NotificationIds.FTPState);
             new NotificationService().DeleteNotification(NotificationIds.AuthState);
             new NotificationService().DeleteNotification(NotificationIds.BelteRiaState);
+            LogRepository.LogEventHandler -= ShowDebugLog;
             base.OnDestroy();
         }
 
@@ -126,9 +128,13 @@ namespace ValvoLor.Droid
         {
             try
             {
-                AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler((sender, e) => CustomExceptionHandler.UncaughtException(e.ExceptionObject.ToString()));
-                TaskScheduler.UnobservedTaskException += new EventHandler<UnobservedTaskExceptionEventArgs>((sender, e) => CustomExceptionHandler.UncaughtException(e.Exception.ToString()));
-                AndroidEnvironment.UnhandledExceptionRaiser += new EventHandler<RaiseThrowableEventArgs>((sender, e) => CustomExceptionHandler.UncaughtException(e.Exception.ToString()));
+                if (!_errorHandlersCreated)
+                {
+                    _errorHandlersCreated = true;
+                    AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler((sender, e) => CustomExceptionHandler.UncaughtException(e.ExceptionObject.ToString()));
+                    TaskScheduler.UnobservedTaskException += new EventHandler<UnobservedTaskExceptionEventArgs>((sender, e) => CustomExceptionHandler.UncaughtException(e.Exception.ToString()));
+                    AndroidEnvironment.UnhandledExceptionRaiser += new EventHandler<RaiseThrowableEventArgs>((sender, e) => CustomExceptionHandler.UncaughtException(e.Exception.ToString()));
+                }
                 Java.Lang.Thread.DefaultUncaughtExceptionHandler = new CustomExceptionHandler();
 
                 LogRepository.LogEventHandler += ShowDebugLog; // for logging debug
