@@ -283,6 +283,14 @@ namespace ValvoLor.Droid.Readers.Card
                 {
                     UnregisterDelegate();
                 }
+                if (_SmartCard != null)
+                {
+                    if (_ConectedCard)
+                    {
+                        _SmartCard.SCardDisconnect(0);
+                    }
+                    _SmartCard.SCardReleaseContext();
+                }
                 _ReaderDelegate = null;
                 _SmartCard = null;
                 _ReaderName = string.Empty;
