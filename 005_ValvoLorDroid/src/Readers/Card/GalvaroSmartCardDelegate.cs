@@ -73,7 +73,7 @@ namespace ValvoLor.Droid.Readers.Card
                     var nlog = new LogRepository(DbPath);
                     nlog.SaveLog(_context, LogType.Trace, "entra en USB_STATE");
 
-                    var status = intent.Extras.GetBoolean("USB_STATE", true);
+                    var status = intent.GetBooleanExtra("connected", true);
                     if (!status)
                     {
                         var closed = _Instance.IsReaderOppenedByState();
