@@ -128,6 +128,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                         _PairedDevices = _Adapter.BondedDevices != null && _Adapter.BondedDevices.Count > 0
                             ? _Adapter.BondedDevices.ToList()
                             : new List<BluetoothDevice>();
+                        TachoDelegate previousDelegate = _Delegate;
                         _Delegate = new TachoDelegate();
                         IntentFilter filter = new IntentFilter(BluetoothDevice.ActionFound);
                         filter.AddAction(BluetoothAdapter.ActionDiscoveryStarted);
@@ -135,6 +136,14 @@ namespace ValvoLor.Droid.Readers.Tacho
                         filter.AddAction(BluetoothDevice.ActionBondStateChanged);
                         MainThread.BeginInvokeOnMainThread(() =>
                         {
+                            if (previousDelegate != null)
+                            {
+                                try
+                                {
+                                    Application.Context.UnregisterReceiver(previousDelegate);
+                                }
+                                catch (Exception) { }
+                            }
                             Application.Context.RegisterReceiver(_Delegate, filter);
                             _Adapter.StartDiscovery();
                         });
@@ -341,7 +350,10 @@ namespace ValvoLor.Droid.Readers.Tacho
                             BluetoothDevice device = (BluetoothDevice)e.HandlerObject;
                             if (device != null)
                             {
-                                _PairedDevices.Add(device);
+                                if (!_PairedDevices.Any((x) => x.Address == device.Address))
+                                {
+                                    _PairedDevices.Add(device);
+                                }
                                 var devices = _AvailableDevices.Select(
                                     x => new CustomBluetoothDevice(x.Address, x.Name,
                                         _PairedDevices.Any(z => x.Address == z.Address))).ToList();
