@@ -54,13 +54,10 @@ namespace ValvoLor.Droid.Services
         {
             try
             {
-                MainThread.BeginInvokeOnMainThread(() =>
-                {
-                    System.IO.Directory.CreateDirectory(TcDocumentsPath);
-                    System.IO.Directory.CreateDirectory(DriverDocumentsPath);
-                    System.IO.Directory.CreateDirectory(PostedDriverDocumentsPath);
-                    System.IO.Directory.CreateDirectory(RasterizerDocumentsPath);
-                });
+                System.IO.Directory.CreateDirectory(TcDocumentsPath);
+                System.IO.Directory.CreateDirectory(DriverDocumentsPath);
+                System.IO.Directory.CreateDirectory(PostedDriverDocumentsPath);
+                System.IO.Directory.CreateDirectory(RasterizerDocumentsPath);
                 DeleteOldFolders();
             }
             catch (Exception ex)
