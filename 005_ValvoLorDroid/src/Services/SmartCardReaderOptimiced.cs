@@ -231,7 +231,7 @@ namespace ValvoLor.Droid.Services
                             return _Logic.GetConnectedCard();
                         });
                     }
-                    if(loginCard.IsReaderConnected)
+                    if(loginCard != null && loginCard.IsReaderConnected)
                     {
                         var startReader = await Task.Run(() =>
                         {
