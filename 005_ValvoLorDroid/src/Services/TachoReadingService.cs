@@ -90,11 +90,9 @@ namespace ValvoLor.Droid.Services
             return ret;
         }
 
-        public async void PairDevice(string deviceAdress)
+        public void PairDevice(string deviceAdress)
         {
-            await Task.Run(() => {
-                _Logic.PairDevice(deviceAdress);
-            });
+            _Logic.PairDevice(deviceAdress);
         }
 
         public async Task<TachoReadingResult> ReadTacho(DownloadRange downloadRange)
@@ -113,12 +111,9 @@ namespace ValvoLor.Droid.Services
             return ret;
         }
 
-        public async void UnPairDevice(string deviceAdress)
+        public void UnPairDevice(string deviceAdress)
         {
-            await Task.Run(() =>
-            {
-                _Logic.UnPairDevice(deviceAdress);
-            });
+            _Logic.UnPairDevice(deviceAdress);
         }
     }
 }
