@@ -81,7 +81,8 @@ namespace ValvoLor.Droid.Services
                 var logRepository = new LogRepository(DbPath);
                 logRepository.SaveLog(LogContext.TrackingService, LogType.Log, "Creating TrackingService Instance");
                 StartService();
-                Task.Delay(500).Wait();
+                if (!MainThread.IsMainThread)
+                    Task.Delay(500).Wait();
             }
             return _Instance ?? new TrackingServiceOptimiced();
         }
@@ -155,11 +156,18 @@ namespace ValvoLor.Droid.Services
                         logRepository.SaveLog(LogContext.TrackingService, LogType.Log, "Executing StartListeners");
                         var allProviders = lm.AllProviders ?? new List<string>();
                         var providers = allProviders.ToList();
+                        if (_Listeners != null)
+                        {
+                            foreach (LocationTrackingListener oldListener in _Listeners)
+                            {
+                                lm.RemoveUpdates(oldListener);
+                            }
+                        }
                         _Listeners = new List<LocationTrackingListener>();
 
                         long GpsFrecuency = (long)TimeSpan.FromSeconds(new DeviceSettingsRepository(DbPath).GetGpsFrecuency()).TotalMilliseconds;
 
-                        if (providers.Contains(LocationManager.GpsProvider))
+                        if (providers.Contains(LocationManager.GpsProvider) && ContextCompat.CheckSelfPermission(_androidContext, Android.Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted)
                         {
                             LocationTrackingListener listener = new LocationTrackingListener(OrigenLocation.GPS);
                             Xamain.Essentials.MainThread.BeginInvokeOnMainThread(() =>
