@@ -113,7 +113,7 @@ namespace ValvoLor.Pages.Fleet
 
                         byte[] content;
                         string name;
-                        var stream = await filePicked.OpenReadAsync();
+                        using (var stream = await filePicked.OpenReadAsync())
                         using (var memoryStream = new MemoryStream())
                         {
                             await stream.CopyToAsync(memoryStream);
@@ -175,7 +175,7 @@ namespace ValvoLor.Pages.Fleet
                         loadedLayout.IsVisible = false;
 
                         byte[] content;
-                        var stream = await filePicked.OpenReadAsync();
+                        using (var stream = await filePicked.OpenReadAsync())
                         using (var memoryStream = new MemoryStream())
                         {
                             await stream.CopyToAsync(memoryStream);
