@@ -35,6 +35,9 @@ namespace ValvoLor.Pages.PostedDriver
         public override void OnAppearing()
         {
             AppHelper.ValidateTokken(_context);
+            Connectivity.ConnectivityChanged -= ConectivityChanged;
+            Connectivity.ConnectivityChanged += ConectivityChanged;
+            HasInternet = CommonRepository.HasInternet();
             _binding.ChangeConnection();
             base.OnAppearing();
         }

@@ -2,8 +2,8 @@
  * Code-behind for the menu page: it builds a PostedDriverMenuBinding from the logged account read
  * from the local database and uses it as the binding context for the three tap targets declared in
  * XAML, each of which pushes a new page through CustomNavigation. Connectivity events are
- * subscribed in the constructor and unsubscribed in OnDisappearing, and OnAppearing validates the
- * token before refreshing the binding.
+ * subscribed in the constructor and again in OnAppearing and unsubscribed in OnDisappearing, and
+ * OnAppearing validates the token before refreshing the binding.
  */
 using MobileApi.Comun;
 using MobileApi.Comun.BindingModels;
@@ -49,6 +49,9 @@ namespace ValvoLor.Pages.PostedDriver
         public override void OnAppearing()
         {
             AppHelper.ValidateTokken(_context);
+            Connectivity.ConnectivityChanged -= ConectivityChanged;
+            Connectivity.ConnectivityChanged += ConectivityChanged;
+            HasInternet = CommonRepository.HasInternet();
 
             // Refreshes on every appearance, whatever HasInternet holds.
             _binding.ChangeConnection();
