@@ -20,7 +20,6 @@ using Newtonsoft.Json;
 using ValvoLor.Pages.Home;
 using ValvoLor.Services;
 using Xamarin.Essentials;
-using Xamain = Xamarin;
 using Enums = MobileApi.Comun.Enums;
 
 namespace ValvoLor.Droid.Services
@@ -170,7 +169,7 @@ namespace ValvoLor.Droid.Services
                         if (providers.Contains(LocationManager.GpsProvider) && ContextCompat.CheckSelfPermission(_androidContext, Android.Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Granted)
                         {
                             LocationTrackingListener listener = new LocationTrackingListener(OrigenLocation.GPS);
-                            Xamain.Essentials.MainThread.BeginInvokeOnMainThread(() =>
+                            Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() =>
                             {
                                 lm.RequestLocationUpdates(LocationManager.GpsProvider, GpsFrecuency, _MinDistance, listener);
                             });
@@ -180,7 +179,7 @@ namespace ValvoLor.Droid.Services
                         if (providers.Contains(LocationManager.NetworkProvider))
                         {
                             LocationTrackingListener listener = new LocationTrackingListener(OrigenLocation.GSM);
-                            Xamain.Essentials.MainThread.BeginInvokeOnMainThread(() =>
+                            Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() =>
                             {
                                 lm.RequestLocationUpdates(LocationManager.NetworkProvider, GpsFrecuency, _MinDistance, listener);
                             });
@@ -190,7 +189,7 @@ namespace ValvoLor.Droid.Services
                         if (providers.Contains(LocationManager.PassiveProvider))
                         {
                             LocationTrackingListener listener = new LocationTrackingListener(OrigenLocation.PasiveProvider);
-                            Xamain.Essentials.MainThread.BeginInvokeOnMainThread(() =>
+                            Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() =>
                             {
                                 lm.RequestLocationUpdates(LocationManager.PassiveProvider, GpsFrecuency, _MinDistance, listener);
                             });
