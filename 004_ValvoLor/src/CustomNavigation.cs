@@ -166,6 +166,7 @@ namespace ValvoLor
         {
             MainThread.BeginInvokeOnMainThread(() =>
             {
+                (Application.Current.MainPage as INorleliaPage)?.GetActualPage().OnDisappearing();
                 CustomLogedPage mslp = new CustomLogedPage(new MainMenuPage(null));
                 mslp.HomeAndNavigate(page);
                 Application.Current.MainPage = mslp;
