@@ -127,6 +127,24 @@ public class ChatTests : IClassFixture<FleetServerFixture>, IAsyncLifetime
     }
 
     [Fact]
+    public async Task OfficeMessage_AfterTheConfigPopUpLeftTheChatForTheDeviceInfo_IsNotified()
+    {
+        var menu = WaitFor(_phone, s => s.Contains("MainMenuPage") && s.Contains("CHAT"));
+        _phone.Execute("tap " + Element(menu, "CHAT"));
+        var chat = WaitFor(_phone, s => s.Contains("ChatV2Page") && s.Contains("Please send the CMR"));
+        _phone.Execute("tap " + Element(chat, "(image no_one)"));
+        var popup = WaitFor(_phone, s => s.Contains("ConfigPopUp"));
+        _phone.Execute("tap " + Element(popup, "(image info)"));
+        WaitFor(_phone, s => s.Contains("Alias del dispositivo") && !s.Contains("popup"));
+        Assert.True(WaitUntil(() => ValvoLor.Droid.Services.ChatServiceOptimized.GetInstance().IsSignalREnabled()));
+        var text = "Call the office " + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+        await OfficeWrites(text);
+
+        WaitFor(_phone, s => Regex.IsMatch(s, @"\(\d+\) [^\n]*" + Regex.Escape(text)));
+    }
+
+    [Fact]
     public async Task OfficeMessage_OnTheChatPage_ShowsLiveWithoutNotification()
     {
         var menu = WaitFor(_phone, s => s.Contains("MainMenuPage") && s.Contains("CHAT"));
