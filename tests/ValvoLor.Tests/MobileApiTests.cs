@@ -44,7 +44,7 @@ namespace ValvoLor.Tests
             var poi = Assert.Single(repo.GetOfflinePois());
             Assert.Equal(("gate", 123456), (poi.Description, poi.Odometer.Value));
 
-            repo.DeleteOfflineLocations();
+            repo.DeleteOfflineLocations(1);
             Assert.Empty(repo.GetOfflineLocations());
             Assert.Single(repo.GetOfflinePois());
         }

@@ -310,7 +310,7 @@ namespace ValvoLor.Services
                     var saveRes = await ws.SaveLocationList(locations);
 
                     if (saveRes != null && saveRes.Success)
-                        if (repo.GetOfflineLocations().Count == locations.Count && repo.DeleteOfflineLocations())
+                        if (repo.DeleteOfflineLocations(locations.Count))
                             new LogRepository(AppHelper.DbPath).SaveLog(LogContext.GPS, LogType.Debug,
                                 $"{locations.Count} ofline locations send succsesfully");
                         else
@@ -326,7 +326,7 @@ namespace ValvoLor.Services
                     var saveRes = await ws.SavePoiList(pois);
 
                     if (saveRes != null && saveRes.Success)
-                        if (repo.GetOfflinePois().Count == pois.Count && repo.DeleteOfflinePois())
+                        if (repo.DeleteOfflinePois(pois.Count))
                             new LogRepository(AppHelper.DbPath).SaveLog(LogContext.GPS, LogType.Debug,
                                 $"{pois.Count} ofline pois send succsesfully");
                         else

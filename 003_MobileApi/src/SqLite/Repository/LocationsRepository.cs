@@ -240,7 +240,7 @@ namespace MobileApi.SqLite.Repository
             return saved;
         }
 
-        public bool DeleteOfflineLocations()
+        public bool DeleteOfflineLocations(int sentCount)
         {
             bool deleted = false;
             try
@@ -249,7 +249,7 @@ namespace MobileApi.SqLite.Repository
                 {
                     using (var db = new SQLiteConnection(DbPath))
                     {
-                        deleted = db.Table<SavedLocations>().Delete(x => !x.IsPoi) > 0;
+                        deleted = db.Table<SavedLocations>().Count(x => !x.IsPoi) == sentCount && db.Table<SavedLocations>().Delete(x => !x.IsPoi) > 0;
                         db.Close();
                     }
                 }
@@ -262,7 +262,7 @@ namespace MobileApi.SqLite.Repository
             return deleted;
         }
 
-        public bool DeleteOfflinePois()
+        public bool DeleteOfflinePois(int sentCount)
         {
             bool deleted = false;
 
@@ -272,7 +272,7 @@ namespace MobileApi.SqLite.Repository
                 {
                     using (var db = new SQLiteConnection(DbPath))
                     {
-                        deleted = db.Table<SavedLocations>().Delete(x => x.IsPoi) > 0;
+                        deleted = db.Table<SavedLocations>().Count(x => x.IsPoi) == sentCount && db.Table<SavedLocations>().Delete(x => x.IsPoi) > 0;
                         db.Close();
                     }
                 }

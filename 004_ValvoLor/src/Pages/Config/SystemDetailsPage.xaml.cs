@@ -134,7 +134,7 @@ namespace ValvoLor.Pages.Config
                 BaseResultModel result = await new MobileApi.WS.MobileApi(DbPath).SaveLocationList(offlinelocations);
                 if (result != null && result.Success)
                 {
-                    var issuccess = repo.GetOfflineLocations().Count == offlinelocations.Count && repo.DeleteOfflineLocations();
+                    var issuccess = repo.DeleteOfflineLocations(offlinelocations.Count);
                     if (issuccess)
                     {//Save log
                         new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"{offlinelocations.Count} ofline locations send succsesfully");
@@ -154,7 +154,7 @@ namespace ValvoLor.Pages.Config
                 BaseResultModel result = await new MobileApi.WS.MobileApi(DbPath).SavePoiList(offlinePois);
                 if (result != null && result.Success)
                 {
-                    var issuccess = repo.GetOfflinePois().Count == offlinePois.Count && repo.DeleteOfflinePois();
+                    var issuccess = repo.DeleteOfflinePois(offlinePois.Count);
                     if (issuccess)
                     {//Save log
                         new LogRepository(DbPath).SaveLog(_context, LogType.Info, $"{offlinePois.Count} ofline pois send succsesfully");
