@@ -42,32 +42,39 @@ namespace ValvoLor.Utils
                     Tittle = Translations.seguro_cerrar_sesion,
                     PopUpType = PopUpType.Warn,
                     YesTask = new Task(async () => {
-                        var loged = new LogedAccountRepository(DbPath).GetLoggedAccount();
-                        var isTeamDriver = new LogedAccountRepository(DbPath).IsDriverInTeam();
-                        var apiRes = await new MobileApi.WS.MobileApi(DbPath).LiberateDeviceAndUser();
-
-                        if (apiRes != null && apiRes.Success)
+                        try
                         {
-                            LogedAccountRepository.NotifyLogedOut();
-                            new CommonRepository(DbPath).DeleteAllTablesData();
-                            new SharedActionsService().DeleteTcDocumentsFolder();
-                            new TrackingService().LocationEnabledChanged(false);
-                            DeleteNotifications();
-                            CustomNavigation.SetMainNoLogedPage(loged != null && withOtherUser
-                                ? new LoginPage(loged.Client, loged.User, loged.Password, loged.AsignedTeamDriver, isTeamDriver)
-                                : new LoginPage(null));
-                        }
-                        else
-                        {
-                            new NotificationService().ShowToast(apiRes == null ? Translations.no_internet_connection : Translations.error_message, ToastDuration.Short, ToastType.Toast);
+                            var loged = new LogedAccountRepository(DbPath).GetLoggedAccount();
+                            var isTeamDriver = new LogedAccountRepository(DbPath).IsDriverInTeam();
+                            var apiRes = await new MobileApi.WS.MobileApi(DbPath).LiberateDeviceAndUser();
 
-                            if (apiRes != null && !string.IsNullOrEmpty(apiRes.ErrorMessage))
+                            if (apiRes != null && apiRes.Success)
                             {
-                                new LogRepository(DbPath).SaveLog(LogContext.Android_CommonUtils, LogType.Error, "Imposible to LogOut", apiRes.ErrorMessage);
+                                LogedAccountRepository.NotifyLogedOut();
+                                new CommonRepository(DbPath).DeleteAllTablesData();
+                                new SharedActionsService().DeleteTcDocumentsFolder();
+                                new TrackingService().LocationEnabledChanged(false);
+                                DeleteNotifications();
+                                CustomNavigation.SetMainNoLogedPage(loged != null && withOtherUser
+                                    ? new LoginPage(loged.Client, loged.User, loged.Password, loged.AsignedTeamDriver, isTeamDriver)
+                                    : new LoginPage(null));
                             }
-                        }
+                            else
+                            {
+                                new NotificationService().ShowToast(apiRes == null ? Translations.no_internet_connection : Translations.error_message, ToastDuration.Short, ToastType.Toast);
 
-                        return;
+                                if (apiRes != null && !string.IsNullOrEmpty(apiRes.ErrorMessage))
+                                {
+                                    new LogRepository(DbPath).SaveLog(LogContext.Android_CommonUtils, LogType.Error, "Imposible to LogOut", apiRes.ErrorMessage);
+                                }
+                            }
+
+                            return;
+                        }
+                        catch (Exception ex)
+                        {
+                            new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in LogOutWithModal", ex);
+                        }
                     })
                 }));
             }
@@ -333,46 +340,60 @@ namespace ValvoLor.Utils
                             Tittle = string.Empty,
                             PopUpType = PopUpType.Warn,
                             YesTask = new Task(async () => {
-                                var loged = new LogedAccountRepository(DbPath).GetLoggedAccount();
-                                var isTeamDriver = new LogedAccountRepository(DbPath).IsDriverInTeam();
-                                var apiRes = await new MobileApi.WS.MobileApi(DbPath).LiberateDeviceAndUser(true);
-
-                                if (apiRes != null && apiRes.Success)
+                                try
                                 {
-                                    LogedAccountRepository.NotifyLogedOut();
-                                    new CommonRepository(DbPath).DeleteAllTablesData();
-                                    new SharedActionsService().DeleteTcDocumentsFolder();
-                                    new TrackingService().LocationEnabledChanged(false);
-                                    DeleteNotifications();
+                                    var loged = new LogedAccountRepository(DbPath).GetLoggedAccount();
+                                    var isTeamDriver = new LogedAccountRepository(DbPath).IsDriverInTeam();
+                                    var apiRes = await new MobileApi.WS.MobileApi(DbPath).LiberateDeviceAndUser(true);
 
-                                    CustomNavigation.SetMainNoLogedPage(new LoginPage(null));
+                                    if (apiRes != null && apiRes.Success)
+                                    {
+                                        LogedAccountRepository.NotifyLogedOut();
+                                        new CommonRepository(DbPath).DeleteAllTablesData();
+                                        new SharedActionsService().DeleteTcDocumentsFolder();
+                                        new TrackingService().LocationEnabledChanged(false);
+                                        DeleteNotifications();
+
+                                        CustomNavigation.SetMainNoLogedPage(new LoginPage(null));
+                                    }
+                                    else
+                                    {
+                                        new NotificationService().ShowToast(apiRes == null ? Translations.no_internet_connection : Translations.error_message, ToastDuration.Short, ToastType.Toast);
+                                    }
+
+                                    return;
                                 }
-                                else
+                                catch (Exception ex)
                                 {
-                                    new NotificationService().ShowToast(apiRes == null ? Translations.no_internet_connection : Translations.error_message, ToastDuration.Short, ToastType.Toast);
+                                    new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in LogOutPortugalWithModal", ex);
                                 }
-
-                                return;
                             }),
                             NoTask = new Task(async () => {
-                                var loged = new LogedAccountRepository(DbPath).GetLoggedAccount();
-                                var isTeamDriver = new LogedAccountRepository(DbPath).IsDriverInTeam();
-                                var apiRes = await new MobileApi.WS.MobileApi(DbPath).LiberateDeviceAndUser(false);
-
-                                if (apiRes != null && apiRes.Success)
+                                try
                                 {
-                                    LogedAccountRepository.NotifyLogedOut();
-                                    new CommonRepository(DbPath).DeleteAllTablesData();
-                                    new SharedActionsService().DeleteTcDocumentsFolder();
-                                    new TrackingService().LocationEnabledChanged(false);
-                                    CustomNavigation.SetMainNoLogedPage(new LoginPage(null));
-                                }
-                                else
-                                {
-                                    new NotificationService().ShowToast(apiRes == null ? Translations.no_internet_connection : Translations.error_message, ToastDuration.Short, ToastType.Toast);
-                                }
+                                    var loged = new LogedAccountRepository(DbPath).GetLoggedAccount();
+                                    var isTeamDriver = new LogedAccountRepository(DbPath).IsDriverInTeam();
+                                    var apiRes = await new MobileApi.WS.MobileApi(DbPath).LiberateDeviceAndUser(false);
 
-                                return;
+                                    if (apiRes != null && apiRes.Success)
+                                    {
+                                        LogedAccountRepository.NotifyLogedOut();
+                                        new CommonRepository(DbPath).DeleteAllTablesData();
+                                        new SharedActionsService().DeleteTcDocumentsFolder();
+                                        new TrackingService().LocationEnabledChanged(false);
+                                        CustomNavigation.SetMainNoLogedPage(new LoginPage(null));
+                                    }
+                                    else
+                                    {
+                                        new NotificationService().ShowToast(apiRes == null ? Translations.no_internet_connection : Translations.error_message, ToastDuration.Short, ToastType.Toast);
+                                    }
+
+                                    return;
+                                }
+                                catch (Exception ex)
+                                {
+                                    new LogRepository(DbPath).SaveLog(_context, LogType.Exception, "Error in LogOutPortugalWithModal", ex);
+                                }
                             })
                         }));
 
