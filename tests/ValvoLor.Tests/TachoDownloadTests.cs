@@ -189,4 +189,20 @@ public class TachoDownloadTests : IClassFixture<FleetServerFixture>
         Assert.Null(result.FileContent);
         Assert.Contains(heard, e => e.HandlerType == TachoHandlerType.ConnectionLost);
     }
+
+    [Fact]
+    public void LinkBrokenBetweenTheCardsSubMessages_EndsTheReadingWithConnectionLost()
+    {
+        PhoneHost.SetHome(Path.Combine(Path.GetTempPath(), "tacho-test-" + Guid.NewGuid().ToString("N")));
+        var vu = VehicleUnitData.Load(KeyDataFile());
+        var heard = new List<TachoHandlerModel>();
+
+        var reading = Task.Run(() => ReadVu(vu, new DownloadRange(ActivitiesDownloadRangeEnum.Card, TachoType.G1), heard, (link, e) => {
+            if (e.HandlerType == TachoHandlerType.SendProgress && ((string)e.HandlerObject).EndsWith(". ")) link.Dispose();
+        }));
+
+        Assert.True(reading.Wait(TimeSpan.FromMinutes(2)), "the reading never ends");
+        Assert.False(reading.Result.Succes);
+        Assert.Contains(heard, e => e.HandlerType == TachoHandlerType.ConnectionLost);
+    }
 }

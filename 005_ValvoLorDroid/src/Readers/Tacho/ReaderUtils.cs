@@ -637,7 +637,7 @@ namespace ValvoLor.Droid.Readers.Tacho
                     Write(command);
                     Monitor.Wait(_ReadingState.SyncToken, wait);
                     int hola = 1;
-                    while (_ReadingState.SequenceCounter != 1)
+                    while (_ReadingState.SequenceCounter != 1 && !_ReadingState.Canceled && !_ReadingState.ConnectionLost)
                     {
                         _ReadingState.CurrentReadingActivity = ReadingActivityEnum.Acknowledge;
 
