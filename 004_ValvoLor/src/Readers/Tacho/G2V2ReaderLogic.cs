@@ -201,7 +201,10 @@ namespace ValvoLor.Readers.Tacho
                 return null;
             }
 
-            BytesOperationUtils.VerifyCrc(response, datapos + length);
+            if (!BytesOperationUtils.VerifyCrc(response, datapos + length))
+            {
+                return null;
+            }
             //Si es "Negative Response" no lo tomo como valido
             if (response[datapos] == Sids.NegativeResponse &&
                 response[datapos + 2] == 0x78)
