@@ -52,13 +52,13 @@ namespace ValvoLor.Views
         {
             try
             {
-                CangeSizeMainThread(rowIndex, -1);
                 if (Column1.Children.Count > rowIndex && 
                     Column2.Children.Count > rowIndex &&
                     Column3.Children.Count > rowIndex &&
                     Column4.Children.Count > rowIndex &&
                     Column5.Children.Count > rowIndex )
                 {
+                    CangeSizeMainThread(rowIndex, -1);
                     double maxHeight = new double[]
                 { Column1.Children[rowIndex].Height, Column2.Children[rowIndex].Height, Column3.Children[rowIndex].Height, Column4.Children[rowIndex].Height, Column5.Children[rowIndex].Height }.Max();
 

@@ -50,7 +50,6 @@ namespace ValvoLor.Views
         {
             try
             {
-                CangeSizeMainThread(rowIndex, -1);
                 if (Column1.Children.Count > rowIndex &&
                     Column2.Children.Count > rowIndex &&
                     Column3.Children.Count > rowIndex &&
@@ -58,6 +57,7 @@ namespace ValvoLor.Views
                     Column5.Children.Count > rowIndex &&
                     Column6.Children.Count > rowIndex)
                 {
+                    CangeSizeMainThread(rowIndex, -1);
                     double maxHeight = new double[] {
                         Column1.Children[rowIndex].Height,
                         Column2.Children[rowIndex].Height,

@@ -62,9 +62,9 @@ namespace ValvoLor.Views
         {
             try
             {
-                CangeSizeMainThread(rowIndex, -1);
                 if (table1Column1.Children.Count > rowIndex && table1Column2.Children.Count > rowIndex && table1Column3.Children.Count > rowIndex)
                 {
+                    CangeSizeMainThread(rowIndex, -1);
                     double height = new[] { table1Column1.Children[rowIndex].Height, table1Column2.Children[rowIndex].Height, table1Column3.Children[rowIndex].Height
                     }.Max();
                     CangeSizeMainThread(rowIndex, height);

@@ -82,10 +82,10 @@ namespace ValvoLor.Views
             try
             {
                 //Give most cells the same height to flip the scheduler as in a table 
-                CangeSizeMainThread(rowIndex, -1);
                 if (table2Column1.Children.Count > rowIndex && table2Column2.Children.Count > rowIndex
                     && table2Column3.Children.Count > rowIndex && table2Column4.Children.Count > rowIndex)
                 {
+                    CangeSizeMainThread(rowIndex, -1);
                     var height = new[] {
                         table2Column1.Children[rowIndex].Height,
                         table2Column2.Children[rowIndex].Height,
