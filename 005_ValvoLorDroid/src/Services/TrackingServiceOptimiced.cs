@@ -955,7 +955,7 @@ namespace ValvoLor.Droid.Services
 
                         PendingIntent pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, (int)NotificationIntentsIds.TrackingServiceIntent, notificationIntent, PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Mutable);
 
-                        Notification.Builder builder = new Notification.Builder(Android.App.Application.Context).SetContentTitle(Translations.app_name).SetContentText(Translations.gps_notification).SetSmallIcon(2131165333).SetContentIntent(pendingIntent).SetOngoing(true).SetVisibility(NotificationVisibility.Secret).SetCategory(Notification.CategoryService);
+                        Notification.Builder builder = new Notification.Builder(Android.App.Application.Context).SetContentTitle(Translations.app_name).SetContentText(Translations.gps_notification).SetSmallIcon(Resource.Drawable.icono_64_blanco).SetContentIntent(pendingIntent).SetOngoing(true).SetVisibility(NotificationVisibility.Secret).SetCategory(Notification.CategoryService);
                         if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                         {
                             NotificationManager notNotification = (NotificationManager)GetSystemService(NotificationService);
